@@ -1,0 +1,121 @@
+namespace DedAn
+{
+    partial class ServVarEdit
+    {
+        /// <summary>
+        /// Required designer variable.
+        /// </summary>
+        private System.ComponentModel.IContainer components = null;
+        private System.Windows.Forms.Button escButton;
+        private System.Windows.Forms.Button okButton;
+        private System.Windows.Forms.ComboBox servVarComboBox;
+        private System.Windows.Forms.Label label1;
+        private System.Windows.Forms.TextBox servTypeTextBox;
+        private System.Windows.Forms.Label label2;
+
+        /// <summary>
+        /// Clean up any resources being used.
+        /// </summary>
+        /// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        #region Windows Form Designer generated code
+
+        /// <summary>
+        /// Required method for Designer support - do not modify
+        /// the contents of this method with the code editor.
+        /// </summary>
+        private void InitializeComponent()
+        {
+            this.escButton = new System.Windows.Forms.Button();
+            this.okButton = new System.Windows.Forms.Button();
+            this.servVarComboBox = new System.Windows.Forms.ComboBox();
+            this.label1 = new System.Windows.Forms.Label();
+            this.servTypeTextBox = new System.Windows.Forms.TextBox();
+            this.label2 = new System.Windows.Forms.Label();
+            this.SuspendLayout();
+            // 
+            // escButton
+            // 
+            this.escButton.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
+            this.escButton.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+            this.escButton.Image = global::DedAn.Properties.Resources.delete_32_grey;
+            this.escButton.Location = new System.Drawing.Point(12, 82);
+            this.escButton.Name = "escButton";
+            this.escButton.Size = new System.Drawing.Size(43, 41);
+            this.escButton.TabIndex = 79;
+            this.escButton.UseVisualStyleBackColor = true;
+            // 
+            // okButton
+            // 
+            this.okButton.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+            this.okButton.Image = global::DedAn.Properties.Resources.confirm_32_grey;
+            this.okButton.Location = new System.Drawing.Point(256, 82);
+            this.okButton.Name = "okButton";
+            this.okButton.Size = new System.Drawing.Size(43, 41);
+            this.okButton.TabIndex = 78;
+            this.okButton.UseVisualStyleBackColor = true;
+            this.okButton.Click += new System.EventHandler(this.okButton_Click);
+            // 
+            // servVarComboBox
+            // 
+            this.servVarComboBox.FormattingEnabled = true;
+            this.servVarComboBox.Location = new System.Drawing.Point(178, 44);
+            this.servVarComboBox.Name = "servVarComboBox";
+            this.servVarComboBox.Size = new System.Drawing.Size(121, 21);
+            this.servVarComboBox.TabIndex = 80;
+            // 
+            // label1
+            // 
+            this.label1.AutoSize = true;
+            this.label1.Location = new System.Drawing.Point(12, 15);
+            this.label1.Name = "label1";
+            this.label1.Size = new System.Drawing.Size(82, 13);
+            this.label1.TabIndex = 81;
+            this.label1.Text = "SERVER TYPE";
+            // 
+            // servTypeTextBox
+            // 
+            this.servTypeTextBox.Enabled = false;
+            this.servTypeTextBox.Location = new System.Drawing.Point(178, 12);
+            this.servTypeTextBox.Name = "servTypeTextBox";
+            this.servTypeTextBox.Size = new System.Drawing.Size(121, 20);
+            this.servTypeTextBox.TabIndex = 82;
+            // 
+            // label2
+            // 
+            this.label2.AutoSize = true;
+            this.label2.Location = new System.Drawing.Point(12, 47);
+            this.label2.Name = "label2";
+            this.label2.Size = new System.Drawing.Size(130, 13);
+            this.label2.TabIndex = 83;
+            this.label2.Text = "SERVER VARIABLE <[ ]>";
+            // 
+            // ServVarEdit
+            // 
+            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.ClientSize = new System.Drawing.Size(311, 135);
+            this.Controls.Add(this.label2);
+            this.Controls.Add(this.servTypeTextBox);
+            this.Controls.Add(this.label1);
+            this.Controls.Add(this.servVarComboBox);
+            this.Controls.Add(this.escButton);
+            this.Controls.Add(this.okButton);
+            this.Name = "ServVarEdit";
+            this.Text = "Server variable parameter";
+            this.ResumeLayout(false);
+            this.PerformLayout();
+
+        }
+
+        #endregion
+    }
+}
