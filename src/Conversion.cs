@@ -133,7 +133,7 @@ namespace DedAn
       string elemRel = "";
       int elemAdd = 0;
 
-      Model_S.ParseIndInAct(ind, out elemAbs, out elemAbsInd, out elemSign, out elemRel, out elemAdd);
+      Model_S.ParseIndInAct(ind, ref elemAbs, ref elemAbsInd, ref elemSign, ref elemRel, ref elemAdd);
       rep = "";
       elemConst = -1;
       if (ind == "")
@@ -209,7 +209,7 @@ namespace DedAn
       bool minusedInd = false;
       bool minusedRep = false;
 
-      Model_S.ParseIndInAct(ind, out elemAbs, out elemAbsInd, out elemSign, out elemRel, out elemAdd);
+      Model_S.ParseIndInAct(ind, ref elemAbs, ref elemAbsInd, ref elemSign, ref elemRel, ref elemAdd);
       if (elemAbs != rep && elemRel != rep) return;
       if (elemAbs == rep)
       {
@@ -279,7 +279,7 @@ namespace DedAn
 
                   if (act.agentParamInd != "")
                   {
-                    Model_S.ParseIndInAct(act.agentParamInd, out elemAbs, out elemAbsInd, out signAgLimits, out elemRel, out relAdd);
+                    Model_S.ParseIndInAct(act.agentParamInd, ref elemAbs, ref elemAbsInd, ref signAgLimits, ref elemRel, ref relAdd);
                     // The agent index must be a single name or number, with no + or - offset.
                     if (signAgLimits != ' ' || elemRel != "")
                     {
@@ -318,7 +318,7 @@ namespace DedAn
 
                   if (act.continServ != "" && act.continServInd != "")
                   {
-                    Model_S.ParseIndInAct(act.continServInd, out elemAbs, out elemAbsInd, out signAgLimits, out elemRel, out relAdd);
+                    Model_S.ParseIndInAct(act.continServInd, ref elemAbs, ref elemAbsInd, ref signAgLimits, ref elemRel, ref relAdd);
                     // If the continuation index uses the same repeater as the agent index, it is
                     // derived from repAg below rather than looped over separately.
                     if (indFormalAgRepFrom != "" && (elemAbs == indFormalAgRepFrom || elemRel == indFormalAgRepFrom))
@@ -370,7 +370,7 @@ namespace DedAn
                     int contOutOf = 0;
                     string myType = "";
 
-                    model_S.findActualforFormal(true, act.agentTypeOrParam, repAg, out contFormal, out contFormalInd, out contOutOf, out myType);
+                    model_S.findActualforFormal(true, act.agentTypeOrParam, repAg, ref contFormal, ref contFormalInd, ref contOutOf, ref myType);
                     if (contFormal == "") { MessageBox.Show("Cannot find actual parameter for used agent !", act.serverTypeOrParam + "(" + act.serverVarNotParam + "->" + act.agentTypeOrParam + ")", MessageBoxButtons.OK, MessageBoxIcon.Exclamation); return; }
 
                     if (indCommonAgCont)
@@ -400,7 +400,7 @@ namespace DedAn
                         contType = sType.name;
                       }
                       else
-                        model_S.findActualforFormal(false, act.continServ, repCont, out actualServiceParam, out actualServiceParamInd, out contOutOfCont, out contType);
+                        model_S.findActualforFormal(false, act.continServ, repCont, ref actualServiceParam, ref actualServiceParamInd, ref contOutOfCont, ref contType);
 
                       string sr = "";
                       if (sInst.servInd == 0) sr = ""; else sr = sInst.servInd.ToString();
@@ -541,7 +541,7 @@ namespace DedAn
 
                       if (myact.serverServiceInd != "")
                       {
-                        Model_S.ParseIndInAct(myact.serverServiceInd, out newServAbs, out newServInd, out newServSign, out newServRel, out newServAdd);
+                        Model_S.ParseIndInAct(myact.serverServiceInd, ref newServAbs, ref newServInd, ref newServSign, ref newServRel, ref newServAdd);
 
                         if (newServAbs == elemName[0]) newServAbs = e0.ToString();
                         else if (newServAbs == elemName[1]) newServAbs = e1.ToString();
@@ -561,7 +561,7 @@ namespace DedAn
 
                       if (myact.serverStateInd != "")
                       {
-                        Model_S.ParseIndInAct(myact.serverStateInd, out newServAbs, out newServInd, out newServSign, out newServRel, out newServAdd);
+                        Model_S.ParseIndInAct(myact.serverStateInd, ref newServAbs, ref newServInd, ref newServSign, ref newServRel, ref newServAdd);
 
                         if (newServAbs == elemName[0]) newServAbs = e0.ToString();
                         else if (newServAbs == elemName[1]) newServAbs = e1.ToString();
@@ -579,7 +579,7 @@ namespace DedAn
 
                       if (myact.continStateInd != "")
                       {
-                        Model_S.ParseIndInAct(myact.continStateInd, out newServAbs, out newServInd, out newServSign, out newServRel, out newServAdd);
+                        Model_S.ParseIndInAct(myact.continStateInd, ref newServAbs, ref newServInd, ref newServSign, ref newServRel, ref newServAdd);
 
                         if (newServAbs == elemName[0]) newServAbs = e0.ToString();
                         else if (newServAbs == elemName[1]) newServAbs = e1.ToString();
@@ -597,7 +597,7 @@ namespace DedAn
 
                       if (myact.continServiceInd != "")
                       {
-                        Model_S.ParseIndInAct(myact.continServiceInd, out newServAbs, out newServInd, out newServSign, out newServRel, out newServAdd);
+                        Model_S.ParseIndInAct(myact.continServiceInd, ref newServAbs, ref newServInd, ref newServSign, ref newServRel, ref newServAdd);
 
                         if (newServAbs == elemName[0]) newServAbs = e0.ToString();
                         else if (newServAbs == elemName[1]) newServAbs = e1.ToString();
@@ -660,15 +660,15 @@ namespace DedAn
         {
           elemName[0] = act.repeaters[0].name;
           servParam[0] = (act.agentParamInd == elemName[0]);
-          Model_S.ParseIndInAct(act.serverServiceInd, out pAbs, out pInd, out pSign, out pRel, out pAdd);
+          Model_S.ParseIndInAct(act.serverServiceInd, ref pAbs, ref pInd, ref pSign, ref pRel, ref pAdd);
           contServiceParam[0] = (pAbs == elemName[0] || pRel == elemName[0]);
-          Model_S.ParseIndInAct(act.serverStateInd, out pAbs, out pInd, out pSign, out pRel, out pAdd);
+          Model_S.ParseIndInAct(act.serverStateInd, ref pAbs, ref pInd, ref pSign, ref pRel, ref pAdd);
           stParam[0] = (pAbs == elemName[0] || pRel == elemName[0]);
-          Model_S.ParseIndInAct(act.continStateInd, out pAbs, out pInd, out pSign, out pRel, out pAdd);
+          Model_S.ParseIndInAct(act.continStateInd, ref pAbs, ref pInd, ref pSign, ref pRel, ref pAdd);
           // stParam covers both the server state and the continuation state.
           stParam[0] = (stParam[0] || (pAbs == elemName[0]) || pRel == elemName[0]);
           contservParam[0] = (act.continServInd == elemName[0]);
-          Model_S.ParseIndInAct(act.continServiceInd, out pAbs, out pInd, out pSign, out pRel, out pAdd);
+          Model_S.ParseIndInAct(act.continServiceInd, ref pAbs, ref pInd, ref pSign, ref pRel, ref pAdd);
           contStateParam[0] = (pAbs == elemName[0] || pRel == elemName[0]);
 
           if ((servParam[0] && expAg) || (contServiceParam[0] && expService) || (stParam[0] && expSt) || (contservParam[0] && expContServ) || (contStateParam[0] && expContService))
@@ -681,14 +681,14 @@ namespace DedAn
         {
           elemName[1] = act.repeaters[1].name;
           servParam[1] = (act.agentParamInd == elemName[1]);
-          Model_S.ParseIndInAct(act.serverServiceInd, out pAbs, out pInd, out pSign, out pRel, out pAdd);
+          Model_S.ParseIndInAct(act.serverServiceInd, ref pAbs, ref pInd, ref pSign, ref pRel, ref pAdd);
           contServiceParam[1] = (pAbs == elemName[1] || pRel == elemName[1]);
-          Model_S.ParseIndInAct(act.serverStateInd, out pAbs, out pInd, out pSign, out pRel, out pAdd);
+          Model_S.ParseIndInAct(act.serverStateInd, ref pAbs, ref pInd, ref pSign, ref pRel, ref pAdd);
           stParam[1] = (pAbs == elemName[1] || pRel == elemName[1]);
-          Model_S.ParseIndInAct(act.continStateInd, out pAbs, out pInd, out pSign, out pRel, out pAdd);
+          Model_S.ParseIndInAct(act.continStateInd, ref pAbs, ref pInd, ref pSign, ref pRel, ref pAdd);
           stParam[1] = (stParam[1] || (pAbs == elemName[1]) || pRel == elemName[1]);
           contservParam[1] = (act.continServInd == elemName[1]);
-          Model_S.ParseIndInAct(act.continServiceInd, out pAbs, out pInd, out pSign, out pRel, out pAdd);
+          Model_S.ParseIndInAct(act.continServiceInd, ref pAbs, ref pInd, ref pSign, ref pRel, ref pAdd);
           contStateParam[1] = (pAbs == elemName[1] || pRel == elemName[1]);
 
           if ((servParam[1] && expAg) || (contServiceParam[1] && expService) || (stParam[1] && expSt) || (contservParam[1] && expContServ) || (contStateParam[1] && expContService))
@@ -701,14 +701,14 @@ namespace DedAn
         {
           elemName[2] = act.repeaters[2].name;
           servParam[2] = (act.agentParamInd == elemName[2]);
-          Model_S.ParseIndInAct(act.serverServiceInd, out pAbs, out pInd, out pSign, out pRel, out pAdd);
+          Model_S.ParseIndInAct(act.serverServiceInd, ref pAbs, ref pInd, ref pSign, ref pRel, ref pAdd);
           contServiceParam[2] = (pAbs == elemName[2] || pRel == elemName[2]);
-          Model_S.ParseIndInAct(act.serverStateInd, out pAbs, out pInd, out pSign, out pRel, out pAdd);
+          Model_S.ParseIndInAct(act.serverStateInd, ref pAbs, ref pInd, ref pSign, ref pRel, ref pAdd);
           stParam[2] = (pAbs == elemName[2] || pRel == elemName[2]);
-          Model_S.ParseIndInAct(act.continStateInd, out pAbs, out pInd, out pSign, out pRel, out pAdd);
+          Model_S.ParseIndInAct(act.continStateInd, ref pAbs, ref pInd, ref pSign, ref pRel, ref pAdd);
           stParam[2] = (stParam[2] || (pAbs == elemName[2]) || pRel == elemName[2]);
           contservParam[2] = (act.continServInd == elemName[2]);
-          Model_S.ParseIndInAct(act.continServiceInd, out pAbs, out pInd, out pSign, out pRel, out pAdd);
+          Model_S.ParseIndInAct(act.continServiceInd, ref pAbs, ref pInd, ref pSign, ref pRel, ref pAdd);
           contStateParam[2] = (pAbs == elemName[2] || pRel == elemName[2]);
 
           if ((servParam[2] && expAg) || (contServiceParam[2] && expService) || (stParam[2] && expSt) || (contservParam[2] && expContServ) || (contStateParam[2] && expContService))
@@ -746,7 +746,7 @@ namespace DedAn
 
                     if (act.serverServiceInd != "")
                     {
-                      Model_S.ParseIndInAct(act.serverServiceInd, out newServAbs, out newServInd, out newServSign, out newServRel, out newServAdd);
+                      Model_S.ParseIndInAct(act.serverServiceInd, ref newServAbs, ref newServInd, ref newServSign, ref newServRel, ref newServAdd);
 
                       if (newServAbs == elemName[0]) newServAbs = e0.ToString();
                       else if (newServAbs == elemName[1]) newServAbs = e1.ToString();
@@ -767,7 +767,7 @@ namespace DedAn
 
                     if (act.serverStateInd != "")
                     {
-                      Model_S.ParseIndInAct(act.serverStateInd, out newServAbs, out newServInd, out newServSign, out newServRel, out newServAdd);
+                      Model_S.ParseIndInAct(act.serverStateInd, ref newServAbs, ref newServInd, ref newServSign, ref newServRel, ref newServAdd);
 
                       if (newServAbs == elemName[0]) newServAbs = e0.ToString();
                       else if (newServAbs == elemName[1]) newServAbs = e1.ToString();
@@ -796,7 +796,7 @@ namespace DedAn
 
                     if (act.continStateInd != "")
                     {
-                      Model_S.ParseIndInAct(act.continStateInd, out newServAbs, out newServInd, out newServSign, out newServRel, out newServAdd);
+                      Model_S.ParseIndInAct(act.continStateInd, ref newServAbs, ref newServInd, ref newServSign, ref newServRel, ref newServAdd);
 
                       if (newServAbs == elemName[0]) newServAbs = e0.ToString();
                       else if (newServAbs == elemName[1]) newServAbs = e1.ToString();
@@ -815,7 +815,7 @@ namespace DedAn
 
                     if (act.continServiceInd != "")
                     {
-                      Model_S.ParseIndInAct(act.continServiceInd, out newServAbs, out newServInd, out newServSign, out newServRel, out newServAdd);
+                      Model_S.ParseIndInAct(act.continServiceInd, ref newServAbs, ref newServInd, ref newServSign, ref newServRel, ref newServAdd);
 
                       if (newServAbs == elemName[0]) newServAbs = e0.ToString();
                       else if (newServAbs == elemName[1]) newServAbs = e1.ToString();
@@ -873,14 +873,14 @@ namespace DedAn
         {
           elemName[0] = act.repeaters[0].name;
           servParam[0] = (act.serverParamInd == elemName[0]);
-          Model_S.ParseIndInAct(act.serverServiceInd, out pAbs, out pInd, out pSign, out pRel, out pAdd);
+          Model_S.ParseIndInAct(act.serverServiceInd, ref pAbs, ref pInd, ref pSign, ref pRel, ref pAdd);
           contServiceParam[0] = (pAbs == elemName[0] || pRel == elemName[0]);
-          Model_S.ParseIndInAct(act.serverStateInd, out pAbs, out pInd, out pSign, out pRel, out pAdd);
+          Model_S.ParseIndInAct(act.serverStateInd, ref pAbs, ref pInd, ref pSign, ref pRel, ref pAdd);
           stParam[0] = (pAbs == elemName[0] || pRel == elemName[0]);
-          Model_S.ParseIndInAct(act.continStateInd, out pAbs, out pInd, out pSign, out pRel, out pAdd);
+          Model_S.ParseIndInAct(act.continStateInd, ref pAbs, ref pInd, ref pSign, ref pRel, ref pAdd);
           stParam[0] = (stParam[0] || (pAbs == elemName[0]) || pRel == elemName[0]);
           contservParam[0] = (act.continServInd == elemName[0]);
-          Model_S.ParseIndInAct(act.continServiceInd, out pAbs, out pInd, out pSign, out pRel, out pAdd);
+          Model_S.ParseIndInAct(act.continServiceInd, ref pAbs, ref pInd, ref pSign, ref pRel, ref pAdd);
           contStateParam[0] = (pAbs == elemName[0] || pRel == elemName[0]);
 
           if ((servParam[0] && expServ) || (contServiceParam[0] && expService) || (stParam[0] && expSt) || (contservParam[0] && expContServ) || (contStateParam[0] && expContService))
@@ -895,14 +895,14 @@ namespace DedAn
         {
           elemName[1] = act.repeaters[1].name;
           servParam[1] = (act.serverParamInd == elemName[1]);
-          Model_S.ParseIndInAct(act.serverServiceInd, out pAbs, out pInd, out pSign, out pRel, out pAdd);
+          Model_S.ParseIndInAct(act.serverServiceInd, ref pAbs, ref pInd, ref pSign, ref pRel, ref pAdd);
           contServiceParam[1] = (pAbs == elemName[1] || pRel == elemName[1]);
-          Model_S.ParseIndInAct(act.serverStateInd, out pAbs, out pInd, out pSign, out pRel, out pAdd);
+          Model_S.ParseIndInAct(act.serverStateInd, ref pAbs, ref pInd, ref pSign, ref pRel, ref pAdd);
           stParam[1] = (pAbs == elemName[1] || pRel == elemName[1]);
-          Model_S.ParseIndInAct(act.continStateInd, out pAbs, out pInd, out pSign, out pRel, out pAdd);
+          Model_S.ParseIndInAct(act.continStateInd, ref pAbs, ref pInd, ref pSign, ref pRel, ref pAdd);
           stParam[1] = (stParam[1] || (pAbs == elemName[1]) || pRel == elemName[1]);
           contservParam[1] = (act.continServInd == elemName[1]);
-          Model_S.ParseIndInAct(act.continServiceInd, out pAbs, out pInd, out pSign, out pRel, out pAdd);
+          Model_S.ParseIndInAct(act.continServiceInd, ref pAbs, ref pInd, ref pSign, ref pRel, ref pAdd);
           contStateParam[1] = (pAbs == elemName[1] || pRel == elemName[1]);
 
           if ((servParam[1] && expServ) || (contServiceParam[1] && expService) || (stParam[1] && expSt) || (contservParam[1] && expContServ) || (contStateParam[1] && expContService))
@@ -915,14 +915,14 @@ namespace DedAn
         {
           elemName[2] = act.repeaters[2].name;
           servParam[2] = (act.serverParamInd == elemName[2]);
-          Model_S.ParseIndInAct(act.serverServiceInd, out pAbs, out pInd, out pSign, out pRel, out pAdd);
+          Model_S.ParseIndInAct(act.serverServiceInd, ref pAbs, ref pInd, ref pSign, ref pRel, ref pAdd);
           contServiceParam[2] = (pAbs == elemName[2] || pRel == elemName[2]);
-          Model_S.ParseIndInAct(act.serverStateInd, out pAbs, out pInd, out pSign, out pRel, out pAdd);
+          Model_S.ParseIndInAct(act.serverStateInd, ref pAbs, ref pInd, ref pSign, ref pRel, ref pAdd);
           stParam[2] = (pAbs == elemName[2] || pRel == elemName[2]);
-          Model_S.ParseIndInAct(act.continStateInd, out pAbs, out pInd, out pSign, out pRel, out pAdd);
+          Model_S.ParseIndInAct(act.continStateInd, ref pAbs, ref pInd, ref pSign, ref pRel, ref pAdd);
           stParam[2] = (stParam[2] || (pAbs == elemName[2]) || pRel == elemName[2]);
           contservParam[2] = (act.continServInd == elemName[2]);
-          Model_S.ParseIndInAct(act.continServiceInd, out pAbs, out pInd, out pSign, out pRel, out pAdd);
+          Model_S.ParseIndInAct(act.continServiceInd, ref pAbs, ref pInd, ref pSign, ref pRel, ref pAdd);
           contStateParam[2] = (pAbs == elemName[2] || pRel == elemName[2]);
 
           if ((servParam[2] && expServ) || (contServiceParam[2] && expService) || (stParam[2] && expSt) || (contservParam[2] && expContServ) || (contStateParam[2] && expContService))
@@ -960,7 +960,7 @@ namespace DedAn
 
                     if (act.serverServiceInd != "")
                     {
-                      Model_S.ParseIndInAct(act.serverServiceInd, out newServAbs, out newServInd, out newServSign, out newServRel, out newServAdd);
+                      Model_S.ParseIndInAct(act.serverServiceInd, ref newServAbs, ref newServInd, ref newServSign, ref newServRel, ref newServAdd);
 
                       if (newServAbs == elemName[0]) newServAbs = e0.ToString();
                       else if (newServAbs == elemName[1]) newServAbs = e1.ToString();
@@ -979,7 +979,7 @@ namespace DedAn
 
                     if (act.serverStateInd != "")
                     {
-                      Model_S.ParseIndInAct(act.serverStateInd, out newServAbs, out newServInd, out newServSign, out newServRel, out newServAdd);
+                      Model_S.ParseIndInAct(act.serverStateInd, ref newServAbs, ref newServInd, ref newServSign, ref newServRel, ref newServAdd);
 
                       if (newServAbs == elemName[0]) newServAbs = e0.ToString();
                       else if (newServAbs == elemName[1]) newServAbs = e1.ToString();
@@ -1008,7 +1008,7 @@ namespace DedAn
 
                     if (act.continStateInd != "")
                     {
-                      Model_S.ParseIndInAct(act.continStateInd, out newServAbs, out newServInd, out newServSign, out newServRel, out newServAdd);
+                      Model_S.ParseIndInAct(act.continStateInd, ref newServAbs, ref newServInd, ref newServSign, ref newServRel, ref newServAdd);
 
                       if (newServAbs == elemName[0]) newServAbs = e0.ToString();
                       else if (newServAbs == elemName[1]) newServAbs = e1.ToString();
@@ -1027,7 +1027,7 @@ namespace DedAn
 
                     if (act.continServiceInd != "")
                     {
-                      Model_S.ParseIndInAct(act.continServiceInd, out newServAbs, out newServInd, out newServSign, out newServRel, out newServAdd);
+                      Model_S.ParseIndInAct(act.continServiceInd, ref newServAbs, ref newServInd, ref newServSign, ref newServRel, ref newServAdd);
 
                       if (newServAbs == elemName[0]) newServAbs = e0.ToString();
                       else if (newServAbs == elemName[1]) newServAbs = e1.ToString();
@@ -1099,14 +1099,14 @@ namespace DedAn
           {
             elemName[0] = sAct.repeaters[0].name;
             servParam[0] = (sAct.agentParamInd == elemName[0]);
-            Model_S.ParseIndInAct(sAct.serverServiceInd, out pAbs, out pInd, out pSign, out pRel, out pAdd);
+            Model_S.ParseIndInAct(sAct.serverServiceInd, ref pAbs, ref pInd, ref pSign, ref pRel, ref pAdd);
             contServiceParam[0] = (pAbs == elemName[0] || pRel == elemName[0]);
-            Model_S.ParseIndInAct(sAct.serverStateInd, out pAbs, out pInd, out pSign, out pRel, out pAdd);
+            Model_S.ParseIndInAct(sAct.serverStateInd, ref pAbs, ref pInd, ref pSign, ref pRel, ref pAdd);
             stParam[0] = (pAbs == elemName[0] || pRel == elemName[0]);
-            Model_S.ParseIndInAct(sAct.continStateInd, out pAbs, out pInd, out pSign, out pRel, out pAdd);
+            Model_S.ParseIndInAct(sAct.continStateInd, ref pAbs, ref pInd, ref pSign, ref pRel, ref pAdd);
             stParam[0] = (stParam[0] || (pAbs == elemName[0]) || pRel == elemName[0]);
             contServParam[0] = (sAct.continServInd == elemName[0]);
-            Model_S.ParseIndInAct(sAct.continServiceInd, out pAbs, out pInd, out pSign, out pRel, out pAdd);
+            Model_S.ParseIndInAct(sAct.continServiceInd, ref pAbs, ref pInd, ref pSign, ref pRel, ref pAdd);
             contStateParam[0] = (pAbs == elemName[0] || pRel == elemName[0]);
 
             if ((servParam[0]) || (contServiceParam[0] && expService) || (stParam[0] && expSt) || (contServParam[0]) || (contStateParam[0] && expContService))
@@ -1119,14 +1119,14 @@ namespace DedAn
           {
             elemName[1] = sAct.repeaters[1].name;
             servParam[1] = (sAct.agentParamInd == elemName[1]);
-            Model_S.ParseIndInAct(sAct.serverServiceInd, out pAbs, out pInd, out pSign, out pRel, out pAdd);
+            Model_S.ParseIndInAct(sAct.serverServiceInd, ref pAbs, ref pInd, ref pSign, ref pRel, ref pAdd);
             contServiceParam[1] = (pAbs == elemName[1] || pRel == elemName[1]);
-            Model_S.ParseIndInAct(sAct.serverStateInd, out pAbs, out pInd, out pSign, out pRel, out pAdd);
+            Model_S.ParseIndInAct(sAct.serverStateInd, ref pAbs, ref pInd, ref pSign, ref pRel, ref pAdd);
             stParam[1] = (pAbs == elemName[1] || pRel == elemName[1]);
-            Model_S.ParseIndInAct(sAct.continStateInd, out pAbs, out pInd, out pSign, out pRel, out pAdd);
+            Model_S.ParseIndInAct(sAct.continStateInd, ref pAbs, ref pInd, ref pSign, ref pRel, ref pAdd);
             stParam[1] = (stParam[1] || (pAbs == elemName[1]) || pRel == elemName[1]);
             contServParam[1] = (sAct.continServInd == elemName[1]);
-            Model_S.ParseIndInAct(sAct.continServiceInd, out pAbs, out pInd, out pSign, out pRel, out pAdd);
+            Model_S.ParseIndInAct(sAct.continServiceInd, ref pAbs, ref pInd, ref pSign, ref pRel, ref pAdd);
             contStateParam[1] = (pAbs == elemName[1] || pRel == elemName[1]);
 
             if ((servParam[1]) || (contServiceParam[1] && expService) || (stParam[1] && expSt) || (contServParam[1]) || (contStateParam[1] && expContService))
@@ -1139,14 +1139,14 @@ namespace DedAn
           {
             elemName[2] = sAct.repeaters[2].name;
             servParam[2] = (sAct.agentParamInd == elemName[2]);
-            Model_S.ParseIndInAct(sAct.serverServiceInd, out pAbs, out pInd, out pSign, out pRel, out pAdd);
+            Model_S.ParseIndInAct(sAct.serverServiceInd, ref pAbs, ref pInd, ref pSign, ref pRel, ref pAdd);
             contServiceParam[2] = (pAbs == elemName[2] || pRel == elemName[2]);
-            Model_S.ParseIndInAct(sAct.serverStateInd, out pAbs, out pInd, out pSign, out pRel, out pAdd);
+            Model_S.ParseIndInAct(sAct.serverStateInd, ref pAbs, ref pInd, ref pSign, ref pRel, ref pAdd);
             stParam[2] = (pAbs == elemName[2] || pRel == elemName[2]);
-            Model_S.ParseIndInAct(sAct.continStateInd, out pAbs, out pInd, out pSign, out pRel, out pAdd);
+            Model_S.ParseIndInAct(sAct.continStateInd, ref pAbs, ref pInd, ref pSign, ref pRel, ref pAdd);
             stParam[2] = (stParam[2] || (pAbs == elemName[2]) || pRel == elemName[2]);
             contServParam[2] = (sAct.continServInd == elemName[2]);
-            Model_S.ParseIndInAct(sAct.continServiceInd, out pAbs, out pInd, out pSign, out pRel, out pAdd);
+            Model_S.ParseIndInAct(sAct.continServiceInd, ref pAbs, ref pInd, ref pSign, ref pRel, ref pAdd);
             contStateParam[2] = (pAbs == elemName[2] || pRel == elemName[2]);
 
             if ((servParam[2]) || (contServiceParam[2] && expService) || (stParam[2] && expSt) || (contServParam[2]) || (contStateParam[2] && expContService))
@@ -1189,14 +1189,14 @@ namespace DedAn
                       int new_pInd = 0;
                       int new_pOutOf = 0;
                       string new_pType = "";
-                      model_S.findActualforFormal(true, sAct.agentTypeOrParam, newServIndex, out new_pElem, out new_pInd, out new_pOutOf, out new_pType);
+                      model_S.findActualforFormal(true, sAct.agentTypeOrParam, newServIndex, ref new_pElem, ref new_pInd, ref new_pOutOf, ref new_pType);
 
                       newAction.agentTypeOrParam = new_pElem;
                       if (new_pInd == 0) newAction.agentParamInd = ""; else newAction.agentParamInd = new_pInd.ToString();
 
                       if (sAct.serverServiceInd != "")
                       {
-                        Model_S.ParseIndInAct(sAct.serverServiceInd, out newServAbs, out newServInd, out newServSign, out newServRel, out newServAdd);
+                        Model_S.ParseIndInAct(sAct.serverServiceInd, ref newServAbs, ref newServInd, ref newServSign, ref newServRel, ref newServAdd);
 
                         if (newServAbs == elemName[0]) newServAbs = e0.ToString();
                         else if (newServAbs == elemName[1]) newServAbs = e1.ToString();
@@ -1215,7 +1215,7 @@ namespace DedAn
 
                       if (sAct.serverStateInd != "")
                       {
-                        Model_S.ParseIndInAct(sAct.serverStateInd, out newServAbs, out newServInd, out newServSign, out newServRel, out newServAdd);
+                        Model_S.ParseIndInAct(sAct.serverStateInd, ref newServAbs, ref newServInd, ref newServSign, ref newServRel, ref newServAdd);
 
                         if (newServAbs == elemName[0]) newServAbs = e0.ToString();
                         else if (newServAbs == elemName[1]) newServAbs = e1.ToString();
@@ -1248,7 +1248,7 @@ namespace DedAn
                         new_pInd = 0;
                         new_pOutOf = 0;
                         string npType = "";
-                        model_S.findActualforFormal(false, sAct.continServ, newServIndex, out new_pElem, out new_pInd, out new_pOutOf, out npType);
+                        model_S.findActualforFormal(false, sAct.continServ, newServIndex, ref new_pElem, ref new_pInd, ref new_pOutOf, ref npType);
 
                         newAction.continServ = new_pElem;
                         if (new_pInd == 0) newAction.continServInd = ""; else newAction.continServInd = new_pInd.ToString();
@@ -1256,7 +1256,7 @@ namespace DedAn
 
                       if (sAct.continStateInd != "")
                       {
-                        Model_S.ParseIndInAct(sAct.continStateInd, out newServAbs, out newServInd, out newServSign, out newServRel, out newServAdd);
+                        Model_S.ParseIndInAct(sAct.continStateInd, ref newServAbs, ref newServInd, ref newServSign, ref newServRel, ref newServAdd);
 
                         if (newServAbs == elemName[0]) newServAbs = e0.ToString();
                         else if (newServAbs == elemName[1]) newServAbs = e1.ToString();
@@ -1275,7 +1275,7 @@ namespace DedAn
 
                       if (sAct.continServiceInd != "")
                       {
-                        Model_S.ParseIndInAct(sAct.continServiceInd, out newServAbs, out newServInd, out newServSign, out newServRel, out newServAdd);
+                        Model_S.ParseIndInAct(sAct.continServiceInd, ref newServAbs, ref newServInd, ref newServSign, ref newServRel, ref newServAdd);
 
                         if (newServAbs == elemName[0]) newServAbs = e0.ToString();
                         else if (newServAbs == elemName[1]) newServAbs = e1.ToString();
@@ -1340,14 +1340,14 @@ namespace DedAn
         {
           elemName[0] = aAct.repeaters[0].name;
           agParam[0] = (aAct.serverParamInd == elemName[0]);
-          Model_S.ParseIndInAct(aAct.serverServiceInd, out pAbs, out pInd, out pSign, out pRel, out pAdd);
+          Model_S.ParseIndInAct(aAct.serverServiceInd, ref pAbs, ref pInd, ref pSign, ref pRel, ref pAdd);
           contAgParam[0] = (pAbs == elemName[0] || pRel == elemName[0]);
-          Model_S.ParseIndInAct(aAct.serverStateInd, out pAbs, out pInd, out pSign, out pRel, out pAdd);
+          Model_S.ParseIndInAct(aAct.serverStateInd, ref pAbs, ref pInd, ref pSign, ref pRel, ref pAdd);
           stParam[0] = (pAbs == elemName[0] || pRel == elemName[0]);
-          Model_S.ParseIndInAct(aAct.continStateInd, out pAbs, out pInd, out pSign, out pRel, out pAdd);
+          Model_S.ParseIndInAct(aAct.continStateInd, ref pAbs, ref pInd, ref pSign, ref pRel, ref pAdd);
           stParam[0] = (stParam[0] || (pAbs == elemName[0]) || pRel == elemName[0]);
           contAgPathParam[0] = (aAct.continServInd == elemName[0]);
-          Model_S.ParseIndInAct(aAct.continServiceInd, out pAbs, out pInd, out pSign, out pRel, out pAdd);
+          Model_S.ParseIndInAct(aAct.continServiceInd, ref pAbs, ref pInd, ref pSign, ref pRel, ref pAdd);
           contAgNameParam[0] = (pAbs == elemName[0] || pRel == elemName[0]);
 
           if ((agParam[0] && expMess) || (contAgParam[0] && expMess) || (contAgNameParam[0] && expContMess) || (contAgPathParam[0] && expContMess) || (stParam[0] && expStates) || (contStateParam[0] && expStates))
@@ -1360,14 +1360,14 @@ namespace DedAn
         {
           elemName[1] = aAct.repeaters[1].name;
           agParam[1] = (aAct.serverParamInd == elemName[1]);
-          Model_S.ParseIndInAct(aAct.serverServiceInd, out pAbs, out pInd, out pSign, out pRel, out pAdd);
+          Model_S.ParseIndInAct(aAct.serverServiceInd, ref pAbs, ref pInd, ref pSign, ref pRel, ref pAdd);
           contAgParam[1] = (pAbs == elemName[1] || pRel == elemName[1]);
-          Model_S.ParseIndInAct(aAct.serverStateInd, out pAbs, out pInd, out pSign, out pRel, out pAdd);
+          Model_S.ParseIndInAct(aAct.serverStateInd, ref pAbs, ref pInd, ref pSign, ref pRel, ref pAdd);
           stParam[1] = (pAbs == elemName[1] || pRel == elemName[1]);
-          Model_S.ParseIndInAct(aAct.continStateInd, out pAbs, out pInd, out pSign, out pRel, out pAdd);
+          Model_S.ParseIndInAct(aAct.continStateInd, ref pAbs, ref pInd, ref pSign, ref pRel, ref pAdd);
           stParam[1] = (stParam[1] || (pAbs == elemName[1]) || pRel == elemName[1]);
           contAgPathParam[1] = (aAct.continServInd == elemName[1]);
-          Model_S.ParseIndInAct(aAct.continServiceInd, out pAbs, out pInd, out pSign, out pRel, out pAdd);
+          Model_S.ParseIndInAct(aAct.continServiceInd, ref pAbs, ref pInd, ref pSign, ref pRel, ref pAdd);
           contAgNameParam[1] = (pAbs == elemName[1] || pRel == elemName[1]);
 
           if ((agParam[1] && expMess) || (contAgParam[1] && expMess) || (contAgNameParam[1] && expContMess) || (contAgPathParam[1] && expContMess) || (stParam[1] && expStates) || (contStateParam[1] && expStates))
@@ -1380,14 +1380,14 @@ namespace DedAn
         {
           elemName[2] = aAct.repeaters[2].name;
           agParam[2] = (aAct.serverParamInd == elemName[2]);
-          Model_S.ParseIndInAct(aAct.serverServiceInd, out pAbs, out pInd, out pSign, out pRel, out pAdd);
+          Model_S.ParseIndInAct(aAct.serverServiceInd, ref pAbs, ref pInd, ref pSign, ref pRel, ref pAdd);
           contAgParam[2] = (pAbs == elemName[2] || pRel == elemName[2]);
-          Model_S.ParseIndInAct(aAct.serverStateInd, out pAbs, out pInd, out pSign, out pRel, out pAdd);
+          Model_S.ParseIndInAct(aAct.serverStateInd, ref pAbs, ref pInd, ref pSign, ref pRel, ref pAdd);
           stParam[2] = (pAbs == elemName[2] || pRel == elemName[2]);
-          Model_S.ParseIndInAct(aAct.continStateInd, out pAbs, out pInd, out pSign, out pRel, out pAdd);
+          Model_S.ParseIndInAct(aAct.continStateInd, ref pAbs, ref pInd, ref pSign, ref pRel, ref pAdd);
           stParam[2] = (stParam[2] || (pAbs == elemName[2]) || pRel == elemName[2]);
           contAgPathParam[2] = (aAct.continServInd == elemName[2]);
-          Model_S.ParseIndInAct(aAct.continServiceInd, out pAbs, out pInd, out pSign, out pRel, out pAdd);
+          Model_S.ParseIndInAct(aAct.continServiceInd, ref pAbs, ref pInd, ref pSign, ref pRel, ref pAdd);
           contAgNameParam[2] = (pAbs == elemName[2] || pRel == elemName[2]);
 
           if ((agParam[2] && expMess) || (contAgParam[2] && expMess) || (contAgNameParam[2] && expContMess) || (contAgPathParam[2] && expContMess) || (stParam[2] && expStates) || (contStateParam[2] && expStates))
@@ -1427,13 +1427,13 @@ namespace DedAn
                     int new_pInd = 0;
                     int new_pOutOf = 0;
                     string npType = "";
-                    model_S.findActualforFormal(false, aAct.serverTypeOrParam, newServIndex, out new_pElem, out new_pInd, out new_pOutOf, out npType);
+                    model_S.findActualforFormal(false, aAct.serverTypeOrParam, newServIndex, ref new_pElem, ref new_pInd, ref new_pOutOf, ref npType);
                     newAction.serverTypeOrParam = new_pElem;
                     if (new_pInd == 0) newAction.serverParamInd = ""; else newAction.serverParamInd = new_pInd.ToString();
 
                     if (aAct.serverServiceInd != "")
                     {
-                      Model_S.ParseIndInAct(aAct.serverServiceInd, out newServAbs, out newServInd, out newServSign, out newServRel, out newServAdd);
+                      Model_S.ParseIndInAct(aAct.serverServiceInd, ref newServAbs, ref newServInd, ref newServSign, ref newServRel, ref newServAdd);
 
                       if (newServAbs == elemName[0]) newServAbs = e0.ToString();
                       else if (newServAbs == elemName[1]) newServAbs = e1.ToString();
@@ -1452,7 +1452,7 @@ namespace DedAn
 
                     if (aAct.serverStateInd != "")
                     {
-                      Model_S.ParseIndInAct(aAct.serverStateInd, out newServAbs, out newServInd, out newServSign, out newServRel, out newServAdd);
+                      Model_S.ParseIndInAct(aAct.serverStateInd, ref newServAbs, ref newServInd, ref newServSign, ref newServRel, ref newServAdd);
 
                       if (newServAbs == elemName[0]) newServAbs = e0.ToString();
                       else if (newServAbs == elemName[1]) newServAbs = e1.ToString();
@@ -1485,14 +1485,14 @@ namespace DedAn
                       new_pInd = 0;
                       new_pOutOf = 0;
                       string new_pTType = "";
-                      model_S.findActualforFormal(false, aAct.continServ, newServIndex, out new_pElem, out new_pInd, out new_pOutOf, out new_pTType);
+                      model_S.findActualforFormal(false, aAct.continServ, newServIndex, ref new_pElem, ref new_pInd, ref new_pOutOf, ref new_pTType);
                       newAction.continServ = new_pElem;
                       if (new_pInd == 0) newAction.continServInd = ""; else newAction.continServInd = new_pInd.ToString();
                     }
 
                     if (aAct.continStateInd != "")
                     {
-                      Model_S.ParseIndInAct(aAct.continStateInd, out newServAbs, out newServInd, out newServSign, out newServRel, out newServAdd);
+                      Model_S.ParseIndInAct(aAct.continStateInd, ref newServAbs, ref newServInd, ref newServSign, ref newServRel, ref newServAdd);
 
                       if (newServAbs == elemName[0]) newServAbs = e0.ToString();
                       else if (newServAbs == elemName[1]) newServAbs = e1.ToString();
@@ -1511,7 +1511,7 @@ namespace DedAn
 
                     if (aAct.continServiceInd != "")
                     {
-                      Model_S.ParseIndInAct(aAct.continServiceInd, out newServAbs, out newServInd, out newServSign, out newServRel, out newServAdd);
+                      Model_S.ParseIndInAct(aAct.continServiceInd, ref newServAbs, ref newServInd, ref newServSign, ref newServRel, ref newServAdd);
 
                       if (newServAbs == elemName[0]) newServAbs = e0.ToString();
                       else if (newServAbs == elemName[1]) newServAbs = e1.ToString();
@@ -1574,7 +1574,7 @@ namespace DedAn
 
                 if (act.serverParamInd != "")
                 {
-                  Model_S.ParseIndInAct(act.serverParamInd, out elemAbs, out elemAbsInd, out signServLimits, out elemRel, out relAdd);
+                  Model_S.ParseIndInAct(act.serverParamInd, ref elemAbs, ref elemAbsInd, ref signServLimits, ref elemRel, ref relAdd);
                   if (signServLimits != ' ' || elemRel != "")
                   {
                     MessageBox.Show("Server index must be one-argument !", act.serverParamInd, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
@@ -1612,7 +1612,7 @@ namespace DedAn
 
                 if (act.continServ != "" && act.continServInd != "")
                 {
-                  Model_S.ParseIndInAct(act.continServInd, out elemAbs, out elemAbsInd, out signServLimits, out elemRel, out relAdd);
+                  Model_S.ParseIndInAct(act.continServInd, ref elemAbs, ref elemAbsInd, ref signServLimits, ref elemRel, ref relAdd);
                   if (indFormalServRepFrom != "" && (elemAbs == indFormalServRepFrom || elemRel == indFormalServRepFrom))
                   {
                     indCommonAgCont = true;
@@ -1662,7 +1662,7 @@ namespace DedAn
                   int serverOutOf = 0;
                   string serverType = "";
 
-                  model_S.findActualforFormal(false, act.serverTypeOrParam, repServ, out serverFormal, out serverFormalInd, out serverOutOf, out serverType);
+                  model_S.findActualforFormal(false, act.serverTypeOrParam, repServ, ref serverFormal, ref serverFormalInd, ref serverOutOf, ref serverType);
                   if (serverFormal == "") { MessageBox.Show("Cannot find actual parameter for used server !", act.agentVarNotParam + "(" + act.serverTypeOrParam + ")", MessageBoxButtons.OK, MessageBoxIcon.Exclamation); return; }
 
                   if (indCommonAgCont)
@@ -1679,7 +1679,7 @@ namespace DedAn
                     int contOutOf = 0;
                     string contType = "";
 
-                    model_S.findActualforFormal(false, act.continServ, repCont, out contFormal, out contFormalInd, out contOutOf, out contType);
+                    model_S.findActualforFormal(false, act.continServ, repCont, ref contFormal, ref contFormalInd, ref contOutOf, ref contType);
 
                     string ha = "";
                     if (agInst.agInd == 0) ha = ""; else ha = agInst.agInd.ToString();
@@ -1799,7 +1799,7 @@ namespace DedAn
 
                       if (myact.serverServiceInd != "")
                       {
-                        Model_S.ParseIndInAct(myact.serverServiceInd, out newServAbs, out newServInd, out newServSign, out newServRel, out newServAdd);
+                        Model_S.ParseIndInAct(myact.serverServiceInd, ref newServAbs, ref newServInd, ref newServSign, ref newServRel, ref newServAdd);
 
                         if (newServAbs == elemName[0]) newServAbs = e0.ToString();
                         else if (newServAbs == elemName[1]) newServAbs = e1.ToString();
@@ -1817,7 +1817,7 @@ namespace DedAn
 
                       if (myact.serverStateInd != "")
                       {
-                        Model_S.ParseIndInAct(myact.serverStateInd, out newServAbs, out newServInd, out newServSign, out newServRel, out newServAdd);
+                        Model_S.ParseIndInAct(myact.serverStateInd, ref newServAbs, ref newServInd, ref newServSign, ref newServRel, ref newServAdd);
 
                         if (newServAbs == elemName[0]) newServAbs = e0.ToString();
                         else if (newServAbs == elemName[1]) newServAbs = e1.ToString();
@@ -1836,7 +1836,7 @@ namespace DedAn
 
                       if (myact.continStateInd != "")
                       {
-                        Model_S.ParseIndInAct(myact.continStateInd, out newServAbs, out newServInd, out newServSign, out newServRel, out newServAdd);
+                        Model_S.ParseIndInAct(myact.continStateInd, ref newServAbs, ref newServInd, ref newServSign, ref newServRel, ref newServAdd);
 
                         if (newServAbs == elemName[0]) newServAbs = e0.ToString();
                         else if (newServAbs == elemName[1]) newServAbs = e1.ToString();
@@ -1854,7 +1854,7 @@ namespace DedAn
 
                       if (myact.continServiceInd != "")
                       {
-                        Model_S.ParseIndInAct(myact.continServiceInd, out newServAbs, out newServInd, out newServSign, out newServRel, out newServAdd);
+                        Model_S.ParseIndInAct(myact.continServiceInd, ref newServAbs, ref newServInd, ref newServSign, ref newServRel, ref newServAdd);
 
                         if (newServAbs == elemName[0]) newServAbs = e0.ToString();
                         else if (newServAbs == elemName[1]) newServAbs = e1.ToString();
@@ -1990,7 +1990,7 @@ namespace DedAn
 
             // This looks up a formal that already maps to this server variable and index. When
             // none exists, a further indexed formal of the same type is created below.
-            modNew.findFormalforAcual(false, o.serverVarNotParam, indSA, out myServForm, out myServFormInd, out myAgVarParam);
+            modNew.findFormalforAcual(false, o.serverVarNotParam, indSA, ref myServForm, ref myServFormInd, ref myAgVarParam);
 
             if (myServForm == "")
             {
@@ -2061,7 +2061,7 @@ namespace DedAn
                 modNew.formalActualPairs.Add(p);
                 ind = modNew.formalActualPairs.Count - 1;
               }
-              modNew.findFormalforAcual(false, o.continServNotParam, indSC, out myContForm, out myContFormInd, out myAgVarParam);
+              modNew.findFormalforAcual(false, o.continServNotParam, indSC, ref myContForm, ref myContFormInd, ref myAgVarParam);
 
               if (myContForm == "")
               {

@@ -1,5 +1,4 @@
-using Kripke;
-using ReadWriteXML;
+using static DedAn.Kripke;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -17,7 +16,7 @@ namespace DedAn
         /// </summary>
         private const double inch = 125.0;
         private Model_S model_S;
-        private Kripke.Kripke verifier;
+        private Kripke verifier;
         private List<string> servList;
         private List<string> agList;
         private List<Kripke.Configuration> counterexample;
@@ -35,7 +34,7 @@ namespace DedAn
 
         private bool inRepaint = false; // Whether we are currently inside a repaint event.
 
-        public Counterex_Witness(Model_S model_S, Kripke.Kripke verifier, List<string> servList, List<string> agList,
+        public Counterex_Witness(Model_S model_S, Kripke verifier, List<string> servList, List<string> agList,
             List<Kripke.Configuration> counterexample, Kripke.Configuration loopStart, bool witness, String model)
         {
             this.model_S = model_S;

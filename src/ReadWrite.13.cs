@@ -286,7 +286,6 @@ namespace DedAn {
         static preProcVars ppVarList = null; // preprocessor variables
 
         private partial class Iterators {
-            public System.Collections.Generic.List<Iterator> iterList;
             public Iterators() {
                 iterList = new System.Collections.Generic.List<Iterator>();
             }

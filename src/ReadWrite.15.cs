@@ -12,7 +12,7 @@ namespace DedAn
     internal static partial class ReadWrite
     {
         /**iterator for preprocessor*/
-        private class Iterators
+        private partial class Iterators
         {
             /// <summary>
             /// Entries are ordered outermost loop first. The last entry is the innermost loop and
@@ -38,7 +38,7 @@ namespace DedAn
                 for (c = 0; c < this.iterList.Count; c++)
                 {
                     this.iterList[c].currentIter = 0;
-                    this.iterList[c].variable.value = ReadWrite.EvaluateIterator(this.iterList[c].parsedIter.args[0]);
+                    this.iterList[c].variable.value = EvaluateIterator(this.iterList[c].parsedIter.args[0]);
                     // A null result stops setup here. This loop and all later ones keep maxIter
                     // -1, so no iteration runs.
                     if (this.iterList[c].variable.value == null) /*variables not defined*/
@@ -158,7 +158,7 @@ namespace DedAn
                         // recomputed from the new results.
                         for (cc = c; cc < this.iterList.Count; cc++)
                         {
-                            this.iterList[cc].variable.value = ReadWrite.EvaluateIterator(this.iterList[cc].parsedIter.args[0]);
+                            this.iterList[cc].variable.value = EvaluateIterator(this.iterList[cc].parsedIter.args[0]);
                             // A scalar has maxIter 0, so the next step always carries past it to
                             // the next enclosing loop.
                             if ((this.iterList[cc].variable.value.type == preProcType.pptNumScalar) || (this.iterList[cc].variable.value.type == preProcType.pptTextScalar) || (this.iterList[cc].variable.value.type == preProcType.pptBits))

@@ -7,7 +7,6 @@ namespace DedAn
 internal static partial class ReadWrite
 {
  public static StreamReader sr;
- public static Symbol symbol;
  public static bool rdOk;
 
  /// <summary>

@@ -686,12 +686,12 @@ namespace DedAn
 					// A count above 0 expands a name into name_1..name_count. A count of 0 gives
 					// one unsuffixed name.
 					int n = 1;
-					if(((Model_S.ServerService)servType.services[(int)k]).count > 0)
-						n = ((Model_S.ServerService)servType.services[(int)k]).count;
+					if(((Model_S.Service)servType.services[(int)k]).count > 0)
+						n = ((Model_S.Service)servType.services[(int)k]).count;
 					for(int n1=1; n1<=n; n1++)
 					{
-						string newMtype = ((Model_S.ServerService)servType.services[k]).name;
-						if(((Model_S.ServerService)servType.services[k]).count > 0)	 
+						string newMtype = ((Model_S.Service)servType.services[k]).name;
+						if(((Model_S.Service)servType.services[k]).count > 0)	 
 							newMtype = newMtype + "_" + n1.ToString();
 						bool contains = false;
 						for(int kk=0; kk<serviceStates.Count; kk++)
@@ -704,12 +704,12 @@ namespace DedAn
 				for(int k=0; k<servType.states.Count; k++)
 				{
 					int n = 1;
-					if(((Model_S.ServerState)servType.states[k]).count > 0)
-						n = ((Model_S.ServerState)servType.states[k]).count;
+					if(((Model_S.State)servType.states[k]).count > 0)
+						n = ((Model_S.State)servType.states[k]).count;
 					for(int n1=1; n1<=n; n1++)
 					{
-						string newMtype = ((Model_S.ServerState)servType.states[k]).name;
-						if(((Model_S.ServerState)servType.states[k]).count > 0)	 
+						string newMtype = ((Model_S.State)servType.states[k]).name;
+						if(((Model_S.State)servType.states[k]).count > 0)	 
 							newMtype = newMtype + "_" + n1.ToString();
 						bool contains = false;
 						for(int kk=0; kk<serviceStates.Count; kk++)
@@ -735,13 +735,13 @@ namespace DedAn
 					for(int k=0; k<st.services.Count; k++)
 					{
 						int n = 1;
-						if(((Model_S.ServerService)st.services[(int)k]).count > 0)
-							n = ((Model_S.ServerService)st.services[(int)k]).count;
+						if(((Model_S.Service)st.services[(int)k]).count > 0)
+							n = ((Model_S.Service)st.services[(int)k]).count;
 						for(int n1=1; n1<=n; n1++)
 						{
 							if(sststr != "") sststr += ",";
-							sststr += ((Model_S.ServerService)st.services[k]).name;
-							if(((Model_S.ServerService)st.services[k]).count > 0)
+							sststr += ((Model_S.Service)st.services[k]).name;
+							if(((Model_S.Service)st.services[k]).count > 0)
 								sststr = sststr + "_" + n1.ToString();
 						}
 					}
@@ -750,13 +750,13 @@ namespace DedAn
 					for(int k=0; k<st.states.Count; k++)
 					{
 						int n = 1;
-						if(((Model_S.ServerState)st.states[k]).count > 0)
-							n = ((Model_S.ServerState)st.states[k]).count;
+						if(((Model_S.State)st.states[k]).count > 0)
+							n = ((Model_S.State)st.states[k]).count;
 						for(int n1=1; n1<=n; n1++)
 						{
 							if(sststr != "") sststr += ",";
-							sststr += ((Model_S.ServerState)st.states[k]).name;
-							if(((Model_S.ServerState)st.states[k]).count > 0)
+							sststr += ((Model_S.State)st.states[k]).name;
+							if(((Model_S.State)st.states[k]).count > 0)
 								sststr = sststr + "_" + n1.ToString();
 						}
 					}
@@ -851,13 +851,13 @@ namespace DedAn
 					for(int k=0; k<servT.services.Count; k++)
 					{
 						 int n = 1;
-						 if(((Model_S.ServerService)servT.services[(int)k]).count > 0)
-							 n = ((Model_S.ServerService)servT.services[k]).count;
+						 if(((Model_S.Service)servT.services[(int)k]).count > 0)
+							 n = ((Model_S.Service)servT.services[k]).count;
 						 for(int n1=1; n1<=n; n1++)
 						 {	
 							 if(definesS != "") definesS += ",";
-							 definesS += ((Model_S.ServerService)servT.services[k]).name;
-							 if(((Model_S.ServerService)servT.services[k]).count > 0)	 
+							 definesS += ((Model_S.Service)servT.services[k]).name;
+							 if(((Model_S.Service)servT.services[k]).count > 0)	 
 								 definesS = definesS + "_" + n1.ToString();
 						 }
 					}
@@ -866,13 +866,13 @@ namespace DedAn
 					for(int k=0; k<servT.states.Count; k++)
 					{
 						int n = 1;
-						if(((Model_S.ServerState)servT.states[k]).count > 0)
-							n = ((Model_S.ServerState)servT.states[k]).count;
+						if(((Model_S.State)servT.states[k]).count > 0)
+							n = ((Model_S.State)servT.states[k]).count;
 						for(int n1=1; n1<=n; n1++)
 						{	
 							if(definesS != "") definesS += ",";
-							definesS += ((Model_S.ServerState)servT.states[k]).name;
-							if(((Model_S.ServerState)servT.states[k]).count > 0)	 
+							definesS += ((Model_S.State)servT.states[k]).name;
+							if(((Model_S.State)servT.states[k]).count > 0)	 
 								definesS = definesS + "_" + n1.ToString();
 						}
 					}
@@ -1560,12 +1560,12 @@ namespace DedAn
 							(Model_S.ServerType)model_S.serverTypes[j], servV, servI);
 						// za svaki svaki chan
 						for(int k1=0; k1<model_S.formalActualPairs.Count; k1++)
-							if(((Model_S.FormalActualPair)model_S.formalActualPairs[k1]).ifAgent)
+							if(((Model_S.UsedElemParamPair)model_S.formalActualPairs[k1]).ifAgent)
 							{
 								String agsn = servV.name;
 								int agsi = servI.servInd;
-								String contagsn = ((Model_S.FormalActualPair)model_S.formalActualPairs[k1]).actualParam;
-								int contagsi = ((Model_S.FormalActualPair)model_S.formalActualPairs[k1]).actualParamInd;
+								String contagsn = ((Model_S.UsedElemParamPair)model_S.formalActualPairs[k1]).actualParam;
+								int contagsi = ((Model_S.UsedElemParamPair)model_S.formalActualPairs[k1]).actualParamInd;
 								if(contagsi > 0) contagsn = contagsn + "_" + contagsi.ToString();
 								if(agsi > 0) agsn = agsn + "_" + agsi.ToString();
 								panel.AddText("\tchan " + contagsn + "_" + agsn + " = [1] of {mtype};");
@@ -1637,12 +1637,12 @@ namespace DedAn
 							}
 							// za svaki svaki chan
 							for(int k1=0; k1<model_S.formalActualPairs.Count; k1++)
-								if(((Model_S.FormalActualPair)model_S.formalActualPairs[k1]).ifAgent)
+								if(((Model_S.UsedElemParamPair)model_S.formalActualPairs[k1]).ifAgent)
 								{
 									String agsn = servV.name;
 									int agsi = servI.servInd;
-									String contagsn = ((Model_S.FormalActualPair)model_S.formalActualPairs[k1]).actualParam;
-									int contagsi = ((Model_S.FormalActualPair)model_S.formalActualPairs[k1]).actualParamInd;
+									String contagsn = ((Model_S.UsedElemParamPair)model_S.formalActualPairs[k1]).actualParam;
+									int contagsi = ((Model_S.UsedElemParamPair)model_S.formalActualPairs[k1]).actualParamInd;
 									if(contagsi > 0) contagsn = contagsn + "_" + contagsi.ToString();
 									if(agsi > 0) agsn = agsn + "_" + agsi.ToString();
 									varS = varS + "," + contagsn + "_" + agsn;

@@ -733,5 +733,20 @@ namespace DedAn
                 }
             }
         }
+
+        public void servTypeIMDS (string servTypeName, ViewText panel)
+        {
+            throw new NotImplementedException ();
+        }
+
+        public void agTypeIMDS (string agTypeName, ViewText panel)
+        {
+            throw new NotImplementedException ();
+        }
+
+        public void varIMDS (ViewText panel)
+        {
+            throw new NotImplementedException ();
+        }
     }
 }

@@ -901,5 +901,14 @@ namespace DedAn
             }
         }
 
+        private void writeXML(bool show)
+        {
+            throw new NotImplementedException();
+        }
+
+        private void viewActions()
+        {
+            throw new NotImplementedException();
+        }
     }
 }

@@ -1721,5 +1721,28 @@ namespace DedAn
             else
                 d.Save(s);
         }
+
+        /// <summary>
+        /// One agent/server channel pair of the timed Uppaal model. agent and server carry the
+        /// "_index" suffix of the co_/cs_/ci_ channel names; iniMess tells whether the agent starts
+        /// at this server.
+        /// </summary>
+        private class AgServPair
+        {
+            public string agent;
+            public string server;
+            public string servName;
+            public int servInd;
+            public bool iniMess;
+
+            public AgServPair(string agentName, int agentInd, string servName, int servInd, bool iniMess)
+            {
+                agent = agentInd > 0 ? agentName + "_" + agentInd.ToString() : agentName;
+                server = servInd > 0 ? servName + "_" + servInd.ToString() : servName;
+                this.servName = servName;
+                this.servInd = servInd;
+                this.iniMess = iniMess;
+            }
+        }
     }
 }

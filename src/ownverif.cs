@@ -7,8 +7,7 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 using System.Linq;
 using Shapp;
-using Kripke;
-using Temporal;
+using static DedAn.Kripke;
 
 namespace DedAn
 {
@@ -21,7 +20,7 @@ namespace DedAn
 	{
 		private SysEdit sysEdit;
 		private Model_S model_S;
-		private Kripke.Kripke verifier;
+		private Kripke verifier;
 		private bool agentView; 
 
 		/// <summary>
@@ -80,7 +79,7 @@ namespace DedAn
 	
 		//=====================================================
 
-		public OwnVerif(SysEdit sysEdit, Model_S model_S, Kripke.Kripke verifier, bool agentView)
+		public OwnVerif(SysEdit sysEdit, Model_S model_S, Kripke verifier, bool agentView)
 		{
 			// InitializeComponent must run first because PrepareControls and the handler below use
 			// the controls. PrepareControls comes after the field assignments because it reads
