@@ -184,7 +184,7 @@ namespace DedAn
                 counterexample,
                 pdf,
                 verifier.servers.Count + verifier.agents.Count,
-                System.IO.Path.GetDirectoryName(model_S.modelFile) + "\\" + System.IO.Path.GetFileNameWithoutExtension(model_S.modelFile),
+                System.IO.Path.Combine(System.IO.Path.GetDirectoryName(model_S.modelFile), System.IO.Path.GetFileNameWithoutExtension(model_S.modelFile)),
                 ag,
                 feature,
                 true);
@@ -209,7 +209,7 @@ namespace DedAn
                 counterexample,
                 true,
                 verifier.servers.Count + verifier.agents.Count,
-                System.IO.Path.GetDirectoryName(model_S.modelFile) + "\\" + System.IO.Path.GetFileNameWithoutExtension(model_S.modelFile),
+                System.IO.Path.Combine(System.IO.Path.GetDirectoryName(model_S.modelFile), System.IO.Path.GetFileNameWithoutExtension(model_S.modelFile)),
                 ag,
                 feature,
                 true);
@@ -386,7 +386,7 @@ namespace DedAn
                 counterexample,
                 pdf,
                 verifier.servers.Count,
-                System.IO.Path.GetDirectoryName(model_S.modelFile) + "\\" + System.IO.Path.GetFileNameWithoutExtension(model_S.modelFile),
+                System.IO.Path.Combine(System.IO.Path.GetDirectoryName(model_S.modelFile), System.IO.Path.GetFileNameWithoutExtension(model_S.modelFile)),
                 serv,
                 feature,
                 false);
@@ -410,7 +410,7 @@ namespace DedAn
                 counterexample,
                 true,
                 verifier.servers.Count,
-                System.IO.Path.GetDirectoryName(model_S.modelFile) + "\\" + System.IO.Path.GetFileNameWithoutExtension(model_S.modelFile),
+                System.IO.Path.Combine(System.IO.Path.GetDirectoryName(model_S.modelFile), System.IO.Path.GetFileNameWithoutExtension(model_S.modelFile)),
                 serv, 
                 feature,
                 false);
@@ -434,7 +434,7 @@ namespace DedAn
                 confSet,
                 false,
                 verifier.servers.Count,
-                System.IO.Path.GetDirectoryName(model_S.modelFile) + "\\" + System.IO.Path.GetFileNameWithoutExtension(model_S.modelFile),
+                System.IO.Path.Combine(System.IO.Path.GetDirectoryName(model_S.modelFile), System.IO.Path.GetFileNameWithoutExtension(model_S.modelFile)),
                 "",
                 "",
                 false);
@@ -2396,11 +2396,11 @@ namespace DedAn
             else
             {
                 // CreateFile writes the PDF. Starting the file path opens it with the program
-                // Windows associates with .pdf.
+                // the system associates with .pdf; where there is none, the file stays unopened.
                 Document.CreateFile();
                 System.Diagnostics.Process sp = new System.Diagnostics.Process();
                 sp.StartInfo = new System.Diagnostics.ProcessStartInfo(fname + ".pdf");
-                sp.Start();
+                try { sp.Start(); } catch (Win32Exception) { }
                 // Returning Cancel keeps the caller from building yet another PDF.
                 return DialogResult.Cancel;
             }
@@ -2423,7 +2423,7 @@ namespace DedAn
                 Document.CreateFile();
                 System.Diagnostics.Process sp = new System.Diagnostics.Process();
                 sp.StartInfo = new System.Diagnostics.ProcessStartInfo(fname + ".pdf");
-                sp.Start();
+                try { sp.Start(); } catch (Win32Exception) { }
                 return DialogResult.Cancel;
             }
         }
@@ -2731,6 +2731,7 @@ namespace DedAn
             //write bitmap sheme
             using (Graphics graf = Graphics.FromImage(bmapForm))
             {
+                graf.Clear(Color.White);
                 for (int i = 1; i < flows.Count; i++)
                 {
                     Label name = ((Elem)flows[i]).TitLab;

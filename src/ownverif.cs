@@ -1617,7 +1617,7 @@ namespace DedAn
 					// becomes dir\model. The boolean is false only under Deadlock.
 					form = new Counterex_Witness(model_S, verifier, list, null, confTrail, null,
 					                             conditionComboBox.SelectedItem.ToString()!="Deadlock",
-					                             Path.GetDirectoryName(model_S.modelFile) + @"\"+ Path.GetFileNameWithoutExtension(model_S.modelFile));
+					                             Path.Combine(Path.GetDirectoryName(model_S.modelFile), Path.GetFileNameWithoutExtension(model_S.modelFile)));
 				}
 			}
 			else
@@ -1745,7 +1745,7 @@ namespace DedAn
 						// list argument is null. Server view swaps them.
 						form = new Counterex_Witness(model_S, verifier, null, list, confTrail, null,
 						                             conditionComboBox.SelectedItem.ToString()!="Deadlock",
-					                             Path.GetDirectoryName(model_S.modelFile) + @"\"+ Path.GetFileNameWithoutExtension(model_S.modelFile));
+					                             Path.Combine(Path.GetDirectoryName(model_S.modelFile), Path.GetFileNameWithoutExtension(model_S.modelFile)));
 					}
 				}
 				else
@@ -1781,7 +1781,7 @@ namespace DedAn
 				  }
 				  form = new Counterex_Witness(model_S, verifier, null, list, confTrail, confLoop,
 					                           conditionComboBox.SelectedItem.ToString()!="Deadlock",
-						                       Path.GetDirectoryName(model_S.modelFile) + @"\"+ Path.GetFileNameWithoutExtension(model_S.modelFile));
+						                       Path.Combine(Path.GetDirectoryName(model_S.modelFile), Path.GetFileNameWithoutExtension(model_S.modelFile)));
 				}
 			}
 			if(form!=null) form.ShowDialog();	
@@ -1974,7 +1974,7 @@ namespace DedAn
 			// Exactly one of list1 and list2 is non-null, matching the current view.
 			form = new Counterex_Witness(model_S, verifier, list1, list2, verifier.allConfigurations, null,
 				                             conditionComboBox.SelectedItem.ToString()!="Deadlock",
-					                             Path.GetDirectoryName(model_S.modelFile) + @"\"+ Path.GetFileNameWithoutExtension(model_S.modelFile));
+					                             Path.Combine(Path.GetDirectoryName(model_S.modelFile), Path.GetFileNameWithoutExtension(model_S.modelFile)));
 			if(form!=null) form.ShowDialog();	
  			}
 		}
