@@ -1613,8 +1613,8 @@ namespace DedAn
 						confTrail.Add(conf);		
 					}
 					// The last argument is a base path made of the model's folder and its file
-					// name without extension, joined with a backslash. For example, dir\model.ext
-					// becomes dir\model. The boolean is false only under Deadlock.
+					// name without extension. For example, dir/model.ext becomes dir/model. The
+					// boolean is false only under Deadlock.
 					form = new Counterex_Witness(model_S, verifier, list, null, confTrail, null,
 					                             conditionComboBox.SelectedItem.ToString()!="Deadlock",
 					                             Path.Combine(Path.GetDirectoryName(model_S.modelFile), Path.GetFileNameWithoutExtension(model_S.modelFile)));

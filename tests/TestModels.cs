@@ -4,6 +4,11 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using Xunit;
+
+// The text loader's state is static and Modal watches every open form, so test classes must not
+// run side by side.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace DedAn.Tests
 {

@@ -8,10 +8,6 @@ using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Xunit;
 
-// The text loader's state is static and Modal watches every open form, so test classes must not
-// run side by side.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace DedAn.Tests
 {
     public class TrailExportTests : IDisposable
