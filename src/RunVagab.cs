@@ -418,7 +418,7 @@ namespace DedAn
                         runArg[5] = "-V2:" + files[1];
                         runArg[6] = "-N:" + nSec.ToString();
 
-                        System.IO.File.WriteAllLines(Path.GetDirectoryName(@"C:\II\t.txt") + "\\trace_calling_" + nSec.ToString() + ".txt", runArg);
+                        System.IO.File.WriteAllLines(Path.Combine(cd_dir, "trace_calling_" + nSec.ToString() + ".txt"), runArg);
                         files = null;
                         var job = shApp.SubmitNewCopyOfMyselfAndWaitForStart(null, runArg);
                         jobs.Add(job);
@@ -3244,6 +3244,69 @@ namespace DedAn
                     secondVagabondAg();
                     break;
             }
+        }
+
+        /// <summary>
+        /// The job of a distributed servDeadlock (Program.Main with arguments): -C console mode,
+        /// -M:model file, -S:watched servers, -V2:saved path, -N:job number, -D and -T as README.md
+        /// says. The second walk starts from the path's last configuration; exit_code&lt;N&gt;.txt
+        /// gets the reason (2 a path found, 0 none), the path file, the out file and the trace file.
+        /// </summary>
+        public static int RunJob_CL(string[] args)
+        {
+            string modelFile = "", pathFile = "", nr = "";
+            bool report = false, trace = false;
+            List<string> names = new List<string>();
+            foreach (string a in args)
+                if (a == "-C") Model_S.comLine = true;
+                else if (a == "-D") report = true;
+                else if (a == "-T") trace = true;
+                else if (a.StartsWith("-M:")) modelFile = a.Substring(3);
+                else if (a.StartsWith("-S:")) names.AddRange(a.Substring(3).Split(','));
+                else if (a.StartsWith("-V2:")) pathFile = a.Substring(4);
+                else if (a.StartsWith("-N:")) nr = a.Substring(3);
+            Model_S model_S = new Model_S();
+            model_S.modelFile = modelFile;
+            model_S.serverView = true;
+            ReadWrite.loadTXT_Server(ref model_S);
+            if (!ReadWrite.rdOk)
+                return 97;
+            Kripke verifier = new Kripke(model_S);
+            new Vagabonds(null, model_S, verifier, false);
+            List<Kripke.Configuration> path = null;
+            List<string> servList = null, agList = null;
+            string feature = "";
+            ReadWrite.loadPathFromXML(model_S, verifier, ref servList, ref agList, ref path, ref feature, false, pathFile);
+            if (path == null || path.Count == 0)
+            {
+                Console.WriteLine("The path does not fit the model: " + pathFile);
+                return 99;
+            }
+            // Clones drop the loaded actions, which name no action and could not be saved again.
+            path = path.Select(c => c.Clone()).ToList();
+            RunVagab run = new RunVagab(model_S, verifier, Check.check_dd_s, false, names, 4, false, false, null);
+            run.secVagabQ = new List<Kripke.Configuration> { path[path.Count - 1] };
+            path.RemoveAt(path.Count - 1);
+            run.secVagabStartPaths = new List<List<Kripke.Configuration>> { path };
+            run.RunSecondVagab_CL();
+            int reason = run.secVagabTrail == null ? 0 : 2;
+            List<string> lines = new List<string> { reason.ToString(), pathFile, "out" + nr + ".txt" };
+            if (trace && reason == 2)
+            {
+                lines.Add("trace" + nr + ".XML");
+                ReadWrite.savePathAsXML(model_S, verifier, names, null, run.secVagabTrail, "Server_Deadlock", false, lines[3]);
+            }
+            string result = reason == 2 ? "Server deadlock" : "No server deadlock";
+            Console.WriteLine(result);
+            if (report)
+            {
+                // Written whole under another name first, so the parent never reads half a file.
+                File.WriteAllText(lines[2], result);
+                File.WriteAllLines("exit_code" + nr + ".tmp", lines);
+                File.Delete("exit_code" + nr + ".txt");
+                File.Move("exit_code" + nr + ".tmp", "exit_code" + nr + ".txt");
+            }
+            return reason;
         }
 
         /// <summary>

@@ -58,7 +58,7 @@ public class ShappFunc
 {
     public Shapp.JobDescriptor SubmitNewCopyOfMyselfAndWaitForStart(string[] files, string[] args)
     {
-        string exe = Assembly.GetEntryAssembly().Location;
+        string exe = typeof(ShappFunc).Assembly.Location;
         string argLine = string.Join(" ", args.Select(a => "\"" + a + "\""));
         ProcessStartInfo info = Type.GetType("Mono.Runtime") != null
             ? new ProcessStartInfo("mono", "\"" + exe + "\" " + argLine)
