@@ -363,6 +363,11 @@ namespace DedAn
                         verifier.toCheck = new List<Kripke.Configuration>();
                         verifier.configurations = new List<Kripke.Configuration>();
                         stopSecVagab = true;
+                        if (Model_S.runDistributed)
+                        {
+                            jobs.ForEach(descriptor => descriptor.HardRemove());
+                            secVagabStarted = false;
+                        }
                         firstVagabStarted = false;
                         return;
                     }
@@ -378,7 +383,7 @@ namespace DedAn
                 {
                     // Distributed mode: each hand-over becomes a cluster job that runs this
                     // program on a saved copy of the path. nSec numbers the jobs and their files,
-                    // and factor counts jobs still running.
+                    // and factor counts jobs not yet seen to end.
                     if (Model_S.runDistributed)
                     {
                         nSec++;
@@ -475,10 +480,9 @@ namespace DedAn
                         else
                             if (returnReason == 0)
                             {
-                                // Reason 0: remove the job's files and free a slot.
+                                // Reason 0: remove the job's files; its slot was freed when it ended.
                                 File.Delete(out_file);
                                 File.Delete(path_file);
-                                factor--;
                                 System.Threading.Thread.Sleep(500);
                             }
 
@@ -1006,10 +1010,10 @@ namespace DedAn
                         {
                             File.Delete(out_file);
                             File.Delete(path_file);
-                            factor--;
                             System.Threading.Thread.Sleep(500);
                         }
                 }
+                secVagabStarted = false;
 
                 if (secVagabTrail != null)
                 {

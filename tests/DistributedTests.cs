@@ -87,5 +87,18 @@ namespace DedAn.Tests
             Assert.Equal("Server_Deadlock", feature);
             Assert.NotEmpty(trace);
         }
+
+        [Fact]
+        public void EveryJobResultIsRead()
+        {
+            // Ordered semaphores: sem1 is often held, so many jobs run, and none finds a deadlock.
+            // Each ended job was once counted off twice, and the search stopped collecting early.
+            string dir = NewDir();
+            RunVagab run = Search("twoSemOrdered", "sem1", 1, dir);
+
+            Assert.Null(run.trail);
+            Assert.Empty(Directory.GetFiles(dir, "exit_code*.txt"));
+            Assert.False(TestModels.Field<bool>(run, "secVagabStarted"));   // else its window never closes
+        }
     }
 }
