@@ -5,14 +5,10 @@ using Xunit;
 
 namespace DedAn.Tests
 {
-    [CollectionDefinition("current directory", DisableParallelization = true)]
-    public class CurrentDirectory { }
-
     /// <summary>
     /// The distributed two-vagabond search. Its jobs are copies of the built program, run in a fresh
     /// current directory; the search waits for or ends every job it starts before it returns.
     /// </summary>
-    [Collection("current directory")]
     public class DistributedTests
     {
         static string NewDir()
