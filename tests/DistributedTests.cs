@@ -9,13 +9,21 @@ namespace DedAn.Tests
     /// The distributed two-vagabond search. Its jobs are copies of the built program, run in a fresh
     /// current directory; the search waits for or ends every job it starts before it returns.
     /// </summary>
-    public class DistributedTests
+    public class DistributedTests : System.IDisposable
     {
-        static string NewDir()
+        readonly List<string> dirs = new List<string>();
+
+        string NewDir()
         {
             string dir = Path.Combine(Path.GetTempPath(), "jobs-" + Path.GetRandomFileName());
             Directory.CreateDirectory(dir);
+            dirs.Add(dir);
             return dir;
+        }
+
+        public void Dispose()
+        {
+            dirs.ForEach(d => Directory.Delete(d, true));
         }
 
         static RunVagab Search(string model, string server, int factorD, string dir)
