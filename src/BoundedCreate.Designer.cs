@@ -118,6 +118,7 @@ namespace DedAn
             this.Name = "BoundedCreate";
             this.Text = "Creating the model";
             this.Load += new System.EventHandler(this.BoundedCreate_Load);
+            this.Shown += new System.EventHandler(this.ModelCreate_Shown);
             ((System.ComponentModel.ISupportInitialize)(this.spheresUpDown)).EndInit();
             this.ResumeLayout(false);
             this.PerformLayout();

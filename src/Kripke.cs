@@ -1714,6 +1714,7 @@ namespace DedAn
         public Configuration agTermination2(List<string> names)   // check termination
         {
             allConfigurations = null;
+            noTermLoop = new List<Configuration>();   // no loop is searched here
             List<Configuration> allFinals = null;
             List<int> serInd = new List<int>();
             for (int i = 0; i < agents.Count; i++)
@@ -1800,12 +1801,11 @@ namespace DedAn
         /// <summary>
         /// Expands every configuration of the last sphere and collects the newly created successors
         /// into a new sphere. Nothing happens when the last sphere is empty, because the model is
-        /// then complete. The spheres parameter is expected to be bounded_Model, because the empty
-        /// check reads that field.
+        /// then complete.
         /// </summary>
         public void add_Bounded_shpere(ref List<List<Configuration>> spheres, ref List<Configuration> configurations, ref List<Configuration> toCheck)
         {
-            if (bounded_Model[bounded_Model.Count - 1].Count == 0) return;
+            if (spheres[spheres.Count - 1].Count == 0) return;
             spheres.Add(new List<Configuration>());
             toCheck = new List<Configuration>();
             foreach (Configuration testedConf in spheres[spheres.Count - 2])
@@ -2063,9 +2063,9 @@ namespace DedAn
         }
 
         /// <summary>
-        /// Begins a new bounded search from the given fallers. Sphere 0 holds clones, which have
-        /// empty actions and prevConfs lists, while configurations and toCheck hold the original
-        /// objects.
+        /// Begins a new bounded search from the given fallers. Sphere 0, configurations and toCheck
+        /// hold clones, which have empty actions and prevConfs lists, so the search links its own
+        /// configurations and can walk back to the fallers.
         /// </summary>
         public void create_Bouded_initialSph(List<Configuration> fallers, ref List<List<Configuration>> crawler_spheres, ref List<Configuration> configurations, ref List<Configuration> toCheck)
         {
@@ -2076,9 +2076,10 @@ namespace DedAn
             crawler_spheres.Add(new List<Configuration>());
             foreach (Configuration faller in fallers)
             {
-                crawler_spheres[0].Add(faller.Clone());
-                configurations.Add(faller);
-                toCheck.Add(faller);
+                Configuration clone = faller.Clone();
+                crawler_spheres[0].Add(clone);
+                configurations.Add(clone);
+                toCheck.Add(clone);
             }
         }
 

@@ -863,14 +863,15 @@ namespace DedAn
                             bool lowerBoundEQ = false;
                             bool upperBoundEQ = false;
                             // Channel bounds are looked up with the target server as "to" and the
-                            // acting server as "from". The order is: both indexes first, then
+                            // acting server as "from", each by variable name and instance number
+                            // (0 for a whole variable). The order is: both indexes first, then
                             // from-index 0, then to-index 0, then both 0. With no entry at all,
                             // the delay is 0.
                             Model_S.ChannelToFrom channelBounds =
-                                FindChannelInList(verifier.servers[ptr.actions[ptr.chAct].newServInd].name,
-                                    verifier.servers[ptr.actions[ptr.chAct].newServInd].ind,
-                                    verifier.servers[ptr.actions[ptr.chAct].servInd].name,
-                                    verifier.servers[ptr.actions[ptr.chAct].servInd].ind);
+                                FindChannelInList(verifier.servers[ptr.actions[ptr.chAct].newServInd].servVar.name,
+                                    verifier.servers[ptr.actions[ptr.chAct].newServInd].servInst.servInd,
+                                    verifier.servers[ptr.actions[ptr.chAct].servInd].servVar.name,
+                                    verifier.servers[ptr.actions[ptr.chAct].servInd].servInst.servInd);
                             if (channelBounds != null)
                             {
                                 lowerTime = channelBounds.lowerBound;
@@ -881,9 +882,9 @@ namespace DedAn
                             else
                             {
                                 channelBounds = FindChannelInList(
-                                    verifier.servers[ptr.actions[ptr.chAct].newServInd].name,
-                                    verifier.servers[ptr.actions[ptr.chAct].newServInd].ind,
-                                    verifier.servers[ptr.actions[ptr.chAct].servInd].name, 0);
+                                    verifier.servers[ptr.actions[ptr.chAct].newServInd].servVar.name,
+                                    verifier.servers[ptr.actions[ptr.chAct].newServInd].servInst.servInd,
+                                    verifier.servers[ptr.actions[ptr.chAct].servInd].servVar.name, 0);
                                 if (channelBounds != null)
                                 {
                                     lowerTime = channelBounds.lowerBound;
@@ -894,9 +895,9 @@ namespace DedAn
                                 else
                                 {
                                     channelBounds =
-                                        FindChannelInList(verifier.servers[ptr.actions[ptr.chAct].newServInd].name,
-                                            0, verifier.servers[ptr.actions[ptr.chAct].servInd].name,
-                                            verifier.servers[ptr.actions[ptr.chAct].servInd].ind);
+                                        FindChannelInList(verifier.servers[ptr.actions[ptr.chAct].newServInd].servVar.name,
+                                            0, verifier.servers[ptr.actions[ptr.chAct].servInd].servVar.name,
+                                            verifier.servers[ptr.actions[ptr.chAct].servInd].servInst.servInd);
                                     if (channelBounds != null)
                                     {
                                         lowerTime = channelBounds.lowerBound;
@@ -907,8 +908,8 @@ namespace DedAn
                                     else
                                     {
                                         channelBounds =
-                                            FindChannelInList(verifier.servers[ptr.actions[ptr.chAct].newServInd].name,
-                                                0, verifier.servers[ptr.actions[ptr.chAct].servInd].name, 0);
+                                            FindChannelInList(verifier.servers[ptr.actions[ptr.chAct].newServInd].servVar.name,
+                                                0, verifier.servers[ptr.actions[ptr.chAct].servInd].servVar.name, 0);
                                         if (channelBounds != null)
                                         {
                                             lowerTime = channelBounds.lowerBound;
@@ -1474,10 +1475,10 @@ namespace DedAn
                                     bool lowerBoundEQ = false;
                                     bool upperBoundEQ = false;
                                     Model_S.ChannelToFrom channelBounds =
-                                        FindChannelInList(verifier.servers[ptr.actions[ptr.chAct].newServInd].name,
-                                            verifier.servers[ptr.actions[ptr.chAct].newServInd].ind,
-                                            verifier.servers[ptr.actions[ptr.chAct].servInd].name,
-                                            verifier.servers[ptr.actions[ptr.chAct].servInd].ind);
+                                        FindChannelInList(verifier.servers[ptr.actions[ptr.chAct].newServInd].servVar.name,
+                                            verifier.servers[ptr.actions[ptr.chAct].newServInd].servInst.servInd,
+                                            verifier.servers[ptr.actions[ptr.chAct].servInd].servVar.name,
+                                            verifier.servers[ptr.actions[ptr.chAct].servInd].servInst.servInd);
                                     if (channelBounds != null)
                                     {
                                         lowerTime = channelBounds.lowerBound;
@@ -1488,9 +1489,9 @@ namespace DedAn
                                     else
                                     {
                                         channelBounds = FindChannelInList(
-                                                verifier.servers[ptr.actions[ptr.chAct].newServInd].name,
-                                                verifier.servers[ptr.actions[ptr.chAct].newServInd].ind,
-                                                verifier.servers[ptr.actions[ptr.chAct].servInd].name, 0);
+                                                verifier.servers[ptr.actions[ptr.chAct].newServInd].servVar.name,
+                                                verifier.servers[ptr.actions[ptr.chAct].newServInd].servInst.servInd,
+                                                verifier.servers[ptr.actions[ptr.chAct].servInd].servVar.name, 0);
                                         if (channelBounds != null)
                                         {
                                             lowerTime = channelBounds.lowerBound;
@@ -1501,9 +1502,9 @@ namespace DedAn
                                         else
                                         {
                                             channelBounds =
-                                                FindChannelInList(verifier.servers[ptr.actions[ptr.chAct].newServInd].name,
-                                                    0, verifier.servers[ptr.actions[ptr.chAct].servInd].name,
-                                                    verifier.servers[ptr.actions[ptr.chAct].servInd].ind);
+                                                FindChannelInList(verifier.servers[ptr.actions[ptr.chAct].newServInd].servVar.name,
+                                                    0, verifier.servers[ptr.actions[ptr.chAct].servInd].servVar.name,
+                                                    verifier.servers[ptr.actions[ptr.chAct].servInd].servInst.servInd);
                                             if (channelBounds != null)
                                             {
                                                 lowerTime = channelBounds.lowerBound;
@@ -1514,8 +1515,8 @@ namespace DedAn
                                             else
                                             {
                                                 channelBounds =
-                                                    FindChannelInList(verifier.servers[ptr.actions[ptr.chAct].newServInd].name,
-                                                        0, verifier.servers[ptr.actions[ptr.chAct].servInd].name,
+                                                    FindChannelInList(verifier.servers[ptr.actions[ptr.chAct].newServInd].servVar.name,
+                                                        0, verifier.servers[ptr.actions[ptr.chAct].servInd].servVar.name,
                                                         0);
                                                 if (channelBounds != null)
                                                 {
@@ -1630,10 +1631,12 @@ namespace DedAn
                     agList.Add(i);
                 stat *= verifier.agents[i].actCount;
             }
-            // No watched agent: return with no trail.
+            // No watched agent: return with no trail. The flags are cleared so the window can close.
             if (agList.Count == 0)
             {
                 trail = null;
+                stopSecVagab = true;
+                firstVagabStarted = false;
                 return;
             }
 
@@ -2049,10 +2052,10 @@ namespace DedAn
                             bool lowerBoundEQ = false;
                             bool upperBoundEQ = false;
                             Model_S.ChannelToFrom channelBounds =
-                                FindChannelInList(verifier.servers[ptr.actions[ptr.chAct].newServInd].name,
-                                    verifier.servers[ptr.actions[ptr.chAct].newServInd].ind,
-                                    verifier.servers[ptr.actions[ptr.chAct].servInd].name,
-                                    verifier.servers[ptr.actions[ptr.chAct].servInd].ind);
+                                FindChannelInList(verifier.servers[ptr.actions[ptr.chAct].newServInd].servVar.name,
+                                    verifier.servers[ptr.actions[ptr.chAct].newServInd].servInst.servInd,
+                                    verifier.servers[ptr.actions[ptr.chAct].servInd].servVar.name,
+                                    verifier.servers[ptr.actions[ptr.chAct].servInd].servInst.servInd);
                             if (channelBounds != null)
                             {
                                 lowerTime = channelBounds.lowerBound;
@@ -2063,9 +2066,9 @@ namespace DedAn
                             else
                             {
                                 channelBounds = FindChannelInList(
-                                    verifier.servers[ptr.actions[ptr.chAct].newServInd].name,
-                                    verifier.servers[ptr.actions[ptr.chAct].newServInd].ind,
-                                    verifier.servers[ptr.actions[ptr.chAct].servInd].name, 0);
+                                    verifier.servers[ptr.actions[ptr.chAct].newServInd].servVar.name,
+                                    verifier.servers[ptr.actions[ptr.chAct].newServInd].servInst.servInd,
+                                    verifier.servers[ptr.actions[ptr.chAct].servInd].servVar.name, 0);
                                 if (channelBounds != null)
                                 {
                                     lowerTime = channelBounds.lowerBound;
@@ -2076,9 +2079,9 @@ namespace DedAn
                                 else
                                 {
                                     channelBounds =
-                                        FindChannelInList(verifier.servers[ptr.actions[ptr.chAct].newServInd].name,
-                                            0, verifier.servers[ptr.actions[ptr.chAct].servInd].name,
-                                            verifier.servers[ptr.actions[ptr.chAct].servInd].ind);
+                                        FindChannelInList(verifier.servers[ptr.actions[ptr.chAct].newServInd].servVar.name,
+                                            0, verifier.servers[ptr.actions[ptr.chAct].servInd].servVar.name,
+                                            verifier.servers[ptr.actions[ptr.chAct].servInd].servInst.servInd);
                                     if (channelBounds != null)
                                     {
                                         lowerTime = channelBounds.lowerBound;
@@ -2089,8 +2092,8 @@ namespace DedAn
                                     else
                                     {
                                         channelBounds =
-                                            FindChannelInList(verifier.servers[ptr.actions[ptr.chAct].newServInd].name,
-                                                0, verifier.servers[ptr.actions[ptr.chAct].servInd].name, 0);
+                                            FindChannelInList(verifier.servers[ptr.actions[ptr.chAct].newServInd].servVar.name,
+                                                0, verifier.servers[ptr.actions[ptr.chAct].servInd].servVar.name, 0);
                                         if (channelBounds != null)
                                         {
                                             lowerTime = channelBounds.lowerBound;
@@ -2549,10 +2552,10 @@ namespace DedAn
                                     bool lowerBoundEQ = false;
                                     bool upperBoundEQ = false;
                                     Model_S.ChannelToFrom channelBounds =
-                                        FindChannelInList(verifier.servers[ptr.actions[ptr.chAct].newServInd].name,
-                                            verifier.servers[ptr.actions[ptr.chAct].newServInd].ind,
-                                            verifier.servers[ptr.actions[ptr.chAct].servInd].name,
-                                            verifier.servers[ptr.actions[ptr.chAct].servInd].ind);
+                                        FindChannelInList(verifier.servers[ptr.actions[ptr.chAct].newServInd].servVar.name,
+                                            verifier.servers[ptr.actions[ptr.chAct].newServInd].servInst.servInd,
+                                            verifier.servers[ptr.actions[ptr.chAct].servInd].servVar.name,
+                                            verifier.servers[ptr.actions[ptr.chAct].servInd].servInst.servInd);
                                     if (channelBounds != null)
                                     {
                                         lowerTime = channelBounds.lowerBound;
@@ -2563,9 +2566,9 @@ namespace DedAn
                                     else
                                     {
                                         channelBounds = FindChannelInList(
-                                                verifier.servers[ptr.actions[ptr.chAct].newServInd].name,
-                                                verifier.servers[ptr.actions[ptr.chAct].newServInd].ind,
-                                                verifier.servers[ptr.actions[ptr.chAct].servInd].name, 0);
+                                                verifier.servers[ptr.actions[ptr.chAct].newServInd].servVar.name,
+                                                verifier.servers[ptr.actions[ptr.chAct].newServInd].servInst.servInd,
+                                                verifier.servers[ptr.actions[ptr.chAct].servInd].servVar.name, 0);
                                         if (channelBounds != null)
                                         {
                                             lowerTime = channelBounds.lowerBound;
@@ -2576,9 +2579,9 @@ namespace DedAn
                                         else
                                         {
                                             channelBounds =
-                                                FindChannelInList(verifier.servers[ptr.actions[ptr.chAct].newServInd].name,
-                                                    0, verifier.servers[ptr.actions[ptr.chAct].servInd].name,
-                                                    verifier.servers[ptr.actions[ptr.chAct].servInd].ind);
+                                                FindChannelInList(verifier.servers[ptr.actions[ptr.chAct].newServInd].servVar.name,
+                                                    0, verifier.servers[ptr.actions[ptr.chAct].servInd].servVar.name,
+                                                    verifier.servers[ptr.actions[ptr.chAct].servInd].servInst.servInd);
                                             if (channelBounds != null)
                                             {
                                                 lowerTime = channelBounds.lowerBound;
@@ -2589,8 +2592,8 @@ namespace DedAn
                                             else
                                             {
                                                 channelBounds =
-                                                    FindChannelInList(verifier.servers[ptr.actions[ptr.chAct].newServInd].name,
-                                                        0, verifier.servers[ptr.actions[ptr.chAct].servInd].name,
+                                                    FindChannelInList(verifier.servers[ptr.actions[ptr.chAct].newServInd].servVar.name,
+                                                        0, verifier.servers[ptr.actions[ptr.chAct].servInd].servVar.name,
                                                         0);
                                                 if (channelBounds != null)
                                                 {
@@ -2692,6 +2695,8 @@ namespace DedAn
             if (agList.Count == 0)
             {
                 trail = null;
+                stopSecVagab = true;
+                firstVagabStarted = false;
                 return;
             }
 

@@ -2300,7 +2300,7 @@ namespace DedAn {
           List<Kripke.Configuration> conf1 = null;
           string property1 = "Unknown";
           ReadWrite.loadPathFromXML(model_S, kripke1, ref serverVarList, ref agentVarList, ref conf1,ref property1, false, fileNameXML);
-          if (conf1.Count > 1 && conf1[conf1.Count - 1].nrConf == 1) {
+          if (conf1 != null && conf1.Count > 1 && conf1[conf1.Count - 1].nrConf == 1) {
             List<Kripke.Configuration> conf2 = new List<Kripke.Configuration>();
             for (int i = conf1.Count - 1; i >= 0; i--)
               conf2.Add(conf1[i]);

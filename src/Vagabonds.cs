@@ -859,12 +859,13 @@ namespace DedAn
 					count++;
 					atBeg= atEnd;
 					vg_1= null;
+					bool term= conditionComboBox.SelectedItem.ToString() == "Termination";
 
 					for (int i= 0; i<typListView.Items.Count; i++)
 						if (typListView.Items[i].Checked)
 							{
-							// In together mode a null trail reads "Ok" for Deadlock and "Yes" for
-							// both termination checks. A trail reads "Deadlock" or "Not".
+							// As for a single row: a trail under possible termination is a
+							// terminating run ("Yes"), under termination a run that does not end.
 							if (vgTrail == null)
 								if (conditionComboBox.SelectedItem.ToString() == "Deadlock")
 									if (typListView.Items[i].SubItems.Count < 3)
@@ -873,9 +874,9 @@ namespace DedAn
 										typListView.Items[i].SubItems[2].Text= "Ok";
 								else
 									if (typListView.Items[i].SubItems.Count < 3)
-										typListView.Items[i].SubItems.Add("Yes");
+										typListView.Items[i].SubItems.Add(term ? "Yes" : "Not");
 									else
-										typListView.Items[i].SubItems[2].Text= "Yes";
+										typListView.Items[i].SubItems[2].Text= term ? "Yes" : "Not";
 							else
 								if (conditionComboBox.SelectedItem.ToString() == "Deadlock")
 									if (typListView.Items[i].SubItems.Count < 3)
@@ -884,9 +885,9 @@ namespace DedAn
 										typListView.Items[i].SubItems[2].Text= "Deadlock";
 								else
 									if (typListView.Items[i].SubItems.Count < 3)
-										typListView.Items[i].SubItems.Add("Not");
+										typListView.Items[i].SubItems.Add(term ? "Not" : "Yes");
 									else
-										typListView.Items[i].SubItems[2].Text= "Not";
+										typListView.Items[i].SubItems[2].Text= term ? "Not" : "Yes";
 							}
 					}
 				else

@@ -300,9 +300,9 @@ namespace DedAn
 				
 				if(conf==null)
 				{
-					// When conf is null under Termination or Possible termination, the trail shown
-					// is the one leading to verifier.exampleTerm.
-					if(conditionComboBox.SelectedItem.ToString()!="Deadlock")
+					// When conf is null under Termination, the trail shown is the one leading to
+					// verifier.exampleTerm, if the check left one.
+					if(conditionComboBox.SelectedItem.ToString()=="Termination" && verifier.exampleTerm!=null)
 					{
 						conf = verifier.exampleTerm;
 						list2.Add(conf);				
@@ -392,7 +392,7 @@ namespace DedAn
 						else
 							resName="No_term";
 					}
-	                Trail.ViewTrail_Agent(model_S, verifier, list, conditionComboBox.SelectedItem.ToString()=="Deadlock", false, list2, conf2, resName, false);
+	                Trail.ViewTrail_Agent(model_S, verifier, list, conditionComboBox.SelectedItem.ToString()=="Deadlock", conditionComboBox.SelectedItem.ToString()=="Possible termination", list2, conf2, resName, false);
 	                
 				}
 			}	
@@ -1682,9 +1682,9 @@ namespace DedAn
 						else if(conditionComboBox.SelectedItem.ToString()=="Termination")	
 						{
 							if(typListView.Items[i].SubItems.Count < 3) 
-								typListView.Items[i].SubItems.Add("Yes");
+								typListView.Items[i].SubItems.Add(verifier.exampleTerm!=null ? "Yes" : "Not_");
 							else 
-								typListView.Items[i].SubItems[2].Text = "Yes";
+								typListView.Items[i].SubItems[2].Text = verifier.exampleTerm!=null ? "Yes" : "Not_";
 						}
 						else
 						{
@@ -1721,7 +1721,7 @@ namespace DedAn
 				
 				if(conf==null)
 				{
-					if(conditionComboBox.SelectedItem.ToString()!="Deadlock")
+					if(conditionComboBox.SelectedItem.ToString()=="Termination" && verifier.exampleTerm!=null)
 					{
 						List<Configuration> confTrail = new List<Configuration>();
 						conf = verifier.exampleTerm;
