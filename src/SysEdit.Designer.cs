@@ -1038,6 +1038,7 @@ namespace DedAn {
       this.verifierComboBox.Items.AddRange(new object[] {
       "TempoRG",
       "2 vagabonds",
+      "Bounded",
       "Spin"});
       this.verifierComboBox.Location = new System.Drawing.Point(8, 695);
       this.verifierComboBox.Name = "verifierComboBox";
@@ -1052,6 +1053,7 @@ namespace DedAn {
       this.runVerifButton.Size = new System.Drawing.Size(150, 23);
       this.runVerifButton.TabIndex = 72;
       this.runVerifButton.Text = "VERIFICATION";
+      this.runVerifButton.Click += new System.EventHandler(this.runVerifButton_Click);
       // 
       // runVerifAgents
       // 
@@ -1061,6 +1063,7 @@ namespace DedAn {
       this.runVerifAgents.TabIndex = 73;
       this.runVerifAgents.Text = "VERIFICATION-AGENTS";
       this.runVerifAgents.Visible = false;
+      this.runVerifAgents.Click += new System.EventHandler(this.runVerifAgents_Click);
       // 
       // showTrailButton
       // 
@@ -1070,6 +1073,7 @@ namespace DedAn {
       this.showTrailButton.TabIndex = 74;
       this.showTrailButton.Text = "SHOW TRAIL";
       this.showTrailButton.Visible = false;
+      this.showTrailButton.Click += new System.EventHandler(this.showTrailButton_Click);
       // 
       // pdfTrailButton
       // 
@@ -1078,6 +1082,7 @@ namespace DedAn {
       this.pdfTrailButton.Size = new System.Drawing.Size(96, 23);
       this.pdfTrailButton.TabIndex = 75;
       this.pdfTrailButton.Text = "PDF TRAIL";
+      this.pdfTrailButton.Click += new System.EventHandler(this.pdfTrailButton_Click);
       // 
       // reverseTrailButton
       // 
@@ -1086,6 +1091,7 @@ namespace DedAn {
       this.reverseTrailButton.Size = new System.Drawing.Size(106, 23);
       this.reverseTrailButton.TabIndex = 76;
       this.reverseTrailButton.Text = "REVERSE TRAIL";
+      this.reverseTrailButton.Click += new System.EventHandler(this.reverseTrailButton_Click);
       // 
       // uppaalTrailButton
       // 
@@ -2339,18 +2345,24 @@ namespace DedAn {
 
       bdd.CreateBDDstructure();
       string resultProp;
+      // Each check lists the configurations it finds, one "states|messages" line each.
+      ViewText panel = new ViewText();
+      panel.Text = "Model " + model_S.modelName + " BDD verification";
+      Action<string, string> show = (check, res) => panel.AddText(check + ": " + (res == "" ? "none" : Environment.NewLine + res));
       foreach (Model_S.ServerVar serverVar in model_S.serverVars) {
         List<string> serverVarList = null;
         if (serverVar.count == 0) {
           serverVarList = new List<string>();
           serverVarList.Add(serverVar.name);
           resultProp = bdd.ServDeadlock(serverVarList);
+          show(serverVar.name + " deadlock", resultProp);
         }
         else
           for (int i = 1; i <= serverVar.count; i++) {
             serverVarList = new List<string>();
             serverVarList.Add(serverVar.name + "[" + i.ToString() + "]");
             resultProp = bdd.ServDeadlock(serverVarList);
+            show(serverVarList[0] + " deadlock", resultProp);
           }
       }
       foreach (Model_S.AgentVar agentVar in model_S.agentVars) {
@@ -2359,18 +2371,25 @@ namespace DedAn {
           agentVarList = new List<string>();
           agentVarList.Add(agentVar.name);
           resultProp = bdd.AgDeadlock(agentVarList);
+          show(agentVar.name + " deadlock", resultProp);
           resultProp = bdd.AgPossibleTermination(agentVarList);
+          show(agentVar.name + " termination", resultProp);
           resultProp = bdd.AgInevitableTermination(agentVarList);
+          show(agentVar.name + " no termination", resultProp);
         }
         else
           for (int i = 1; i <= agentVar.count; i++) {
             agentVarList = new List<string>();
             agentVarList.Add(agentVar.name + "[" + i.ToString() + "]");
             resultProp = bdd.AgDeadlock(agentVarList);
+            show(agentVarList[0] + " deadlock", resultProp);
             resultProp = bdd.AgPossibleTermination(agentVarList);
+            show(agentVarList[0] + " termination", resultProp);
             resultProp = bdd.AgInevitableTermination(agentVarList);
+            show(agentVarList[0] + " no termination", resultProp);
           }
       }
+      panel.ShowDialog();
     }
   }
 }

@@ -1,0 +1,245 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+
+namespace DedAn.Tests
+{
+    public class VerifTests
+    {
+        const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
+
+        static T F<T>(object o, string name) => TestModels.Field<T>(o, name);
+        static void Click(object form, string button) => F<Button>(form, button).PerformClick();
+        static List<string> Texts(Control c) => c.Controls.Cast<Control>().SelectMany(Texts).Prepend(c.Text).ToList();
+
+        static SysEdit Main(string model)
+        {
+            SysEdit main = new SysEdit(new Model_S { modelFile = TestModels.PathOf(model) }, new PromelaText());
+            main.Show();
+            Click(main, "reloadTXTbutton");
+            return main;
+        }
+
+        static List<string> Results(Form verif) => F<ListView>(verif, "typListView").Items.Cast<ListViewItem>()
+            .Select(i => i.SubItems.Count > 2 ? i.SubItems[2].Text : "").ToList();
+
+        static List<string> RunAll(Form verif)
+        {
+            Click(verif, "allButton");
+            Click(verif, "runButton");
+            return Results(verif);
+        }
+
+        /// <summary>Answers a file dialog with a file name, as typed into it.</summary>
+        static DialogResult? Pick(Form f, string path)
+        {
+            if (!(f.GetType().GetField("owner", Private)?.GetValue(f) is FileDialog dialog)) return null;
+            ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", Private).GetValue(dialog)).Text = path;
+            ((Button)typeof(FileDialog).GetField("openSaveButton", Private).GetValue(dialog)).PerformClick();
+            return null;
+        }
+
+        /// <summary>
+        /// Opens a verifier from the main window and runs it on every row: the RESULT column and
+        /// the model creation time the verifier was given.
+        /// </summary>
+        static (List<string>, double) Verify(string model, string verifier, string button, string reduction = "noRedRadioButton")
+        {
+            using (SysEdit main = Main(model))
+            {
+                F<ComboBox>(main, "verifierComboBox").SelectedItem = verifier;
+                F<RadioButton>(main, reduction).Checked = true;
+                List<string> results = null;
+                double created = 0;
+                TestModels.Modal(() => Click(main, button), f =>
+                {
+                    if (f is BoundedCreate)
+                    {
+                        F<NumericUpDown>(f, "spheresUpDown").Value = 20;
+                        Click(f, "okButton");
+                    }
+                    if (!(f is OwnVerif || f is BoundedVerif || f is Vagabonds)) return null;
+                    created = (double)(f.GetType().GetField("statCreate")?.GetValue(f) ?? 0.0);
+                    results = RunAll(f);
+                    return DialogResult.Cancel;
+                });
+                return (results, created);
+            }
+        }
+
+        [Theory]
+        [InlineData("TempoRG", "noRedRadioButton", "Ok")]
+        [InlineData("TempoRG", "red1radioButton", "Ok")]
+        [InlineData("TempoRG", "red2radioButton", "Ok")]
+        [InlineData("TempoRG", "red3radioButton", "Ok")]
+        [InlineData("Bounded", "noRedRadioButton", "OK")]
+        [InlineData("2 vagabonds", "noRedRadioButton", "Ok")]
+        public void VerifierFindsTheDeadlockOfTheFirstModelOnly(string verifier, string reduction, string ok)
+        {
+            foreach (string button in new[] { "runVerifButton", "runVerifAgents" })
+            {
+                var (results, created) = Verify("twoSemDeadlock", verifier, button, reduction);
+                Assert.Equal(new[] { "Deadlock", "Deadlock" }, results);
+                Assert.InRange(created, 0, 600);
+                Assert.Equal(new[] { ok, ok }, Verify("twoSemOrdered", verifier, button, reduction).Item1);
+            }
+        }
+
+        [Fact]
+        public void BddShowsItsResults()
+        {
+            foreach (string model in new[] { "twoSemDeadlock", "twoSemOrdered" })
+                using (SysEdit main = Main(model))
+                {
+                    string text = null;
+                    TestModels.Modal(() => Click(main, "ddButton"), f => { text = ((ViewText)f).codeTextBox.Text; return DialogResult.Cancel; });
+                    Assert.Equal(model == "twoSemOrdered", text.Contains("A deadlock: none"));
+                    Assert.Contains("A termination: " + Environment.NewLine, text);
+                }
+        }
+
+        [Theory]
+        [InlineData("showTrailButton", "sem1", null)]
+        [InlineData("reverseTrailButton", null, "B")]
+        [InlineData("pdfTrailButton", null, null)]
+        public void TrailButtonsShowASavedTrail(string button, string serv, string ag)
+        {
+            Model_S m = TestModels.Load("twoSemDeadlock");
+            Kripke k = new Kripke(m);
+            k.create_Kripke_model();
+            List<Kripke.Configuration> trail = new List<Kripke.Configuration> { k.servDeadlock(new List<string> { "sem1" }) };
+            while (trail.Last() != k.iniConf) trail.Add(trail.Last().prevConfs.OrderBy(c => c.level).First());
+            string xml = Path.Combine(Path.GetTempPath(), "twoSemDeadlock trail.XML");
+            ReadWrite.savePathAsXML(m, k, new List<string> { "sem1" }, null, trail, "Server_Deadlock", true, xml);
+            string pdf = Path.Combine(Path.GetDirectoryName(m.modelFile), "twoSemDeadlock,sem1,Server_Deadlock.pdf");
+            File.Delete(pdf);
+
+            using (SysEdit main = Main("twoSemDeadlock"))
+            {
+                List<string>[] lists = null;
+                List<string> texts = null;
+                // The PDF is opened with the desktop's viewer, which may be missing here.
+                Record.Exception(() => TestModels.Modal(() => Click(main, button), f =>
+                {
+                    if (!(f is Trail)) return Pick(f, xml);
+                    lists = new[] { F<List<string>>(f, "servList"), F<List<string>>(f, "agList") };
+                    texts = Texts(f);
+                    return DialogResult.Cancel;
+                }));
+                Assert.Equal(button == "pdfTrailButton", File.Exists(pdf));
+                if (button == "pdfTrailButton") return;
+                Assert.Equal(new[] { serv, ag }, lists.Select(l => l?.Single()));
+                Assert.Contains("DEADLOCK !", texts);
+            }
+        }
+
+        static OwnVerif Own(string model, string condition)
+        {
+            Model_S m = TestModels.Load(model);
+            Kripke k = new Kripke(m);
+            k.create_Kripke_model();
+            OwnVerif verif = new OwnVerif(null, m, k, true);
+            verif.Show();
+            F<ComboBox>(verif, "conditionComboBox").SelectedItem = condition;
+            return verif;
+        }
+
+        static void DoubleClickFirstRow(OwnVerif verif) => typeof(OwnVerif).GetMethod("typListView_MouseDown", Private)
+            .Invoke(verif, new object[] { null, new MouseEventArgs(MouseButtons.Left, 2, 5, 5, 0) });
+
+        [Fact]
+        public void DoubleClickShowsATerminatingRunAsWitness()
+        {
+            using (OwnVerif verif = Own("twoSemOrdered", "Possible termination"))
+            {
+                Assert.Equal(new[] { "Yes", "Yes" }, RunAll(verif));
+                List<string> texts = null;
+                TestModels.Modal(() => DoubleClickFirstRow(verif), f => { texts = Texts(f); return DialogResult.Cancel; });
+                Assert.Contains("TERM", texts);
+                Assert.DoesNotContain("NO TERM !", texts);
+            }
+        }
+
+        [Fact]
+        public void NoTerminatingRunShowsNoTrail()
+        {
+            using (OwnVerif verif = Own("loopAgent", "Termination"))
+            {
+                Assert.Equal(new[] { "Not_" }, RunAll(verif));
+                Assert.Empty(TestModels.Modal(() => { DoubleClickFirstRow(verif); Click(verif, "trailSimButton"); }, f => DialogResult.Cancel));
+                Assert.Equal(new[] { "Not_" }, Results(verif));
+            }
+        }
+
+        [Fact]
+        public void TrailOfANonTerminatingRunOpens()
+        {
+            using (OwnVerif verif = Own("twoSemDeadlock", "Termination"))
+            {
+                Assert.Equal(new[] { "Not", "Not" }, RunAll(verif));
+                F<ListView>(verif, "typListView").Items[0].Selected = true;
+                Assert.Single(TestModels.Modal(() => Click(verif, "trailButton"), f => DialogResult.Cancel));
+            }
+        }
+
+        [Fact]
+        public void TogetherPossibleTerminationReadsATrailAsYes()
+        {
+            Model_S m = TestModels.Load("twoSemOrdered");
+            using (Vagabonds verif = new Vagabonds(null, m, new Kripke(m), true))
+            {
+                verif.Show();
+                F<CheckBox>(verif, "togetherCheckBox").Checked = true;
+                F<ComboBox>(verif, "conditionComboBox").SelectedItem = "Possible termination";
+                List<string> results = null;
+                TestModels.Modal(() => results = RunAll(verif), f => null);
+                Assert.Equal(new[] { "Yes", "Yes" }, results);
+            }
+        }
+
+        [Fact]
+        public void TimedVagabondsDelayMessagesByTheChannelBounds()
+        {
+            Model_S m = TestModels.Load("vecSemDeadlock");
+            using (Vagabonds verif = new Vagabonds(null, m, new Kripke(m), false))
+            {
+                verif.Show();
+                F<CheckBox>(verif, "timedCheckBox").Checked = true;
+                TestModels.Modal(() => RunAll(verif), f => null);
+                List<Kripke.Configuration> trail = F<List<Kripke.Configuration>>(verif, "lastTrail");
+                Assert.Contains(trail, c => c.messages.Any(msg => msg.toEnd == 5));
+            }
+        }
+
+        [Theory]
+        [InlineData(RunVagab.Check.check_dd_a)]
+        [InlineData(RunVagab.Check.check_term)]
+        public void RunWithNoWatchedAgentCloses(RunVagab.Check check)
+        {
+            Model_S m = TestModels.Load("twoSemDeadlock");
+            Kripke k = new Kripke(m);
+            new Vagabonds(null, m, k, true).Dispose();
+            using (RunVagab run = new RunVagab(m, k, check, false, new List<string> { "nobody" }, 10, false, false, null))
+            {
+                run.Show();
+                for (DateTime end = DateTime.Now.AddSeconds(10); run.DialogResult != DialogResult.OK && DateTime.Now < end; )
+                    Application.DoEvents();
+                Assert.Equal(DialogResult.OK, run.DialogResult);
+            }
+        }
+
+        [Fact]
+        public void CustomTrailOfAnotherModelIsIgnored()
+        {
+            string xml = Path.Combine(Path.GetTempPath(), "otherModel.XML");
+            File.WriteAllText(xml, "<trail><server_vars><server_var><server_tag>0</server_tag><server_var_name>x</server_var_name>"
+                + "<server_var_state>up</server_var_state></server_var></server_vars></trail>");
+            using (SysEdit main = Main("twoSemOrdered"))
+                Assert.Single(TestModels.Modal(() => Click(main, "customTrailButton"), f => Pick(f, xml)));
+        }
+    }
+}
