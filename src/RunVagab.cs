@@ -867,14 +867,15 @@ namespace DedAn
                             bool lowerBoundEQ = false;
                             bool upperBoundEQ = false;
                             // Channel bounds are looked up with the target server as "to" and the
-                            // acting server as "from". The order is: both indexes first, then
+                            // acting server as "from", each by variable name and instance number
+                            // (0 for a whole variable). The order is: both indexes first, then
                             // from-index 0, then to-index 0, then both 0. With no entry at all,
                             // the delay is 0.
                             Model_S.ChannelToFrom channelBounds =
-                                FindChannelInList(verifier.servers[ptr.actions[ptr.chAct].newServInd].name,
-                                    verifier.servers[ptr.actions[ptr.chAct].newServInd].ind,
-                                    verifier.servers[ptr.actions[ptr.chAct].servInd].name,
-                                    verifier.servers[ptr.actions[ptr.chAct].servInd].ind);
+                                FindChannelInList(verifier.servers[ptr.actions[ptr.chAct].newServInd].servVar.name,
+                                    verifier.servers[ptr.actions[ptr.chAct].newServInd].servInst.servInd,
+                                    verifier.servers[ptr.actions[ptr.chAct].servInd].servVar.name,
+                                    verifier.servers[ptr.actions[ptr.chAct].servInd].servInst.servInd);
                             if (channelBounds != null)
                             {
                                 lowerTime = channelBounds.lowerBound;
@@ -885,9 +886,9 @@ namespace DedAn
                             else
                             {
                                 channelBounds = FindChannelInList(
-                                    verifier.servers[ptr.actions[ptr.chAct].newServInd].name,
-                                    verifier.servers[ptr.actions[ptr.chAct].newServInd].ind,
-                                    verifier.servers[ptr.actions[ptr.chAct].servInd].name, 0);
+                                    verifier.servers[ptr.actions[ptr.chAct].newServInd].servVar.name,
+                                    verifier.servers[ptr.actions[ptr.chAct].newServInd].servInst.servInd,
+                                    verifier.servers[ptr.actions[ptr.chAct].servInd].servVar.name, 0);
                                 if (channelBounds != null)
                                 {
                                     lowerTime = channelBounds.lowerBound;
@@ -898,9 +899,9 @@ namespace DedAn
                                 else
                                 {
                                     channelBounds =
-                                        FindChannelInList(verifier.servers[ptr.actions[ptr.chAct].newServInd].name,
-                                            0, verifier.servers[ptr.actions[ptr.chAct].servInd].name,
-                                            verifier.servers[ptr.actions[ptr.chAct].servInd].ind);
+                                        FindChannelInList(verifier.servers[ptr.actions[ptr.chAct].newServInd].servVar.name,
+                                            0, verifier.servers[ptr.actions[ptr.chAct].servInd].servVar.name,
+                                            verifier.servers[ptr.actions[ptr.chAct].servInd].servInst.servInd);
                                     if (channelBounds != null)
                                     {
                                         lowerTime = channelBounds.lowerBound;
@@ -911,8 +912,8 @@ namespace DedAn
                                     else
                                     {
                                         channelBounds =
-                                            FindChannelInList(verifier.servers[ptr.actions[ptr.chAct].newServInd].name,
-                                                0, verifier.servers[ptr.actions[ptr.chAct].servInd].name, 0);
+                                            FindChannelInList(verifier.servers[ptr.actions[ptr.chAct].newServInd].servVar.name,
+                                                0, verifier.servers[ptr.actions[ptr.chAct].servInd].servVar.name, 0);
                                         if (channelBounds != null)
                                         {
                                             lowerTime = channelBounds.lowerBound;
@@ -1478,10 +1479,10 @@ namespace DedAn
                                     bool lowerBoundEQ = false;
                                     bool upperBoundEQ = false;
                                     Model_S.ChannelToFrom channelBounds =
-                                        FindChannelInList(verifier.servers[ptr.actions[ptr.chAct].newServInd].name,
-                                            verifier.servers[ptr.actions[ptr.chAct].newServInd].ind,
-                                            verifier.servers[ptr.actions[ptr.chAct].servInd].name,
-                                            verifier.servers[ptr.actions[ptr.chAct].servInd].ind);
+                                        FindChannelInList(verifier.servers[ptr.actions[ptr.chAct].newServInd].servVar.name,
+                                            verifier.servers[ptr.actions[ptr.chAct].newServInd].servInst.servInd,
+                                            verifier.servers[ptr.actions[ptr.chAct].servInd].servVar.name,
+                                            verifier.servers[ptr.actions[ptr.chAct].servInd].servInst.servInd);
                                     if (channelBounds != null)
                                     {
                                         lowerTime = channelBounds.lowerBound;
@@ -1492,9 +1493,9 @@ namespace DedAn
                                     else
                                     {
                                         channelBounds = FindChannelInList(
-                                                verifier.servers[ptr.actions[ptr.chAct].newServInd].name,
-                                                verifier.servers[ptr.actions[ptr.chAct].newServInd].ind,
-                                                verifier.servers[ptr.actions[ptr.chAct].servInd].name, 0);
+                                                verifier.servers[ptr.actions[ptr.chAct].newServInd].servVar.name,
+                                                verifier.servers[ptr.actions[ptr.chAct].newServInd].servInst.servInd,
+                                                verifier.servers[ptr.actions[ptr.chAct].servInd].servVar.name, 0);
                                         if (channelBounds != null)
                                         {
                                             lowerTime = channelBounds.lowerBound;
@@ -1505,9 +1506,9 @@ namespace DedAn
                                         else
                                         {
                                             channelBounds =
-                                                FindChannelInList(verifier.servers[ptr.actions[ptr.chAct].newServInd].name,
-                                                    0, verifier.servers[ptr.actions[ptr.chAct].servInd].name,
-                                                    verifier.servers[ptr.actions[ptr.chAct].servInd].ind);
+                                                FindChannelInList(verifier.servers[ptr.actions[ptr.chAct].newServInd].servVar.name,
+                                                    0, verifier.servers[ptr.actions[ptr.chAct].servInd].servVar.name,
+                                                    verifier.servers[ptr.actions[ptr.chAct].servInd].servInst.servInd);
                                             if (channelBounds != null)
                                             {
                                                 lowerTime = channelBounds.lowerBound;
@@ -1518,8 +1519,8 @@ namespace DedAn
                                             else
                                             {
                                                 channelBounds =
-                                                    FindChannelInList(verifier.servers[ptr.actions[ptr.chAct].newServInd].name,
-                                                        0, verifier.servers[ptr.actions[ptr.chAct].servInd].name,
+                                                    FindChannelInList(verifier.servers[ptr.actions[ptr.chAct].newServInd].servVar.name,
+                                                        0, verifier.servers[ptr.actions[ptr.chAct].servInd].servVar.name,
                                                         0);
                                                 if (channelBounds != null)
                                                 {
@@ -1634,10 +1635,12 @@ namespace DedAn
                     agList.Add(i);
                 stat *= verifier.agents[i].actCount;
             }
-            // No watched agent: return with no trail.
+            // No watched agent: return with no trail. The flags are cleared so the window can close.
             if (agList.Count == 0)
             {
                 trail = null;
+                stopSecVagab = true;
+                firstVagabStarted = false;
                 return;
             }
 
@@ -2053,10 +2056,10 @@ namespace DedAn
                             bool lowerBoundEQ = false;
                             bool upperBoundEQ = false;
                             Model_S.ChannelToFrom channelBounds =
-                                FindChannelInList(verifier.servers[ptr.actions[ptr.chAct].newServInd].name,
-                                    verifier.servers[ptr.actions[ptr.chAct].newServInd].ind,
-                                    verifier.servers[ptr.actions[ptr.chAct].servInd].name,
-                                    verifier.servers[ptr.actions[ptr.chAct].servInd].ind);
+                                FindChannelInList(verifier.servers[ptr.actions[ptr.chAct].newServInd].servVar.name,
+                                    verifier.servers[ptr.actions[ptr.chAct].newServInd].servInst.servInd,
+                                    verifier.servers[ptr.actions[ptr.chAct].servInd].servVar.name,
+                                    verifier.servers[ptr.actions[ptr.chAct].servInd].servInst.servInd);
                             if (channelBounds != null)
                             {
                                 lowerTime = channelBounds.lowerBound;
@@ -2067,9 +2070,9 @@ namespace DedAn
                             else
                             {
                                 channelBounds = FindChannelInList(
-                                    verifier.servers[ptr.actions[ptr.chAct].newServInd].name,
-                                    verifier.servers[ptr.actions[ptr.chAct].newServInd].ind,
-                                    verifier.servers[ptr.actions[ptr.chAct].servInd].name, 0);
+                                    verifier.servers[ptr.actions[ptr.chAct].newServInd].servVar.name,
+                                    verifier.servers[ptr.actions[ptr.chAct].newServInd].servInst.servInd,
+                                    verifier.servers[ptr.actions[ptr.chAct].servInd].servVar.name, 0);
                                 if (channelBounds != null)
                                 {
                                     lowerTime = channelBounds.lowerBound;
@@ -2080,9 +2083,9 @@ namespace DedAn
                                 else
                                 {
                                     channelBounds =
-                                        FindChannelInList(verifier.servers[ptr.actions[ptr.chAct].newServInd].name,
-                                            0, verifier.servers[ptr.actions[ptr.chAct].servInd].name,
-                                            verifier.servers[ptr.actions[ptr.chAct].servInd].ind);
+                                        FindChannelInList(verifier.servers[ptr.actions[ptr.chAct].newServInd].servVar.name,
+                                            0, verifier.servers[ptr.actions[ptr.chAct].servInd].servVar.name,
+                                            verifier.servers[ptr.actions[ptr.chAct].servInd].servInst.servInd);
                                     if (channelBounds != null)
                                     {
                                         lowerTime = channelBounds.lowerBound;
@@ -2093,8 +2096,8 @@ namespace DedAn
                                     else
                                     {
                                         channelBounds =
-                                            FindChannelInList(verifier.servers[ptr.actions[ptr.chAct].newServInd].name,
-                                                0, verifier.servers[ptr.actions[ptr.chAct].servInd].name, 0);
+                                            FindChannelInList(verifier.servers[ptr.actions[ptr.chAct].newServInd].servVar.name,
+                                                0, verifier.servers[ptr.actions[ptr.chAct].servInd].servVar.name, 0);
                                         if (channelBounds != null)
                                         {
                                             lowerTime = channelBounds.lowerBound;
@@ -2553,10 +2556,10 @@ namespace DedAn
                                     bool lowerBoundEQ = false;
                                     bool upperBoundEQ = false;
                                     Model_S.ChannelToFrom channelBounds =
-                                        FindChannelInList(verifier.servers[ptr.actions[ptr.chAct].newServInd].name,
-                                            verifier.servers[ptr.actions[ptr.chAct].newServInd].ind,
-                                            verifier.servers[ptr.actions[ptr.chAct].servInd].name,
-                                            verifier.servers[ptr.actions[ptr.chAct].servInd].ind);
+                                        FindChannelInList(verifier.servers[ptr.actions[ptr.chAct].newServInd].servVar.name,
+                                            verifier.servers[ptr.actions[ptr.chAct].newServInd].servInst.servInd,
+                                            verifier.servers[ptr.actions[ptr.chAct].servInd].servVar.name,
+                                            verifier.servers[ptr.actions[ptr.chAct].servInd].servInst.servInd);
                                     if (channelBounds != null)
                                     {
                                         lowerTime = channelBounds.lowerBound;
@@ -2567,9 +2570,9 @@ namespace DedAn
                                     else
                                     {
                                         channelBounds = FindChannelInList(
-                                                verifier.servers[ptr.actions[ptr.chAct].newServInd].name,
-                                                verifier.servers[ptr.actions[ptr.chAct].newServInd].ind,
-                                                verifier.servers[ptr.actions[ptr.chAct].servInd].name, 0);
+                                                verifier.servers[ptr.actions[ptr.chAct].newServInd].servVar.name,
+                                                verifier.servers[ptr.actions[ptr.chAct].newServInd].servInst.servInd,
+                                                verifier.servers[ptr.actions[ptr.chAct].servInd].servVar.name, 0);
                                         if (channelBounds != null)
                                         {
                                             lowerTime = channelBounds.lowerBound;
@@ -2580,9 +2583,9 @@ namespace DedAn
                                         else
                                         {
                                             channelBounds =
-                                                FindChannelInList(verifier.servers[ptr.actions[ptr.chAct].newServInd].name,
-                                                    0, verifier.servers[ptr.actions[ptr.chAct].servInd].name,
-                                                    verifier.servers[ptr.actions[ptr.chAct].servInd].ind);
+                                                FindChannelInList(verifier.servers[ptr.actions[ptr.chAct].newServInd].servVar.name,
+                                                    0, verifier.servers[ptr.actions[ptr.chAct].servInd].servVar.name,
+                                                    verifier.servers[ptr.actions[ptr.chAct].servInd].servInst.servInd);
                                             if (channelBounds != null)
                                             {
                                                 lowerTime = channelBounds.lowerBound;
@@ -2593,8 +2596,8 @@ namespace DedAn
                                             else
                                             {
                                                 channelBounds =
-                                                    FindChannelInList(verifier.servers[ptr.actions[ptr.chAct].newServInd].name,
-                                                        0, verifier.servers[ptr.actions[ptr.chAct].servInd].name,
+                                                    FindChannelInList(verifier.servers[ptr.actions[ptr.chAct].newServInd].servVar.name,
+                                                        0, verifier.servers[ptr.actions[ptr.chAct].servInd].servVar.name,
                                                         0);
                                                 if (channelBounds != null)
                                                 {
@@ -2696,6 +2699,8 @@ namespace DedAn
             if (agList.Count == 0)
             {
                 trail = null;
+                stopSecVagab = true;
+                firstVagabStarted = false;
                 return;
             }
 
