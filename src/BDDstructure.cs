@@ -24,6 +24,7 @@ namespace DedAn
         private DD allChecked;
         private DD sphere;
         private DD prevSphere;
+        private VariableSet<BDDNode> primVars;
 
         public BDDstructure(Model_S model_S)
         {
@@ -245,6 +246,7 @@ namespace DedAn
             // current.
             replaceToPrim = bdd.CreateVariableMap(mapToReg);
             replaceToReg= bdd.CreateVariableMap(mapToPrim);
+            primVars = bdd.CreateVariableSet(mapToPrim.Keys.ToArray());
             // selState holds every variable except this server's current state. Quantifying it out
             // projects a configuration onto this server's present state alone.
             foreach (BDDserver newBDDserver in bddServers)
@@ -879,17 +881,18 @@ namespace DedAn
         }
 
         /// <summary>
-        /// One backward step. The sphere is moved to next-state variables, combined with the action
-        /// relation, and renamed back. Configurations already in allChecked are removed, so
+        /// One backward step. The sphere is moved to next-state variables, combined with the
+        /// transitions of the reachable space, and the next-state variables are quantified out,
+        /// leaving the predecessors. Configurations already in allChecked are removed, so
         /// repeated calls stop once nothing new appears.
         /// </summary>
         private void PrevSphere()
         {
 
             prevSphere = bdd.And(
-                bdd.Replace(
+                bdd.Exists(
                     bdd.And(
-                        bdd.Replace(sphere, replaceToPrim), bddAllActions), replaceToReg), bdd.Not(allChecked));
+                        bdd.Replace(sphere, replaceToPrim), bddConfSpace), primVars), bdd.Not(allChecked));
             allChecked = bdd.Or(allChecked, prevSphere);
         }
 

@@ -98,6 +98,9 @@ namespace DedAn.Tests
                     string text = null;
                     TestModels.Modal(() => Click(main, "ddButton"), f => { text = ((ViewText)f).codeTextBox.Text; return DialogResult.Cancel; });
                     Assert.Equal(model == "twoSemOrdered", text.Contains("A deadlock: none"));
+                    // Found backwards from the enabled configurations: only the real deadlock stays.
+                    Assert.Contains(model == "twoSemOrdered" ? "sem1 deadlock: none" : "sem1 deadlock: " + Environment.NewLine
+                        + "down|down|sem2+wait|sem1+wait" + Environment.NewLine + Environment.NewLine + "sem2", text);
                     Assert.Contains("A termination: " + Environment.NewLine, text);
                 }
         }
