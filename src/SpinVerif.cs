@@ -146,9 +146,9 @@ namespace DedAn
 
 			// Saved paths are loaded only when the settings file exists next to the executable.
 			// Otherwise the fields stay empty.
-			if(File.Exists(Path.GetDirectoryName(Application.ExecutablePath) + "\\DedAn.INI"))
+			if(File.Exists(Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "DedAn.INI")))
 			{
-				Directories dirStruct = new Directories(Path.GetDirectoryName(Application.ExecutablePath) + "\\DedAn.INI");
+				Directories dirStruct = new Directories(Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "DedAn.INI"));
 				spinPathTextBox.Text = dirStruct.GetSetting("verif", "SpinPath");
 				gccPathTextBox.Text = dirStruct.GetSetting("verif", "GCCpath");
 				filePathTextBox.Text = dirStruct.GetSetting("verif", "ModelPath");
@@ -245,16 +245,16 @@ namespace DedAn
 			}
 
 			string pathx = typListView.Items[itemNum].SubItems[3].Text;
-			if(!File.Exists(filePathTextBox.Text + "\\" + pathx))
+			if(!File.Exists(Path.Combine(filePathTextBox.Text, pathx)))
 			{
 				MessageBox.Show("No such file !", pathx, MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 			}
 			else
 			{
 				if(!agentView)
-					ViewTrail_Server(filePathTextBox.Text + "\\" + pathx, false);
+					ViewTrail_Server(Path.Combine(filePathTextBox.Text, pathx), false);
 				else
-					ViewTrail_Agent(filePathTextBox.Text + "\\" + pathx, false);
+					ViewTrail_Agent(Path.Combine(filePathTextBox.Text, pathx), false);
 			}
 		}
 
@@ -291,7 +291,7 @@ namespace DedAn
 			if(tempFileCheckBox.Checked)
 			{
 				promelaFileTextBox.Text = "tmp.pml";
-				string pathG = filePathTextBox.Text + "\\" + promelaFileTextBox.Text;
+				string pathG = Path.Combine(filePathTextBox.Text, promelaFileTextBox.Text);
 				ViewText vt = new ViewText();
 				vt.ClearText();
 				promelaText.mtypePromela(model_S, agentView, vt);
@@ -329,17 +329,17 @@ namespace DedAn
 			}
 			else
 			{
-				// These characters have meaning to cmd.exe, and the model name is placed inside
-				// cmd command lines below. The temporary file skips the check because its name is
-				// fixed.
-				if(promelaFileTextBox.Text.IndexOfAny(new char[] {'&', '|', '<', '>', '^', '"', '%'}) >= 0)
+				// These characters have meaning to sh, and the model name is placed inside the sh
+				// command lines of step mode below. The temporary file skips the check because its
+				// name is fixed.
+				if(promelaFileTextBox.Text.IndexOfAny(new char[] {'&', '|', '<', '>', '"', ';', '$', '`', '\''}) >= 0)
 				{
 					MessageBox.Show("Invalid model (.pml) name !", promelaFileTextBox.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 					return;
 				}
-				if(!File.Exists(filePathTextBox.Text + "\\" + promelaFileTextBox.Text))
+				if(!File.Exists(Path.Combine(filePathTextBox.Text, promelaFileTextBox.Text)))
 				{
-					MessageBox.Show("No such model file !", filePathTextBox.Text + "\\" + promelaFileTextBox.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+					MessageBox.Show("No such model file !", Path.Combine(filePathTextBox.Text, promelaFileTextBox.Text), MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 					return;
 				}
 			}
@@ -353,7 +353,7 @@ namespace DedAn
 				return;
 			}
 
-			// From here on pan.c, pan.exe and the trail files are named without a directory, so
+			// From here on pan.c, pan and the trail files are named without a directory, so
 			// they resolve in the model directory. The original directory is put back on the paths
 			// that return.
 			Directory.SetCurrentDirectory(filePathTextBox.Text);
@@ -361,21 +361,21 @@ namespace DedAn
 			// Old build outputs are removed first so that the File.Exists checks after each step
 			// only see files made by this run.
 			File.Delete("pan.c");
-			File.Delete("pan.exe");
+			File.Delete("pan");
 
-			string path = Environment.GetEnvironmentVariable("Path", EnvironmentVariableTarget.Process);
+			string path = Environment.GetEnvironmentVariable("PATH", EnvironmentVariableTarget.Process);
 
-			string[] pathArray = path.Split(';');
+			string[] pathArray = path.Split(Path.PathSeparator);
 
 			bool gcc = false;
 			int pat = -1;
 
-			// The last Path entry containing "cygwin" is taken as the compiler directory and
-			// written into the GCC field. Otherwise the field's directory is appended to this
-			// process's Path, so gcc.exe, started by bare name below, can be found. The change
-			// lasts for this process and its children.
+			// The last PATH entry holding gcc is taken as the compiler directory and written into
+			// the GCC field. Otherwise the field's directory is appended to this process's PATH,
+			// so gcc, started by bare name below, can be found. The change lasts for this process
+			// and its children.
 			for(int i=0; i<pathArray.Length; i++)
-				if(pathArray[i].IndexOf("cygwin") >= 0)
+				if(File.Exists(Path.Combine(pathArray[i], "gcc")))
 				{
 					gcc = true;
 					pat = i;
@@ -387,27 +387,28 @@ namespace DedAn
 			{
 				if(gccPathTextBox.Text == "")
 				{
-					MessageBox.Show("Enter Cygwin bin directory !", "", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+					MessageBox.Show("Enter GCC directory !", "", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 					Directory.SetCurrentDirectory(pathOrig);
 					return;
 				}
-				path = path + ";" + gccPathTextBox.Text;
-				Environment.SetEnvironmentVariable("Path", path, EnvironmentVariableTarget.Process);
+				path = path + Path.PathSeparator + gccPathTextBox.Text;
+				Environment.SetEnvironmentVariable("PATH", path, EnvironmentVariableTarget.Process);
 			}
 
 			Process process = new Process();
 			try
 			{
-				// In step mode each tool runs in a cmd /k console that stays open. WaitForExit
-				// then holds until the user closes it, and the exit code checked is the console's.
+				// In step mode each tool runs in a terminal that stays open until Enter is pressed.
+				// WaitForExit then holds until the user does so, and the exit code checked is the
+				// terminal's.
 				if(stepCheckBox.Checked)
 				{
-					process.StartInfo.FileName = "cmd.exe"; 
-					process.StartInfo.Arguments = "/k \"Spin -a " + promelaFileTextBox.Text + "\"";
+					process.StartInfo.FileName = "x-terminal-emulator"; 
+					process.StartInfo.Arguments = "-e sh -c \"spin -a " + promelaFileTextBox.Text + "; read x\"";
 				}
 				else
 				{
-					process.StartInfo.FileName = spinPathTextBox.Text + "\\Spin.exe"; 
+					process.StartInfo.FileName = Path.Combine(spinPathTextBox.Text, "spin"); 
 					process.StartInfo.Arguments = "-a " + promelaFileTextBox.Text;
 				}
 				process.StartInfo.CreateNoWindow = true;
@@ -436,14 +437,14 @@ namespace DedAn
 			{
 				if(stepCheckBox.Checked)
 				{
-					process.StartInfo.FileName = "cmd.exe"; 
+					process.StartInfo.FileName = "x-terminal-emulator"; 
 					// NFAIR is a compile-time setting of pan for fairness bookkeeping. The same
 					// build is reused for every row below.
-					process.StartInfo.Arguments = "/k \"gcc -o pan -DNFAIR=3 pan.c\"";
+					process.StartInfo.Arguments = "-e sh -c \"gcc -o pan -DNFAIR=3 pan.c; read x\"";
 				}
 				else
 				{
-					process.StartInfo.FileName = "gcc.exe"; 
+					process.StartInfo.FileName = "gcc"; 
 					process.StartInfo.Arguments = "-o pan -DNFAIR=3 pan.c";
 				}
 				process.StartInfo.CreateNoWindow = true;
@@ -460,7 +461,7 @@ namespace DedAn
 				return;
 			}
 		
-			if(!File.Exists("pan.exe"))
+			if(!File.Exists("pan"))
 			{
 				MessageBox.Show("Spin model file not compiled !", "pan.c", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 				Directory.SetCurrentDirectory(pathOrig);
@@ -509,15 +510,15 @@ namespace DedAn
 
 						if(stepCheckBox.Checked)
 						{
-							process.StartInfo.FileName = "cmd.exe"; 
+							process.StartInfo.FileName = "x-terminal-emulator"; 
 							// -N picks the never claim by name, so each checked row runs pan
 							// against its own "<type>_dd" claim. -m sets the search depth from the
 							// validated field.
-							process.StartInfo.Arguments = "/k \"pan -a" + freq + " -m" + depth.ToString() + " -N" + tmodul + "_dd\"";
+							process.StartInfo.Arguments = "-e sh -c \"./pan -a" + freq + " -m" + depth.ToString() + " -N" + tmodul + "_dd; read x\"";
 						}
 						else
 						{
-							process.StartInfo.FileName = "pan.exe"; 
+							process.StartInfo.FileName = "./pan"; 
 							process.StartInfo.Arguments = "-a" + freq + " -m" + depth.ToString() + " -N" + tmodul + "_dd";
 						}
 						process.StartInfo.CreateNoWindow = true;
@@ -529,6 +530,7 @@ namespace DedAn
 					catch(Exception except)
 					{
 						MessageBox.Show("Model cannot be executed !", except.Message, MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+						Directory.SetCurrentDirectory(pathOrig);
 
 						return;
 					}
@@ -552,21 +554,24 @@ namespace DedAn
 						process = new Process();
 						try
 						{
+							// The replay of "<model>.trail" is written into trailfiletmp: by sh in
+							// step mode, otherwise from Spin's captured standard output.
 							if(stepCheckBox.Checked)
 							{
-								process.StartInfo.FileName = "cmd.exe"; 
-								// The redirection sits outside the quoted Spin command, so cmd.exe
-								// writes the replay of "<model>.trail" into trailfiletmp. That is
-								// why cmd.exe is used even when not stepping.
-								process.StartInfo.Arguments = "/k \"Spin -t -p " + promelaFileTextBox.Text + "\" >" + trailfiletmp;
+								process.StartInfo.FileName = "x-terminal-emulator"; 
+								process.StartInfo.Arguments = "-e sh -c \"spin -t -p " + promelaFileTextBox.Text + " >" + trailfiletmp + "; read x\"";
 							}
 							else
 							{
-								process.StartInfo.FileName = "cmd.exe"; 
-								process.StartInfo.Arguments = "/c \"Spin -t -p " + promelaFileTextBox.Text + "\" >" + trailfiletmp;
+								process.StartInfo.FileName = Path.Combine(spinPathTextBox.Text, "spin"); 
+								process.StartInfo.Arguments = "-t -p " + promelaFileTextBox.Text;
+								process.StartInfo.UseShellExecute = false;
+								process.StartInfo.RedirectStandardOutput = true;
 							}
 							process.StartInfo.CreateNoWindow = true;
 							process.Start();
+							if(!stepCheckBox.Checked)
+								File.WriteAllText(trailfiletmp, process.StandardOutput.ReadToEnd());
 							process.WaitForExit();
 							if(process.ExitCode > 0)
 								throw new Exception(tmodult + ": Spin exit code " + process.ExitCode.ToString());
@@ -1681,7 +1686,7 @@ namespace DedAn
 				instanceCount = instanceCount + model_S.serverVars[i].servInstances.Count;
 
 			// The base name for trail output keeps the trail file's directory.
-			Trail trail = new Trail(model_S, null, null, null, null, pdf, instanceCount, Path.GetDirectoryName(path) + "\\" + Path.GetFileNameWithoutExtension(path),  "", "", false);
+			Trail trail = new Trail(model_S, null, null, null, null, pdf, instanceCount, Path.Combine(Path.GetDirectoryName(path), Path.GetFileNameWithoutExtension(path)),  "", "", false);
 
 			CreateTrail_Server(path, true, trail, ref serverName, ref featureText);
 
@@ -1691,7 +1696,7 @@ namespace DedAn
 
 			if(diaRes == DialogResult.Yes)
 			{
-				trail = new Trail(model_S, null, null, null, null, true, instanceCount, Path.GetDirectoryName(path) + "\\" + Path.GetFileNameWithoutExtension(path), "", "", false);
+				trail = new Trail(model_S, null, null, null, null, true, instanceCount, Path.Combine(Path.GetDirectoryName(path), Path.GetFileNameWithoutExtension(path)), "", "", false);
 
 				CreateTrail_Server(path, true, trail, ref serverName, ref featureText);
 
@@ -2693,8 +2698,8 @@ namespace DedAn
 		private void configButton_Click(object sender, System.EventArgs e)
 		{
 			Directories strukt;
-			if(File.Exists(Path.GetDirectoryName(Application.ExecutablePath) + "\\DedAn.INI"))
-				strukt = new Directories(Path.GetDirectoryName(Application.ExecutablePath) + "\\DedAn.INI");
+			if(File.Exists(Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "DedAn.INI")))
+				strukt = new Directories(Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "DedAn.INI"));
 			else
 				strukt = new Directories();
 			// Each key is deleted before it is added again, so the saved file holds one value per
@@ -2705,7 +2710,7 @@ namespace DedAn
 			strukt.AddSetting("verif", "SpinPath", spinPathTextBox.Text);
 			strukt.AddSetting("verif", "GCCpath", gccPathTextBox.Text);
 			strukt.AddSetting("verif", "ModelPath", filePathTextBox.Text);
-			strukt.SaveSettings(Path.GetDirectoryName(Application.ExecutablePath) + "\\DedAn.INI");
+			strukt.SaveSettings(Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "DedAn.INI"));
 		}
 
 		private void numericUpDown1_ValueChanged(object sender, System.EventArgs e)

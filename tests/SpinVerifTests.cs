@@ -1,0 +1,86 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+namespace DedAn.Tests
+{
+    public class SpinVerifTests
+    {
+        /// <summary>
+        /// Presses RUN with every row ticked, in a fresh temporary directory: on the model's own Promela
+        /// (tmp.pml) when pml is null, else on a file of that text. Returns the rows' results and trail names.
+        /// </summary>
+        static string[] Run(string model, string pml, out List<string> seen)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "spinverif-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            SpinVerif form = new SpinVerif(TestModels.Load(model), new PromelaText(), false);
+            form.Show();
+            TestModels.Field<TextBox>(form, "filePathTextBox").Text = dir;
+            TestModels.Field<CheckBox>(form, "tempFileCheckBox").Checked = pml == null;
+            if (pml != null)
+            {
+                File.WriteAllText(Path.Combine(dir, "m.pml"), pml);
+                TestModels.Field<TextBox>(form, "promelaFileTextBox").Text = "m.pml";
+            }
+            ListView rows = TestModels.Field<ListView>(form, "typListView");
+            foreach (ListViewItem it in rows.Items) it.Checked = true;
+            string cwd = Directory.GetCurrentDirectory();
+            seen = TestModels.Modal(() => TestModels.Field<Button>(form, "runButton").PerformClick(), f => DialogResult.OK);
+            Assert.Equal(cwd, Directory.GetCurrentDirectory());
+            string[] res = rows.Items.Cast<ListViewItem>().Select(r => string.Join(" ", r.SubItems.Cast<ListViewItem.ListViewSubItem>().Skip(2).Select(s => s.Text))).ToArray();
+            form.Close();
+            Directory.Delete(dir, true);
+            return res;
+        }
+
+        [Fact]
+        public void SpinFindsTheDeadlockInEachServer()
+        {
+            Assert.Equal(new[] { "Deadlock tmp_Sem_1_dd.trail", "Deadlock tmp_Sem_2_dd.trail" }, Run("twoSemDeadlock", null, out var seen));
+            Assert.Empty(seen);
+        }
+
+        [Fact]
+        public void SpinFindsNoDeadlockInTheOrderedModel()
+        {
+            Assert.Equal(new[] { "Ok", "Ok" }, Run("twoSemOrdered", null, out var seen));
+            Assert.Empty(seen);
+        }
+
+        [Fact]
+        public void FailingPanIsReportedAndTheDirectoryRestored()
+        {
+            // two claims, neither named after a row: pan refuses -NSem_1_dd
+            Run("twoSemDeadlock", "active proctype p() { skip }\nltl q { []true }\nltl r { []true }\n", out var seen);
+            Assert.Equal(new[] { "Sem[1]: PAN exit code 1" }, seen);
+        }
+
+        [Fact]
+        public void TrailReaderMarksTheDeadlockedServer()
+        {
+            SpinVerif form = new SpinVerif(TestModels.Load("twoSemDeadlock"), new PromelaText(), false);
+            List<Control> labels = null;
+            TestModels.Modal(() => form.ViewTrail_Server(TestModels.PathOf("twoSemDeadlockSpinTrail"), false), f =>
+            {
+                labels = All(f).ToList();
+                return DialogResult.Cancel;
+            });
+            Assert.True(ReadWrite.rdOk);
+            Assert.Contains(labels, c => c.Text == "CYCLE");
+            Assert.Contains(labels, c => c.Text == "A -> wait");
+            // the "_dd" process of the replay (Sem_1_dd) is drawn in sem1's column
+            Control dead = labels.Single(c => c.Text == "DEADLOCK !");
+            Func<Control, int> mid = c => c.PointToScreen(new System.Drawing.Point(c.Width / 2, 0)).X;
+            Assert.Equal("sem1", labels.Where(c => c.Text == "sem1" || c.Text == "sem2").OrderBy(c => Math.Abs(mid(c) - mid(dead))).First().Text);
+        }
+
+        static IEnumerable<Control> All(Control c)
+        {
+            foreach (Control k in c.Controls) { yield return k; foreach (Control g in All(k)) yield return g; }
+        }
+    }
+}
