@@ -1148,7 +1148,7 @@ namespace DedAn
         private System.Windows.Forms.Label label23;
         private System.Windows.Forms.Label label24;
         private System.Windows.Forms.Label label25;
-        private System.Windows.Forms.Panel workPanel;
+        protected System.Windows.Forms.Panel workPanel;
         private System.Windows.Forms.Panel ArenaPanel;
         private System.Windows.Forms.TextBox przesYTextBox;
         private System.Windows.Forms.TextBox przesXTextBox;
@@ -1202,16 +1202,16 @@ namespace DedAn
         private System.Windows.Forms.ToolStripMenuItem junctionToolStripMenuItem;
         private System.Windows.Forms.ContextMenuStrip NodeMenu;
         private System.Windows.Forms.Label label1;
-        private System.Windows.Forms.NumericUpDown nailSizeUpDown;
+        protected System.Windows.Forms.NumericUpDown nailSizeUpDown;
         private System.Windows.Forms.Label label2;
         private System.Windows.Forms.NumericUpDown unitUpDown;
         private System.Windows.Forms.Label label3;
         private System.Windows.Forms.NumericUpDown stateSizeUpDown;
         private System.Windows.Forms.RadioButton moveStatesRadioButton;
-        private System.Windows.Forms.RadioButton newStatesRadioButton;
+        protected System.Windows.Forms.RadioButton newStatesRadioButton;
         private System.Windows.Forms.RadioButton selectRadioButton;
         private System.Windows.Forms.Label label4;
-        private System.Windows.Forms.Panel statePanel;
+        protected System.Windows.Forms.Panel statePanel;
         private System.Windows.Forms.ComboBox comboBox1;
         private System.Windows.Forms.Panel panel2;
         private System.Windows.Forms.Label label5;

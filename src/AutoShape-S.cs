@@ -16,11 +16,11 @@ namespace DedAn
         public List<State> states = null;
         public List<Model_S.State> stateList = null;
         public List<Arc> arcs = null;
-        private List<Model_S.Action> plainAct;
+        protected List<Model_S.Action> plainAct;
 
-        private State selState = null;
+        protected State selState = null;
         private Model_S.Action selAction = null;
-        private Arc selActArc = null;
+        protected Arc selActArc = null;
 
         private double oscale = 100;
         private long iscale = 100;
@@ -54,8 +54,8 @@ namespace DedAn
         private string forceName;
         private long forceXname, forceYname;
         private bool moving, movingName;
-        private Model_S model_S;
-        private Model_S.ServerType serverType;
+        protected Model_S model_S;
+        protected Model_S.ServerType serverType;
         private int servTypInd;
         private double showWalkDist;
 
@@ -684,12 +684,11 @@ namespace DedAn
 
 
 
-                // Arcs are matched to states by name only, and the last State with that name sets
-                // stateFrom and stateTo. The index only selects the position in where[]. If no
-                // name matches, the endpoint stays at (0,0) and stateFrom or stateTo stays null.
+                // Arcs are matched to states by name and index (0 for a state without count). If
+                // none matches, the endpoint stays at (0,0) and stateFrom or stateTo stays null.
                 foreach(State s in states)
                 {
-                    if ( s.state.name == serverState )
+                    if ( s.state.name == serverState && s.ind == serverStateInd )
                     {
                             arc.nameFrom = serverState;
                             arc.indFrom = serverStateInd;
@@ -703,7 +702,7 @@ namespace DedAn
 
                     }
 
-                    if ( s.state.name == contServState )
+                    if ( s.state.name == contServState && s.ind == contServStateInd )
                     {
 
                             arc.nameTo = contServState;
@@ -1363,7 +1362,7 @@ namespace DedAn
         /// double-clicking a label selects that arc. Every child is removed and disposed, including
         /// the checkboxes the designer placed in statePanel.
         /// </summary>
-        private void DispSelState ()
+        protected virtual void DispSelState ()
         {
             for ( int j = statePanel.Controls.Count - 1; j >= 0; j-- )
             {
@@ -1402,6 +1401,7 @@ namespace DedAn
                     s = s + "\nTarget state: " + selActArc.action.continState;
                     if ( selActArc.action.continStateInd != "" ) s = s + "[" + selActArc.action.continStateInd + "]";
                     labS.Text = s;
+                    labS.Tag = selActArc;
 
                     statePanel.Controls.Add ( labS );
                 }
@@ -1464,6 +1464,34 @@ namespace DedAn
             }
         }
 
+        /// <summary>
+        /// The action dialog for a new transition from one drawn state to another, with both
+        /// states filled in.
+        /// </summary>
+        protected virtual Form TransitionDialog ( State from, State to )
+        {
+            string servInd = from.state.name;
+            if ( from.ind > 0 ) servInd = servInd + "[" + from.ind.ToString () + "]";
+
+            string contInd = to.state.name;
+            if ( to.ind > 0 ) contInd = contInd + "[" + to.ind.ToString () + "]";
+
+            return new EditAction ( false, new Model_S.Action (), serverType, serverType.name, model_S, servInd, contInd );
+        }
+
+        /// <summary>
+        /// Takes the dialog's action from model_S.modAction. The expansion replaces
+        /// model_S.globalActions, so plainAct follows it and later rebuilds keep the new arc.
+        /// </summary>
+        protected virtual void TransitionAdded ()
+        {
+            serverType.actions.Add ( model_S.modAction );
+            Conversion.expandActionsServType ( model_S, serverType, true, true, true, true, true );
+            plainAct = model_S.globalActions;
+            BuildAutomaton ( serverType, plainAct, workPanel );
+            workPanel.Invalidate ();
+        }
+
         private void SelectByLabelDblCkick ( object sender, EventArgs e )
         {
             selActArc = (Arc)( (Label)sender ).Tag;
@@ -1524,28 +1552,9 @@ namespace DedAn
                         Ob ob = FindOb ( e.X, e.Y, workPanel );
                         if ( ob.kind == Ob.Kind.state_ )
                         {
-                            string servInd = selState.state.name; ;
-                            if ( selState.ind > 0 ) servInd = servInd + "[" + selState.ind.ToString ()+"]";
-
-                            string contInd = ((State)ob.obj).state.name;
-                            if ( ( (State)ob.obj ).ind > 0 ) contInd = contInd + "[" + ( (State)ob.obj ).ind.ToString ()+"]";
-
-                            Model_S.Action nAction = new Model_S.Action ();
-                            EditAction editAction = new EditAction ( false, nAction, serverType, serverType.name, model_S, servInd, contInd );
-                            DialogResult dialogResult = editAction.ShowDialog ();
+                            DialogResult dialogResult = TransitionDialog ( selState, (State)ob.obj ).ShowDialog ();
                             if ( dialogResult == DialogResult.OK )
-                            {
-                                // The new action is taken from model_S.modAction after the dialog
-                                // closes.
-                                nAction = model_S.modAction;
-
-                                serverType.actions.Add ( nAction );
-                                Conversion.expandActionsServType ( model_S, serverType, true, true, true, true, true );
-                                // This rebuild draws from model_S.globalActions; the other
-                                // rebuilds use the plainAct list passed to the constructor.
-                                BuildAutomaton ( serverType, model_S.globalActions, workPanel );
-                                workPanel.Invalidate ();
-                            }
+                                TransitionAdded ();
                         }
                     }
                     else
@@ -1650,106 +1659,9 @@ namespace DedAn
 
                 }
 
-
-
-                // usunięcia etykiet stany prognoz z poprzedniego tryyby
-
-                for ( int j = statePanel.Controls.Count - 1; j >= 0; j-- )
-                {
-                    Control ctr = statePanel.Controls[j];
-                    statePanel.Controls.RemoveAt ( j );
-                    ctr.Tag = null;
-                    ctr.Dispose ();
-                }
-
-                statePanel.Invalidate ();
-                if ( selState != null )
-                {
-                    Label lab = new Label ();
-                    lab.Location = new Point ( 0, 0 );
-                    lab.Size = new Size ( 300, 30 );
-                    lab.BackColor = Color.Pink;
-                    lab.ForeColor = Color.Black;
-                    lab.Font = new Font ( lab.Font, FontStyle.Regular );
-
-
-                    if ( selState != null )
-                    {
-                        lab.Text = "State: " + selState.state.name;
-                        // The collapsed view shows an indexed state as "name[]".
-                        if ( selState.ind > 0 ) 
-                            if ( !expActCheckBox.Checked )
-                                lab.Text += "[]";
-                            else lab.Text = lab.Text + "[" + selState.ind.ToString () + "]";
-                    }
-
-
-
-                    CheckLabSize ( lab );
-
-                    statePanel.Controls.Add ( lab );
-
-                    int le = 0;
-                    List<Model_S.Action> acts;
-                    if ( expActCheckBox.Checked )
-                        acts = plainAct;
-                    else acts = serverType.actions;
-                    foreach ( Model_S.Action a in acts )
-                    {
-                        string stName = selState.state.name;
-                        int n = 0;
-                        Model_S.ExtractNameInd(ref stName, ref n);
-
-                        string iStnd="";
-                        if (selState.ind > 0)
-                            iStnd = selState.ind.ToString();
-
-                        // The collapsed view lists every action whose source has this state name.
-                        // The expanded view also requires serverStateInd to equal this instance's
-                        // index, or "" for an unindexed state.
-                        if (a.serverState == stName && ( (!expActCheckBox.Checked ) || (  expActCheckBox.Checked && a.serverStateInd == iStnd  ) ) )
-                        {
-                            le += 40;
-                            Label labS = new Label();
-                            labS.Location = new System.Drawing.Point(0, le);
-                            labS.Size = new System.Drawing.Size(300, 30);
-                            labS.BackColor = System.Drawing.Color.LightGreen;
-                            labS.ForeColor = System.Drawing.Color.Black;
-                            string s = "";
-
-                            if (!expActCheckBox.Checked)
-                            {
-                                // Repeaters appear as a "<name=from..to>" prefix only in the
-                                // collapsed view.
-                                for (int mm = 0; mm < a.repeaters.Count; mm++)
-                                    s = s + "<" + a.repeaters[mm].name + "=" + a.repeaters[mm].from + ".." + a.repeaters[mm].to + ">";
-                            }
-
-                            s = s + a.agentTypeOrParam;
-                            if (a.agentParamInd != "") s = s + "[" + a.agentParamInd + "]";
-                            s = s + ": " + a.serverService;
-                            if (a.serverServiceInd != "") s = s + "[" + a.serverServiceInd + "]";
-                            // This listing shows STOP when continServ is empty.
-                            if (a.continServ == "")
-                                s = s + " -> STOP";
-                            else
-                            {
-                                s = s + " -> " + a.continServ;
-                                if (a.continServInd != "") s = s + "[" + a.continServInd + "]";
-                                s = s + "." + a.continService;
-                                if (a.continServiceInd != "") s = s + "[" + a.continServiceInd + "]";
-                            }
-                            s = s + "\nNew state: " + a.continState;
-                            if (a.continStateInd != "") s = s + "[" + a.continStateInd + "]";
-                            labS.Text = s;
-
-                            labS.BackColor = Color.LightGreen;
-                            CheckLabSize(labS);
-
-                            statePanel.Controls.Add(labS);
-                        }
-                    }
-                }
+                // A rebuild above clears the selection, so the details are shown once more from
+                // what is selected now.
+                DispSelState ();
             }
         }
 
@@ -1774,7 +1686,7 @@ namespace DedAn
         /// A new type is appended; an existing one replaces the entry it was loaded from. Setting
         /// DialogResult before Close lets the caller see OK.
         /// </summary>
-        private void okButton_Click ( object sender, EventArgs e )
+        protected virtual void okButton_Click ( object sender, EventArgs e )
         {
             if ( servTypInd < 0 )
                 model_S.serverTypes.Add ( serverType );
