@@ -35,12 +35,22 @@ namespace DedAn
             agentType.usesServers = model_S.agentTypes[agTypInd].usesServers;
             agentType.actions.AddRange(model_S.agentTypes[agTypInd].actions);
 
-            serverType = new Model_S.ServerType(agTypeName);
-            stateList = null;
-            Nodes(globalActions);
-            BuildAutomaton(serverType, plainAct, workPanel);
+            BuildAutomaton(globalActions, workPanel);
             newStatesRadioButton.Enabled = false;
             workPanel.Paint += new PaintEventHandler(arcLabels_Paint);
+        }
+
+        /// <summary>
+        /// Draws acts into panel anew, arcs[i] drawing acts[i]; AutoSimAg draws each agent
+        /// instance this way.
+        /// </summary>
+        public void BuildAutomaton(List<Model_S.Action> acts, Panel panel)
+        {
+            nodes.Clear();
+            serverType = new Model_S.ServerType(agTypeName);
+            stateList = null;
+            Nodes(acts);
+            BuildAutomaton(serverType, plainAct, panel);
         }
 
         /// <summary>

@@ -18,7 +18,7 @@ public class AutoSim : System.Windows.Forms.Form {
 	/// One entry per server instance. ind is 0 for a non-indexed server variable. messages holds
 	/// the agents waiting at this instance.
 	/// </summary>
-	private class Auto {
+	protected class Auto {
 		public List<AutoShape.Arc> arcs;
 		public List<AutoShape.State> states;
 		public List<Model_S.State> stateList;
@@ -42,13 +42,16 @@ public class AutoSim : System.Windows.Forms.Form {
 	};
 	
 	private Model_S model_S;
-	private List<Auto> automata;
+	protected List<Auto> automata;
 	private Pen penArc;
 	private Pen penSelArc;
 	private System.Windows.Forms.Panel simPanel;
 	private System.ComponentModel.IContainer components = null;
 	
-	public AutoSim(Model_S model_S) {
+	/// <summary>
+	/// The window without automata; the agent view's simulation adds its own.
+	/// </summary>
+	protected AutoSim(Model_S model_S, string title) {
 		InitializeComponent();
 		penArc = new Pen(Color.DarkGray, 2);
 		penArc.StartCap = LineCap.Round;
@@ -59,11 +62,13 @@ public class AutoSim : System.Windows.Forms.Form {
 		
 		this.model_S = model_S;
 		
-		Text = "Simulation on individual server automata";
+		Text = title;
 		automata = new List<Auto>();
 		ControlMoverOrResizer.WorkType = ControlMoverOrResizer.MoveOrResize.MoveAndResize;
 		ControlMoverOrResizer.Init(panel1);
-		
+	}
+
+	public AutoSim(Model_S model_S) : this(model_S, "Simulation on individual server automata") {
 		Point maxNextPos;
 		maxNextPos = new Point(0,0);
 		Point prevPos;
@@ -96,45 +101,11 @@ public class AutoSim : System.Windows.Forms.Form {
 					
 					Conversion.expandActionsServVar(model_S, model_S.serverVars[i], 
 						model_S.serverVars[i].servInstances[j], true, true, true);
-					Point selState = new Point(100, 100);
 					// auto_S is reused for every instance. Its stateList, states and arcs are read
 					// right after this build, before the loop builds the next instance.
 					auto_S.stateList = null;
 					auto_S.BuildAutomaton(serverType, model_S.globalActions, panel);
 
-					// Panel size is the per-axis maximum of the state positions, with a floor of
-					// 100, plus a 50 margin. Example: states at (80,300) and (250,120) give
-					// (250,300) and a 300x350 panel.
-					foreach (AutoShape.State state in auto_S.states) {
-						int x = state.statePos.X;
-						int y = state.statePos.Y;
-						if (x < selState.X)
-							x = selState.X;
-						if (y < selState.Y)
-							y = selState.Y;
-						if (x > selState.X || y > selState.Y)
-							selState = new Point(x, y);
-					}
-					panel.Size = new Size(selState.X+50, selState.Y+50);
-					// When the panel would pass the right edge, a new row starts under the bottom
-					// of the previous panel. CheckOverlapping then pushes it further down if it
-					// still overlaps.
-					if (maxNextPos.X + panel.Width > simPanel.Width)
-						maxNextPos = new Point(0, prevPos.Y);
-					panel.Location = maxNextPos;
-					CheckOverlapping(panel, automata.Count);
-					prevPos = new Point(panel.Location.X + panel.Width, panel.Location.Y + panel.Height);
-					maxNextPos = new Point(panel.Location.X + panel.Width, panel.Location.Y);
-					panel.BorderStyle = BorderStyle.FixedSingle;
-					panel.Paint += new PaintEventHandler(panel_Paint);
-					panel.Move += new System.EventHandler(panel_Move);
-					panel.Resize += new System.EventHandler(panel_Resize);
-					panel.MouseClick += new MouseEventHandler(panel_Click);
-					// Set before Add below, so the Tag equals this automaton's index in automata.
-					// The paint and click handlers cast Tag to int and index the list with it.
-					panel.Tag = automata.Count;
-					
-					ControlMoverOrResizer.Init(panel);
 					auto.stateList = auto_S.stateList;
 					auto.states = auto_S.states;
 					// currState and the reset targets are set only when some state matches both
@@ -150,23 +121,10 @@ public class AutoSim : System.Windows.Forms.Form {
 						}
 					auto.arcs = auto_S.arcs;
 					auto.panel = panel;
-					automata.Add(auto);
-				simPanel.Controls.Add(panel);
-
-					AutoShape.TransparentLabel avarLab = new AutoShape.TransparentLabel();
-					avarLab.Location = new Point(0, 0);
-					avarLab.Size = new Size(150, 25);
-					avarLab.Text = auto.servVar.name;
-					avarLab.Font = 
-						new Font(avarLab.Font.FontFamily, 13f, FontStyle.Bold);
-					avarLab.ForeColor = Color.Red;
+					string name = auto.servVar.name;
 					if (auto.servVar.count > 0)
-						avarLab.Text += "[" + auto.ind.ToString() + "]";
-					avarLab.Tag = panel.Tag;
-					avarLab.MouseClick += new System.Windows.Forms.MouseEventHandler(lab_Click);
-					avarLab.MouseDown += new System.Windows.Forms.MouseEventHandler(lab_MouseDown);
-					panel.Controls.Add(avarLab);
-				auto.autoNameLab = avarLab;
+						name += "[" + auto.ind.ToString() + "]";
+					AddPanel(auto, name, ref maxNextPos, ref prevPos);
 				}
 		}
 		auto_S = null;
@@ -207,10 +165,66 @@ public class AutoSim : System.Windows.Forms.Form {
 		}
 	}
 	/// <summary>
+	/// Sizes the automaton's panel to its states, places it after the earlier panels, hooks its
+	/// handlers and adds it to the list with a name label that also drags it.
+	/// </summary>
+	protected void AddPanel(Auto auto, string name, ref Point maxNextPos, ref Point prevPos) {
+		Panel panel = auto.panel;
+		Point selState = new Point(100, 100);
+		// Panel size is the per-axis maximum of the state positions, with a floor of
+		// 100, plus a 50 margin. Example: states at (80,300) and (250,120) give
+		// (250,300) and a 300x350 panel.
+		foreach (AutoShape.State state in auto.states) {
+			int x = state.statePos.X;
+			int y = state.statePos.Y;
+			if (x < selState.X)
+				x = selState.X;
+			if (y < selState.Y)
+				y = selState.Y;
+			if (x > selState.X || y > selState.Y)
+				selState = new Point(x, y);
+		}
+		panel.Size = new Size(selState.X+50, selState.Y+50);
+		// When the panel would pass the right edge, a new row starts under the bottom
+		// of the previous panel. CheckOverlapping then pushes it further down if it
+		// still overlaps.
+		if (maxNextPos.X + panel.Width > simPanel.Width)
+			maxNextPos = new Point(0, prevPos.Y);
+		panel.Location = maxNextPos;
+		CheckOverlapping(panel, automata.Count);
+		prevPos = new Point(panel.Location.X + panel.Width, panel.Location.Y + panel.Height);
+		maxNextPos = new Point(panel.Location.X + panel.Width, panel.Location.Y);
+		panel.BorderStyle = BorderStyle.FixedSingle;
+		panel.Paint += new PaintEventHandler(panel_Paint);
+		panel.Move += new System.EventHandler(panel_Move);
+		panel.Resize += new System.EventHandler(panel_Resize);
+		panel.MouseClick += new MouseEventHandler(panel_Click);
+		// Set before Add below, so the Tag equals this automaton's index in automata.
+		// The paint and click handlers cast Tag to int and index the list with it.
+		panel.Tag = automata.Count;
+		
+		ControlMoverOrResizer.Init(panel);
+		automata.Add(auto);
+		simPanel.Controls.Add(panel);
+
+		AutoShape.TransparentLabel avarLab = new AutoShape.TransparentLabel();
+		avarLab.Location = new Point(0, 0);
+		avarLab.Size = new Size(150, 25);
+		avarLab.Text = name;
+		avarLab.Font = 
+			new Font(avarLab.Font.FontFamily, 13f, FontStyle.Bold);
+		avarLab.ForeColor = Color.Red;
+		avarLab.Tag = panel.Tag;
+		avarLab.MouseClick += new System.Windows.Forms.MouseEventHandler(lab_Click);
+		avarLab.MouseDown += new System.Windows.Forms.MouseEventHandler(lab_MouseDown);
+		panel.Controls.Add(avarLab);
+		auto.autoNameLab = avarLab;
+	}
+	/// <summary>
 	/// Height grows in 5-pixel steps until the text fits. Then the font shrinks by 0.5 point,
 	/// switching to Arial, until the width fits.
 	/// </summary>
-	void CheckLabSize(Label lab) {
+	protected void CheckLabSize(Label lab) {
 		while (lab.Height < TextRenderer.MeasureText(lab.Text, lab.Font).Height)
 			lab.Height += 5;
 		while (lab.Width < TextRenderer.MeasureText(lab.Text, lab.Font).Width)
@@ -469,7 +483,7 @@ public class AutoSim : System.Windows.Forms.Form {
 	
 	private System.Windows.Forms.Button reorgButton;
 
-	private System.Windows.Forms.Panel statePanel;
+	protected System.Windows.Forms.Panel statePanel;
 
 	private System.Windows.Forms.TabControl toolsTabControl;
 	private System.Windows.Forms.TabPage arcsTabPage;
@@ -770,10 +784,9 @@ public class AutoSim : System.Windows.Forms.Form {
 	}
 	
 	/// <summary>
-	/// Highlights the chosen automaton and rebuilds the transition list. The first label is the
-	/// pink header whose Tag holds the automaton index.
+	/// Highlights the chosen automaton and clears the transition list.
 	/// </summary>
-	private void DispSelState(int ind) {
+	protected void Highlight(int ind) {
 		for (int i = 0; i < automata.Count; i++) {
 			if (i == ind) {
 				automata[i].autoNameLab.ForeColor = Color.Blue;
@@ -796,6 +809,14 @@ public class AutoSim : System.Windows.Forms.Form {
 			control.Dispose();
 		}
 		statePanel.Invalidate();
+	}
+
+	/// <summary>
+	/// Highlights the chosen automaton and rebuilds the transition list. The first label is the
+	/// pink header whose Tag holds the automaton index.
+	/// </summary>
+	protected virtual void DispSelState(int ind) {
+		Highlight(ind);
 		Label lab = new Label();
 		lab.Location = new Point(0, 0);
 		lab.Size = new Size(200, 30);
@@ -825,7 +846,7 @@ public class AutoSim : System.Windows.Forms.Form {
 				lab.BackColor = Color.LightGreen;
 				lab.ForeColor = Color.Black;
 				string lText = arc.action.actionNr.ToString() + ". ";
-				lText = arc.action.agentTypeOrParam;
+				lText += arc.action.agentTypeOrParam;
 				if (arc.action.agentParamInd != "")
 					lText += "[" + arc.action.agentParamInd + "]";
 				lText += ": " + arc.action.serverService;
@@ -970,7 +991,7 @@ public class AutoSim : System.Windows.Forms.Form {
 	/// Rebuilds the start messages exactly as the constructor does and restores each initial state.
 	/// Then it reselects the same automaton so the transition list matches the reset.
 	/// </summary>
-	private void resetButton_Click(object sender, EventArgs e) {
+	protected virtual void resetButton_Click(object sender, EventArgs e) {
 		for (int i = 0; i < automata.Count; i++)
 			automata[i].messages = new List<Auto.Message>();
 		for (int i = 0; i < model_S.agentVars.Count; i++) {

@@ -195,6 +195,7 @@ namespace DedAn
             for (int index = 0; index < this.actions.Length; index++) this.actCircle[index] = new Rectangle(0, 0, 0, 0);
 
             this.modelPicture.Paint += new PaintEventHandler(this.arrow_Paint);
+            this.modelPicture.Resize += new EventHandler(this.modelPicture_Resize);
 
             this.DispConf(this.actConfig);
 

@@ -208,6 +208,7 @@ namespace DedAn {
             actionsPictureBox.BackColor = Color.Pink;
             showTrailButton.Visible = true;
             servAutoButton.Visible = true;
+            simButton.Visible = true;
             runVerifAgents.Visible = true;
             runVerifButton.Text = "VERIFICATION-SERVERS";
         }
