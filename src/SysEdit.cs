@@ -209,6 +209,8 @@ namespace DedAn {
             showTrailButton.Visible = true;
             servAutoButton.Visible = true;
             simButton.Visible = true;
+            // Agent types have no actions in this view, so there is no agent automaton to show.
+            agAutoButton.Visible = false;
             runVerifAgents.Visible = true;
             runVerifButton.Text = "VERIFICATION-SERVERS";
         }
