@@ -208,6 +208,9 @@ namespace DedAn {
             actionsPictureBox.BackColor = Color.Pink;
             showTrailButton.Visible = true;
             servAutoButton.Visible = true;
+            simButton.Visible = true;
+            // Agent types have no actions in this view, so there is no agent automaton to show.
+            agAutoButton.Visible = false;
             runVerifAgents.Visible = true;
             runVerifButton.Text = "VERIFICATION-SERVERS";
         }
