@@ -6,11 +6,6 @@ using Xunit;
 
 namespace DedAn.Tests
 {
-    /// <summary>The loaders and forms share static state: these tests run one at a time, after the others.</summary>
-    [CollectionDefinition("Forms", DisableParallelization = true)]
-    public class FormsCollection { }
-
-    [Collection("Forms")]
     public class AutomatonTests
     {
         /// <summary>

@@ -7,7 +7,6 @@ using Xunit;
 
 namespace DedAn.Tests
 {
-    [Collection("Forms")]
     public class SimulationTests
     {
         static object F(object o, string field) => o.GetType().GetField(field).GetValue(o);
