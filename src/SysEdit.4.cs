@@ -161,9 +161,6 @@ namespace DedAn
                     Model_S.ServerInstance newServInstance = new Model_S.ServerInstance ();
                     newServInstance.servInd = int.Parse ((serInst.SelectSingleNode ("server_var_instance_ind")
                         as XmlElement).InnerText);
-                    // A stored instance index of 0 is read as 1, so instance indices in the model
-                    // are always at least 1.
-                    if (newServInstance.servInd == 0) newServInstance.servInd = 1;
                     newServInstance.iniState = (serInst.SelectSingleNode ("server_var_ini_state")
                         as XmlElement).InnerText;
                     XmlNodeList usedServers = serInst.SelectNodes ("server_var_used_servers/server_var_used_server");
@@ -217,8 +214,6 @@ namespace DedAn
                     Model_S.AgentInstance newAgentInstance = new Model_S.AgentInstance ();
                     newAgentInstance.agInd = int.Parse ((agInst.SelectSingleNode ("agent_var_instance_ind")
                         as XmlElement).InnerText);
-                    // Same rule as for server instances: index 0 becomes 1.
-                    if (newAgentInstance.agInd == 0) newAgentInstance.agInd = 1;
                     newAgentInstance.iniServer = (agInst.SelectSingleNode ("agent_var_ini_server")
                         as XmlElement).InnerText;
                     newAgentInstance.iniService = (agInst.SelectSingleNode ("agent_var_ini_service")

@@ -901,9 +901,146 @@ namespace DedAn
             }
         }
 
+        /// <summary>
+        /// Write the model (server view) as the XML that XmlLoadServer reads back.
+        /// </summary>
+        /// <param name="show">Either show the XML in the text viewer or write it as a file.</param>
         private void writeXML(bool show)
         {
-            throw new NotImplementedException();
+            // The XML form holds server types only, as XmlLoadServer reads it.
+            if (agentView)
+            {
+                MessageBox.Show("Not implemeted yet", "", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                return;
+            }
+            string s = "";
+            if (!show)
+            {
+                SaveFileDialog save = new SaveFileDialog();
+                save.AutoUpgradeEnabled = true;
+                save.AddExtension = true;
+                save.CheckPathExists = true;
+                save.DefaultExt = ".xml";
+                save.FileName = Path.GetFileNameWithoutExtension(model_S.modelFile) + ".xml";
+                save.Filter = "Text files (*.xml)|*.xml|All (*.*)|*.*";
+                save.FilterIndex = 1;
+                save.Title = "Model definition file (XML)";
+                save.RestoreDirectory = true;
+                if (save.ShowDialog() != DialogResult.OK) return;
+                s = save.FileName;
+            }
+            XmlDocument d = new XmlDocument();
+            XmlNode add(XmlNode parent, string name, string text)
+            {
+                XmlNode c = parent.AppendChild(d.CreateElement(name));
+                if (!string.IsNullOrEmpty(text)) c.InnerText = text;
+                return c;
+            }
+            // name[count] for arrays (and name[ind] for instance parameters), the plain name otherwise
+            string nc(string name, int count) => count > 0 ? name + "[" + count + "]" : name;
+            XmlNode n = add(d, "model", "");
+            add(n, "model_name", model_S.modelName);
+            XmlNode nTypes = add(n, "server_types", "");
+            foreach (Model_S.ServerType st in model_S.serverTypes)
+            {
+                XmlNode t = add(nTypes, "server_type", "");
+                add(t, "server_type_name", st.name);
+                XmlNode us = add(t, "server_type_used_servers", "");
+                foreach (Model_S.UsedServer u in st.usesServers)
+                {
+                    XmlNode x = add(us, "server_type_used_server", "");
+                    add(x, "server_type_used_server_param_name", nc(u.formalActualParam, u.count));
+                    add(x, "server_type_used_server_param_type", u.serverType);
+                }
+                XmlNode ua = add(t, "server_type_used_agents", "");
+                foreach (Model_S.UsedAgent u in st.usesAgents)
+                {
+                    XmlNode x = add(ua, "server_type_used_agent", "");
+                    add(x, "server_type_used_agent_param_name", nc(u.formalActualParam, u.count));
+                    add(x, "server_type_used_agent_param_type", u.agentType);
+                }
+                XmlNode ses = add(t, "server_services", "");
+                foreach (Model_S.Service se in st.services) add(ses, "server_service", nc(se.name, se.count));
+                XmlNode sts = add(t, "server_states", "");
+                foreach (Model_S.State sa in st.states) add(sts, "server_state", nc(sa.name, sa.count));
+                XmlNode acts = add(t, "server_actions", "");
+                foreach (Model_S.Action a in st.actions)
+                {
+                    XmlNode x = add(acts, "server_action", "");
+                    XmlNode reps = add(x, "server_action_repeaters", "");
+                    foreach (Model_S.Repeater r in a.repeaters)
+                    {
+                        XmlNode y = add(reps, "server_action_repeater", "");
+                        add(y, "server_action_repeater_name", r.name);
+                        add(y, "server_action_repeater_from", r.from.ToString());
+                        add(y, "server_action_repeater_to", r.to.ToString());
+                    }
+                    string[] f = { "server_name", a.serverTypeOrParam, "input_state", a.serverState, "input_state_ind", a.serverStateInd,
+                        "input_service", a.serverService, "input_service_ind", a.serverServiceInd, "agent_name", a.agentTypeOrParam,
+                        "agent_name_ind", a.agentParamInd, "output_state", a.continState, "output_state_ind", a.continStateInd,
+                        "output_server", a.continServ, "output_server_ind", a.continServInd,
+                        "output_service", a.continService, "output_service_ind", a.continServiceInd };
+                    for (int i = 0; i < f.Length; i += 2) add(x, "server_action_" + f[i], f[i + 1]);
+                }
+            }
+            XmlNode ats = add(n, "agent_types", "");
+            foreach (Model_S.AgentType at in model_S.agentTypes) add(ats, "agent_type", at.name);
+            XmlNode svs = add(n, "server_vars", "");
+            foreach (Model_S.ServerVar sv in model_S.serverVars)
+            {
+                XmlNode x = add(svs, "server_var", "");
+                add(x, "server_var_name", sv.name);
+                add(x, "server_var_count", sv.count.ToString());
+                add(x, "server_var_type_name", sv.serverType);
+                XmlNode insts = add(x, "server_var_instances", "");
+                foreach (Model_S.ServerInstance si in sv.servInstances)
+                {
+                    XmlNode y = add(insts, "server_var_instance", "");
+                    add(y, "server_var_instance_ind", si.servInd.ToString());
+                    add(y, "server_var_ini_state", si.iniState);
+                    XmlNode us = add(y, "server_var_used_servers", "");
+                    foreach (Model_S.UsedServer u in si.usedServers)
+                    {
+                        XmlNode z = add(us, "server_var_used_server", "");
+                        add(z, "server_var_used_server_param_name", nc(u.formalActualParam, u.count));
+                        add(z, "server_var_used_server_param_type", u.serverType);
+                    }
+                    XmlNode ua = add(y, "server_var_used_agents", "");
+                    foreach (Model_S.UsedAgent u in si.usedAgents)
+                    {
+                        XmlNode z = add(ua, "server_var_used_agent", "");
+                        add(z, "server_var_used_agent_param_name", nc(u.formalActualParam, u.count));
+                        add(z, "server_var_used_agent_param_type", u.agentType);
+                    }
+                }
+            }
+            XmlNode avs = add(n, "agent_vars", "");
+            foreach (Model_S.AgentVar av in model_S.agentVars)
+            {
+                XmlNode x = add(avs, "agent_var", "");
+                add(x, "agent_var_name", av.name);
+                add(x, "agent_var_count", av.count.ToString());
+                add(x, "agent_var_type_name", av.agentType);
+                XmlNode insts = add(x, "agent_var_instances", "");
+                foreach (Model_S.AgentInstance ai in av.agInstances)
+                {
+                    XmlNode y = add(insts, "agent_var_instance", "");
+                    add(y, "agent_var_instance_ind", ai.agInd.ToString());
+                    add(y, "agent_var_ini_server", ai.iniServer);
+                    add(y, "agent_var_ini_service", ai.iniService);
+                }
+            }
+            if (!show) { d.Save(s); return; }
+            ViewText tt = new ViewText();
+            tt.ClearText();
+            // Shown as the file would be written
+            MemoryStream ms = new MemoryStream();
+            d.Save(ms);
+            ms.Position = 0;
+            using (StreamReader reader = new StreamReader(ms))
+                while (!reader.EndOfStream) tt.AddText(reader.ReadLine());
+            tt.Text = "Model " + model_S.modelName + " XML definition";
+            tt.Show();
         }
 
         private void viewActions()
