@@ -2322,7 +2322,7 @@ namespace DedAn
           if (modNew.agentVars[av].name == oi.agentTypeOrParam)
           { agVarIndex = av; myAgVar = modNew.agentVars[av]; }
 
-        int indSC = 1;
+        int indSC = 0;
         if (oi.agentVarNotParamInd != "") indSC = int.Parse(oi.agentVarNotParamInd);
 
         Model_S.AgentInstance myInst = null; for (int ai = 0; ai < myAgVar.agInstances.Count; ai++) if (myAgVar.agInstances[ai].agInd == indSC) myInst = myAgVar.agInstances[ai];
@@ -2533,7 +2533,7 @@ namespace DedAn
               // A single-instance variable for this entry is renamed to the new type. If an
               // earlier variable already has that name, the instance moves into it and this
               // variable is dropped.
-              if (modNew.agentVars[av].count == 1 && modNew.agentVars[av].name == sepTypes[i].agVar && modNew.agentVars[av].agInstances[0].agInd == sepTypes[i].instNr)
+              if (modNew.agentVars[av].count <= 1 && modNew.agentVars[av].name == sepTypes[i].agVar && modNew.agentVars[av].agInstances[0].agInd == sepTypes[i].instNr)
               {
                 modNew.agentVars[av].agentType = newTypeName;
                 modNew.agentVars[av].name = newTypeName;
@@ -2594,7 +2594,8 @@ namespace DedAn
         }
 
         sepTypes[i].newType = newTypeName;
-        sepTypes[i].newVar = newTypeName;
+        // A variable is renamed after its type above only when the type got a suffix
+        sepTypes[i].newVar = (sepTypes[i].suffixU != 0 || sepTypes[i].suffixA != 0) ? newTypeName : sepTypes[i].agVar;
 
         Model_S.AgentType at = null;
         int indAtType = -1;

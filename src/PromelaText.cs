@@ -1061,7 +1061,7 @@ namespace DedAn
 						for (int k=1; k <= cnt; k++)
 						{
 							Model_S.AgentInstance inst = agentVar.agInstances[k-1];
-							actions = agentVar.name;
+							actions = agentVar.agentType;
 							if (agentVar.agInstances.Count > 1) actions = actions + "(" + (inst.agInd+nextId).ToString() + "";
 								else actions = actions + "(" + (nextId+1).ToString() + "";
 				

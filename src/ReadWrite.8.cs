@@ -510,7 +510,7 @@ namespace DedAn
               return;
 		    }
 		    chanBounds.serverTo = identif;
-		    chanBounds.servToInst = servToInst;
+		    chanBounds.servToInst = 0;		// all instances unless "[n]" follows
 		    getSymbol(model_S);
 		    if (symbol.kind == SymbolType.STbrackOpen)
 		    { if (model_S.serverVars[servToInst].count == 0)
@@ -526,9 +526,7 @@ namespace DedAn
               { rdOk = false;  DispError(366);
                 return;
 		      }
-              // The numeric index replaces the server variable position stored just above, so
-              // after "[...]" servToInst holds the written instance number, not the list position;
-              // later code must not treat it as an index into serverVars.
+              // The written instance number; servToInst (the local) stays the serverVars position.
               chanBounds.servToInst = symbol.value;
               getSymbol(model_S);
 			  if (symbol.kind == SymbolType.STpercent)		// %
@@ -616,7 +614,7 @@ namespace DedAn
               return;
 		    }
 		    chanBounds.serverFrom = identif;
-		    chanBounds.servFromInst = servFromInst;
+		    chanBounds.servFromInst = 0;		// all instances unless "[n]" follows
 		    getSymbol(model_S);
 		    if (symbol.kind == SymbolType.STbrackOpen) 
 		    { if (model_S.serverVars[servFromInst].count == 0)
@@ -632,8 +630,7 @@ namespace DedAn
               { rdOk = false;  DispError(366);
                 return;
 		      }
-              // As with the target, the written instance number overwrites the serverVars position
-              // saved for the source once a bracket is present.
+              // As with the target, the written instance number.
               chanBounds.servFromInst = symbol.value;
               getSymbol(model_S);	
 			  if (symbol.kind == SymbolType.STpercent)		// %
@@ -681,7 +678,7 @@ namespace DedAn
               return;
 		    }
 		    chanBounds.serverTo = identif;
-		    chanBounds.servToInst = servToInst;
+		    chanBounds.servToInst = 0;		// all instances unless "[n]" follows
 		    getSymbol(model_S);
 		    if (symbol.kind == SymbolType.STbrackOpen)
 		    { if (model_S.serverVars[servToInst].count == 0)

@@ -1043,9 +1043,115 @@ namespace DedAn
             tt.Show();
         }
 
+        /// <summary>
+        /// Shows model_S.globalActions, one action a line in the IMDS form, with actual variables:
+        /// number: repeaters {agent.server.service, server.state} -> {agent.server.service, server.state}
+        /// </summary>
         private void viewActions()
         {
-            throw new NotImplementedException();
+            string ix(string name, string ind) => ind == "" ? name : name + "[" + ind + "]";
+            ViewText viewText = new ViewText();
+            viewText.ClearText();
+            foreach (Model_S.Action a in model_S.globalActions)
+            {
+                string serv = ix(a.serverVarNotParam, a.serverVarNotParamInd);
+                string ag = ix(a.agentTypeOrParam, a.agentParamInd);
+                string line = a.actionNr + ": ";
+                foreach (Model_S.Repeater r in a.repeaters) line += "<" + r.name + "=" + r.from + ".." + r.to + ">";
+                line += "{" + ag + "." + serv + "." + ix(a.serverService, a.serverServiceInd) + ", " + serv + "." + ix(a.serverState, a.serverStateInd) + "} -> {";
+                if (a.continServ != "") line += ag + "." + ix(a.continServ, a.continServInd) + "." + ix(a.continService, a.continServiceInd) + ", ";
+                viewText.AddText(line + serv + "." + ix(a.continState, a.continStateInd) + "}");
+            }
+            viewText.Text = "Model " + model_S.modelName + " actions";
+            viewText.ShowDialog();
+        }
+
+        /// <summary>
+        /// Shows or writes the SMV text of the model (server view), as SMVtext builds it.
+        /// </summary>
+        /// <param name="show">Either show the text in the text viewer or write it as a file.</param>
+        private void writeSMV(bool show)
+        {
+            if (agentView)
+            {
+                MessageBox.Show("Not implemeted yet", "", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                return;
+            }
+            string fileName = "";
+            if (!show)
+            {
+                SaveFileDialog save = new SaveFileDialog();
+                save.AutoUpgradeEnabled = true;
+                save.AddExtension = true;
+                save.CheckPathExists = true;
+                save.DefaultExt = ".smv";
+                save.FileName = Path.GetFileNameWithoutExtension(model_S.modelFile) + ".smv";
+                save.Filter = "Text files (*.smv)|*.smv|All (*.*)|*.*";
+                save.FilterIndex = 1;
+                save.Title = "Model definition file (SMV)";
+                save.RestoreDirectory = true;
+                if (save.ShowDialog() != DialogResult.OK) return;
+                fileName = save.FileName;
+            }
+            ViewText viewText = new ViewText();
+            viewText.ClearText();
+            SMVtext smvText = new SMVtext();
+            smvText.mtypePromela(model_S, false, viewText);
+            foreach (Model_S.ServerType st in model_S.serverTypes) smvText.serverTypePromela(model_S, st.name, false, 0, viewText);
+            smvText.varSMV_Server(model_S, viewText);
+            if (!show) { File.WriteAllText(fileName, viewText.codeTextBox.Text); return; }
+            viewText.Text = "Model " + model_S.modelName + " SMV definition";
+            viewText.ShowDialog();
+        }
+
+        private void writeSMVtoolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            writeSMV(false);
+        }
+
+        /// <summary>
+        /// Opens a second main window on the agent view of the model.
+        /// </summary>
+        private void agentViewButton_Click(object sender, EventArgs e)
+        {
+            Conversion.convertToAgentView(model_S, promelaText);
+        }
+
+        /// <summary>
+        /// Shows a part of the Promela code, written by write, in a text viewer.
+        /// </summary>
+        private void showPromela(string what, Action<ViewText> write)
+        {
+            ViewText panel = new ViewText();
+            panel.ClearText();
+            write(panel);
+            panel.Text = "Model " + model_S.modelName + what + " Promela definition";
+            panel.ShowDialog();
+        }
+
+        private void showPromelaToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            string name = ((ListViewItem)servTypContextMenuStrip.Tag).Text;
+            showPromela(", server type '" + name + "'", panel => promelaText.serverTypePromela(model_S, name, false, 0, panel));
+        }
+
+        private void showPromelaCodeForAgentTypeToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            string name = ((ListViewItem)agTypContextMenuStrip.Tag).Text;
+            showPromela(", agent type '" + name + "'", panel => promelaText.agentTypePromela(model_S, name, panel));
+        }
+
+        /// <summary>
+        /// The mtype and variable (init) sections of the Promela code, in either view.
+        /// </summary>
+        private void showVarsPromelaToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            showPromela(" variables", panel =>
+            {
+                promelaText.mtypePromela(model_S, agentView, panel);
+                if (!agentView) promelaText.varPromela_Server(model_S, panel);
+                else promelaText.varPromela_Agent(model_S, panel);
+            });
         }
     }
 }

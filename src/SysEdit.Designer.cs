@@ -247,6 +247,7 @@ namespace DedAn {
       this.agentViewButton.Size = new System.Drawing.Size(100, 23);
       this.agentViewButton.TabIndex = 4;
       this.agentViewButton.Text = "AGENT VIEW";
+      this.agentViewButton.Click += new System.EventHandler(this.agentViewButton_Click);
       // 
       // systemPictureBox
       // 
@@ -997,6 +998,7 @@ namespace DedAn {
       this.savePromelaButton.Size = new System.Drawing.Size(110, 23);
       this.savePromelaButton.TabIndex = 66;
       this.savePromelaButton.Text = "SAVE PROMELA";
+      this.savePromelaButton.Click += new System.EventHandler(this.writePMLtoolStripMenuItem_Click);
       // 
       // ppButton
       // 
@@ -1022,6 +1024,7 @@ namespace DedAn {
       this.viewActionsButton.Size = new System.Drawing.Size(110, 23);
       this.viewActionsButton.TabIndex = 69;
       this.viewActionsButton.Text = "VIEW ACTIONS";
+      this.viewActionsButton.Click += new System.EventHandler(this.viewActionsToolStripMenuItem_Click);
       // 
       // viewPlainActButton
       // 
@@ -1030,6 +1033,7 @@ namespace DedAn {
       this.viewPlainActButton.Size = new System.Drawing.Size(110, 23);
       this.viewPlainActButton.TabIndex = 70;
       this.viewPlainActButton.Text = "PLAIN ACTIONS";
+      this.viewPlainActButton.Click += new System.EventHandler(this.plainActionsToolStripMenuItem_Click);
       // 
       // verifierComboBox
       // 
@@ -1327,6 +1331,7 @@ namespace DedAn {
       this.writeSMVtoolStripMenuItem.Name = "writeSMVtoolStripMenuItem";
       this.writeSMVtoolStripMenuItem.Size = new System.Drawing.Size(156, 22);
       this.writeSMVtoolStripMenuItem.Text = "SMV";
+      this.writeSMVtoolStripMenuItem.Click += new System.EventHandler(this.writeSMVtoolStripMenuItem_Click);
       // 
       // writeUPPtoolStripMenuItem
       // 
@@ -1470,6 +1475,7 @@ namespace DedAn {
       this.showPromelaToolStripMenuItem.Name = "showPromelaToolStripMenuItem";
       this.showPromelaToolStripMenuItem.Size = new System.Drawing.Size(196, 22);
       this.showPromelaToolStripMenuItem.Text = "show Promela code";
+      this.showPromelaToolStripMenuItem.Click += new System.EventHandler(this.showPromelaToolStripMenuItem_Click);
       // 
       // varContextMenuStrip_Server
       // 
@@ -1491,6 +1497,7 @@ namespace DedAn {
       this.showVarsPromelaToolStripMenuItem.Name = "showVarsPromelaToolStripMenuItem";
       this.showVarsPromelaToolStripMenuItem.Size = new System.Drawing.Size(196, 22);
       this.showVarsPromelaToolStripMenuItem.Text = "show Promela code";
+      this.showVarsPromelaToolStripMenuItem.Click += new System.EventHandler(this.showVarsPromelaToolStripMenuItem_Click);
       // 
       // agTypContextMenuStrip
       // 
@@ -1512,6 +1519,7 @@ namespace DedAn {
       this.showPromelaCodeForAgentTypeToolStripMenuItem.Name = "showPromelaCodeForAgentTypeToolStripMenuItem";
       this.showPromelaCodeForAgentTypeToolStripMenuItem.Size = new System.Drawing.Size(196, 22);
       this.showPromelaCodeForAgentTypeToolStripMenuItem.Text = "show Promela code";
+      this.showPromelaCodeForAgentTypeToolStripMenuItem.Click += new System.EventHandler(this.showPromelaCodeForAgentTypeToolStripMenuItem_Click);
       // 
       // varContextMenuStrip_Agent
       // 
@@ -1533,6 +1541,7 @@ namespace DedAn {
       this.showVarsAndServerTypesPromelaCodeToolStripMenuItem.Name = "showVarsAndServerTypesPromelaCodeToolStripMenuItem";
       this.showVarsAndServerTypesPromelaCodeToolStripMenuItem.Size = new System.Drawing.Size(196, 22);
       this.showVarsAndServerTypesPromelaCodeToolStripMenuItem.Text = "show Promela code";
+      this.showVarsAndServerTypesPromelaCodeToolStripMenuItem.Click += new System.EventHandler(this.showVarsPromelaToolStripMenuItem_Click);
       // 
       // modelContextMenuStrip
       // 
@@ -2107,6 +2116,7 @@ namespace DedAn {
     }
 
     private void viewSMVtoolStripMenuItem_Click (object sender, System.EventArgs e) {
+      writeSMV(true);
     }
 
     private void writePetriNetToolStripMenuItem_Click (object sender, System.EventArgs e) {

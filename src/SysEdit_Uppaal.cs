@@ -150,7 +150,7 @@ namespace DedAn
                             if (sv.servInstances.Count > 1)
                                 my = si.servInd + offst;
                             else
-                                my += offst + 1;
+                                my = offst + 1;
                             // Both calls are made for their effect on model_S state before the
                             // tuple is recorded.
                             model_S.FindPairsInServerTypes(model_S.serverTypes[nTy], true);
@@ -239,7 +239,7 @@ namespace DedAn
                 // always declared, because the action locations use it.
                 bool timedActs = false;
                 foreach (Model_S.Action ac in st.actions)
-                    if (ac.lowerTimerCond > 0 || ac.upperTimerCond > 0 || ac.lowerTimerCondEQ || ac.lowerTimerCondEQ || ac.timerReset)
+                    if (ac.lowerTimerCond > 0 || ac.upperTimerCond > 0 || ac.lowerTimerCondEQ || ac.upperTimerCondEQ || ac.timerReset)
                         timedActs = true;
                 XmlNode nVar = d.CreateElement("declaration");
                 sDecl = "\n\tclock c;\n";
@@ -745,7 +745,7 @@ namespace DedAn
                                             sParam += " == ";
                                         sParam += act.instNr.ToString() + " &&\n";
                                     }
-                                    if (timed && (act.lowerTimerCond > 0 || act.upperTimerCond > 0 || act.lowerTimerCondEQ || act.lowerTimerCondEQ))
+                                    if (timed && (act.lowerTimerCond > 0 || act.upperTimerCond > 0 || act.lowerTimerCondEQ || act.upperTimerCondEQ))
                                     {
                                         // Equal bounds give one equality test on clk; otherwise
                                         // separate lower and upper tests are joined with &&.
