@@ -2478,14 +2478,11 @@ namespace DedAn
 								if(eht >= 0 && service != "none")
 								{
 									int pnum = 0;
+									// The dump names the agent type (Ag_service[k]), k numbering its instances.
 									for(int j=1; j<=TrailAgProcess; j++)
-									{
-										Model_S.AgentInstance inst = ((Trail.TrailInstaceAgent)agentProcs[j]).instanceInTrail;
-
-										if(((Trail.TrailInstaceAgent)agentProcs[j]).instanceVar.name == mod1
-											&& (inst.agInd == eht || (inst.agInd <= 1 && eht <= 1)))
+										if(((Trail.TrailInstaceAgent)agentProcs[j]).instanceType.name == mod1
+											&& ((Trail.TrailInstaceAgent)agentProcs[j]).procIdInType == eht)
 												pnum = j;
-									}
 
 									trail.AddPendServiceAg(true, pnum, onumber, currServer, service);
 								}
@@ -2604,11 +2601,11 @@ namespace DedAn
 													ndept = int.Parse(deadlp[ndig]);
 
 												int dpnum = 0;
-												// Deadlocked agents are matched by agInd exactly,
-												// unlike servers, which match on procIdInType.
+												// The claim names the agent type, matched as for
+												// servers: an index is procIdInType, none any agent.
 												for(int j=1; j<=TrailAgProcess; j++)
-													if(((Trail.TrailInstaceAgent)agentProcs[j]).instanceVar.name == ndeadl 
-														&& ((Trail.TrailInstaceAgent)agentProcs[j]).instanceInTrail.agInd == ndept)
+													if(((Trail.TrailInstaceAgent)agentProcs[j]).instanceType.name == ndeadl 
+														&& (ndept == 0 || ((Trail.TrailInstaceAgent)agentProcs[j]).procIdInType == ndept))
 														dpnum = j;
 
 												trail.AddDeadlockAg(true, dpnum, "DEADLOCK !");

@@ -24,7 +24,9 @@ namespace DedAn {
         private void runVerifier (bool agents) {
             string verifier = verifierComboBox.SelectedItem.ToString ();
             if (verifier == "Spin") {
-                new SpinVerif (model_S, promelaText, agents).ShowDialog ();
+                // Agent Promela needs the agent-view model, which only the AGENT VIEW window holds.
+                if (agents && !agentView) MessageBox.Show ("Verify agents with Spin in the AGENT VIEW !", "", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                else new SpinVerif (model_S, promelaText, agents).ShowDialog ();
                 return;
             }
             Kripke k = new Kripke (model_S);
