@@ -23,15 +23,16 @@ public partial class SysEdit : System.Windows.Forms.Form
            bool repeat = true;
            while (repeat)
            { repeat = false;
-           	 // Every remaining server type is checked, since any of them may list the deleted type
-           	 // among the servers it uses.
-           	 for (int i = 0; i < model_S.serverTypes.Count; i++)
-           	 { Model_S.ServerType servType = (Model_S.ServerType) (model_S.serverTypes[i]);
-           	   for (int j = 0; j < servType.usesServers.Count; j++)
-           	   	if (((Model_S.UsedServer) (servType.usesServers[j])).serverType
+           	 // Every remaining server type (agent type in agent view) is checked, since any of them
+           	 // may list the deleted type among the servers it uses.
+           	 for (int i = 0; i < (agentView ? model_S.agentTypes.Count : model_S.serverTypes.Count); i++)
+           	 { System.Collections.Generic.List<Model_S.UsedServer> uses =
+           	     agentView ? model_S.agentTypes[i].usesServers : model_S.serverTypes[i].usesServers;
+           	   for (int j = 0; j < uses.Count; j++)
+           	   	if (((Model_S.UsedServer) (uses[j])).serverType
            	   	  == servTypName)
            	   	   { repeat = true;
-           	   	   	 servType.usesServers.RemoveAt(j);
+           	   	   	 uses.RemoveAt(j);
            	   	   }
            	 }
            }
@@ -491,14 +492,17 @@ public partial class SysEdit : System.Windows.Forms.Form
           return;
         }
     int newCount = 0;
+    int sel = agentView ? agTypListView.SelectedIndices[0] : servTypListView.SelectedIndices[0];
     // Empty strings open the dialog with no preset name or type.
     NewElemOfType newElForm = new NewElemOfType(NewElemOfType.NewElemKind.usedServer, "", "",
                                                                                       model_S);
     if (newElForm.ShowDialog() != DialogResult.OK)
         return;
-    // The type list is redisplayed after the dialog, before the selected index is read again.
+    // The type list is redisplayed after the dialog, which clears its selection, so the selection
+    // is put back before the selected index is read again.
     if (!agentView)
     { servTypDisplay();
+      servTypListView.SelectedIndices.Add(sel);
       Model_S.ServerType servType =
          (Model_S.ServerType) (model_S.serverTypes[servTypListView.SelectedIndices[0]]);
       if (!Model_S.Name_rep_Ok(model_S.newElemName))
@@ -529,6 +533,7 @@ public partial class SysEdit : System.Windows.Forms.Form
     }
     else
     { agentTypDisplay();
+      agTypListView.SelectedIndices.Add(sel);
       Model_S.AgentType agType =
          (Model_S.AgentType) (model_S.agentTypes[agTypListView.SelectedIndices[0]]);
       if (!Model_S.Name_rep_Ok(model_S.newElemName))
@@ -597,6 +602,8 @@ public partial class SysEdit : System.Windows.Forms.Form
     else
     { string oldName, formParam;
       int newCount;
+      int sel = agentView ? agTypListView.SelectedIndices[0] : servTypListView.SelectedIndices[0];
+      int used = usedServListView.SelectedIndices[0];
       if (!agentView)
       { if (((Model_S.UsedServer) servType.usesServers[usedServListView.SelectedIndices[0]]).count == 0)
       	  formParam = ((Model_S.UsedServer) servType.usesServers[usedServListView.SelectedIndices[0]]).formalActualParam;
@@ -611,6 +618,9 @@ public partial class SysEdit : System.Windows.Forms.Form
         if (newElForm.ShowDialog() != DialogResult.OK)
             return;
       	servTypDisplay();
+      	// The redisplay clears the selections the rest reads: they are put back.
+      	servTypListView.SelectedIndices.Add(sel);
+      	usedServListView.SelectedIndices.Add(used);
       }
       else
       { if (((Model_S.UsedServer) agType.usesServers[usedServListView.SelectedIndices[0]]).count == 0)
@@ -626,6 +636,8 @@ public partial class SysEdit : System.Windows.Forms.Form
         if (newElForm.ShowDialog() != DialogResult.OK)
             return;
       	agentTypDisplay();
+      	agTypListView.SelectedIndices.Add(sel);
+      	usedServListView.SelectedIndices.Add(used);
       }
       // The dialog writes into model_S.newElemName; the chosen server type is not written back to
       // the used server here.

@@ -240,11 +240,11 @@ namespace DedAn
 			{
 				repeat = false;
 
-				for (int x = 0; x < model_S.actions.Count; x++)
-				if (((Model_S.Action)(model_S.actions[x])).agentTypeOrParam == nameC)
+				for (int x = 0; x < servTyp.actions.Count; x++)
+				if (((Model_S.Action)(servTyp.actions[x])).agentTypeOrParam == nameC)
 				{
 					repeat = true;
-					model_S.actions.RemoveAt(x);
+					servTyp.actions.RemoveAt(x);
 				}
 			}
 
@@ -252,6 +252,7 @@ namespace DedAn
 
 			// remove servers used agents
 
+			repeat = true;
 			while (repeat)
 			{
 				repeat = false;
@@ -393,9 +394,13 @@ namespace DedAn
 		{
 			string name="";
 
-			// The typed name is used as entered; it is checked only for repeats, not passed
-			// through Name_rep_Ok.
 			if (InputBox("New agent type", "name:", ref name) != DialogResult.OK) return;
+
+			if (!Model_S.Name_Ok(name))
+			{
+				MessageBox.Show("Invalid agent type name !", name, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+				return;
+			}
 
 			for (int x = 0; x < model_S.agentTypes.Count; x++)
 				if (((Model_S.AgentType)model_S.agentTypes[x]).name == name)
@@ -408,7 +413,9 @@ namespace DedAn
 					return;
 				}
 
-			Model_S.AgentType agType = new Model_S.AgentType(name);
+			// As for server types, the view picks the constructor: agent view types carry used
+			// servers and actions.
+			Model_S.AgentType agType = agentView ? new Model_S.AgentType(true, name) : new Model_S.AgentType(name);
 
 			model_S.agentTypes.Add(agType);
 
@@ -422,6 +429,87 @@ namespace DedAn
 			agTypListView.SelectedIndices.Clear();
 			agTypListView.SelectedIndices.Add(count - 1);
 
+		}
+
+		/// <summary>
+		/// Renames the selected agent type and every place that names it: used agents of server
+		/// types and of their instances, agent variables, and actions.
+		/// </summary>
+		private void changeAgTypButton_Click(object sender, System.EventArgs e)
+		{
+			if (agTypListView.SelectedItems.Count != 1)
+			{
+				MessageBox.Show("Select agent type !", "", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+				return;
+			}
+			int sel = agTypListView.SelectedIndices[0];
+			string oldName = model_S.agentTypes[sel].name, name = oldName;
+			if (InputBox("Change agent type", "name:", ref name) != DialogResult.OK || name == oldName) return;
+			if (!Model_S.Name_Ok(name))
+			{
+				MessageBox.Show("Invalid agent type name !", name, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+				return;
+			}
+			if (model_S.agentTypes.Exists(t => t.name == name))
+			{
+				MessageBox.Show("Repeated agent type name !", name, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+				return;
+			}
+			model_S.agentTypes[sel].name = name;
+			agTypListView.Items[sel].Text = name;
+			foreach (Model_S.ServerType servTyp in model_S.serverTypes)
+				if (servTyp.usesAgents != null)
+					foreach (Model_S.UsedAgent usedAg in servTyp.usesAgents)
+						if (usedAg.agentType == oldName) usedAg.agentType = name;
+			foreach (Model_S.ServerVar serVar in model_S.serverVars)
+				foreach (Model_S.ServerInstance servInst in serVar.servInstances)
+					if (servInst.usedAgents != null)
+						foreach (Model_S.UsedAgent usedAg in servInst.usedAgents)
+							if (usedAg.agentType == oldName) usedAg.agentType = name;
+			foreach (Model_S.AgentVar agVar in model_S.agentVars)
+				if (agVar.agentType == oldName) agVar.agentType = name;
+			foreach (Model_S.ServerType servTyp in model_S.serverTypes)
+				if (servTyp.actions != null)
+					foreach (Model_S.Action action in servTyp.actions)
+						if (action.agentTypeOrParam == oldName) action.agentTypeOrParam = name;
+			foreach (Model_S.AgentType agTyp in model_S.agentTypes)
+				if (agTyp.actions != null)
+					foreach (Model_S.Action action in agTyp.actions)
+						if (action.agentTypeOrParam == oldName) action.agentTypeOrParam = name;
+			usedAgDisplay();
+			agentVarDisplay();
+			actionsDisplay();
+		}
+
+		/// <summary>
+		/// Deletes the selected agent type and what names it: used agents of server types and of
+		/// their instances, agent variables, and actions.
+		/// </summary>
+		private void deleteAgTypButton_Click(object sender, System.EventArgs e)
+		{
+			if (agTypListView.SelectedItems.Count != 1)
+			{
+				MessageBox.Show("Select agent type !", "", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+				return;
+			}
+			int sel = agTypListView.SelectedIndices[0];
+			string name = model_S.agentTypes[sel].name;
+			model_S.agentTypes.RemoveAt(sel);
+			agTypListView.Items.RemoveAt(sel);
+			foreach (Model_S.ServerType servTyp in model_S.serverTypes)
+				if (servTyp.usesAgents != null) servTyp.usesAgents.RemoveAll(u => u.agentType == name);
+			foreach (Model_S.ServerVar serVar in model_S.serverVars)
+				foreach (Model_S.ServerInstance servInst in serVar.servInstances)
+					if (servInst.usedAgents != null)
+						for (int x = servInst.usedAgents.Count - 1; x >= 0; x--)
+							if (((Model_S.UsedAgent)servInst.usedAgents[x]).agentType == name) servInst.usedAgents.RemoveAt(x);
+			model_S.agentVars.RemoveAll(v => v.agentType == name);
+			foreach (Model_S.ServerType servTyp in model_S.serverTypes)
+				if (servTyp.actions != null) servTyp.actions.RemoveAll(a => a.agentTypeOrParam == name);
+			usedAgDisplay();
+			agentVarDisplay();
+			usedServDisplay();
+			actionsDisplay();
 		}
 
 		private void servVarListView_MouseClick(object sender, MouseEventArgs e)
@@ -627,9 +715,10 @@ namespace DedAn
 			{
 				if (agVar.count == 0)
 				{
-					// single agent variable, no instances yet so create one...
+					// single agent variable, no instances yet so create one (with used servers in
+					// agent view, as AgInstanceList makes them)...
 
-					Model_S.AgentInstance agInstance = new Model_S.AgentInstance();
+					Model_S.AgentInstance agInstance = agentView ? new Model_S.AgentInstance(true) : new Model_S.AgentInstance();
 
 					agVar.agInstances.Add(agInstance);
 
@@ -646,7 +735,7 @@ namespace DedAn
 				{
 					// array of agent variables selected but not yet instances
 
-					Model_S.AgentInstance agInstance = new Model_S.AgentInstance(1);
+					Model_S.AgentInstance agInstance = agentView ? new Model_S.AgentInstance(true, 1) : new Model_S.AgentInstance(1);
 
 					agVar.agInstances.Add(agInstance);
 
@@ -759,7 +848,9 @@ namespace DedAn
 					if (((Model_S.ServerInstance)serVar.servInstances[0]).servInd == 0)
 						((Model_S.ServerInstance)serVar.servInstances[0]).servInd = 1;
 
-			// propagate change to formal parameter of used servers
+			// propagate change to formal parameter of used servers: those of server instances in
+			// server view, of agent instances in agent view (as deleteServVarButton_Click does)
+			if (!agentView)
 			for (int s = 0; s < model_S.serverVars.Count; s++)
 			{
 				Model_S.ServerVar serVar2 = (Model_S.ServerVar)(model_S.serverVars[s]);
@@ -774,6 +865,12 @@ namespace DedAn
 
 				}
 			}
+			else
+				foreach (Model_S.AgentVar agVar in model_S.agentVars)
+					foreach (Model_S.AgentInstance agInstance in agVar.agInstances)
+						if (agInstance.usedServers != null)
+						foreach (Model_S.UsedServer usedServ in agInstance.usedServers)
+							if (usedServ.formalActualParam == nameC) usedServ.formalActualParam = name;
 
 		}
 
@@ -817,6 +914,11 @@ namespace DedAn
 		private void servTypListView_SelectedIndexChanged_1(object sender, System.EventArgs e)
 		{
 			servDisplay();
+		}
+
+		private void agTypListView_SelectedIndexChanged(object sender, System.EventArgs e)
+		{
+			agDisplay();
 		}
 
 		private void newAgVarButton_Click(object sender, System.EventArgs e)

@@ -448,6 +448,7 @@ namespace DedAn {
       this.agTypListView.TabIndex = 19;
       this.agTypListView.View = System.Windows.Forms.View.Details;
       this.agTypListView.MouseClick += new System.Windows.Forms.MouseEventHandler(this.agTypListView_MouseClick_1);
+      this.agTypListView.SelectedIndexChanged += new System.EventHandler(this.agTypListView_SelectedIndexChanged);
       // 
       // newServTypButton
       // 
@@ -600,6 +601,7 @@ namespace DedAn {
       this.changeAgTypButton.Size = new System.Drawing.Size(56, 23);
       this.changeAgTypButton.TabIndex = 36;
       this.changeAgTypButton.Text = "change";
+      this.changeAgTypButton.Click += new System.EventHandler(this.changeAgTypButton_Click);
       // 
       // deleteAgTypButton
       // 
@@ -608,6 +610,7 @@ namespace DedAn {
       this.deleteAgTypButton.Size = new System.Drawing.Size(56, 23);
       this.deleteAgTypButton.TabIndex = 37;
       this.deleteAgTypButton.Text = "delete";
+      this.deleteAgTypButton.Click += new System.EventHandler(this.deleteAgTypButton_Click);
       // 
       // label7
       // 

@@ -646,14 +646,17 @@ namespace DedAn {
         }
 
         /// <summary>
-        /// Adds a server type with a unique name and selects it. An empty name is accepted as long
-        /// as it is not already in use. The type is built for the current view, which is why the
-        /// view flag is passed in agent view.
+        /// Adds a server type with a unique name and selects it. The type is built for the current
+        /// view, which is why the view flag is passed in agent view.
         /// </summary>
         private void newServTypButton_Click(object sender, EventArgs e) {
             string serverType = "";
             if (InputBox("New server type", "name:", ref serverType) != DialogResult.OK)
                 return;
+            if (!Model_S.Name_Ok(serverType)) {
+                MessageBox.Show("Invalid server type name !", serverType, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                return;
+            }
             for (int i = 0; i < model_S.serverTypes.Count; i++)
                 if (model_S.serverTypes[i].name == serverType) {
                     MessageBox.Show("Repeated server type name !", serverType, MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -677,9 +680,9 @@ namespace DedAn {
 
         /// <summary>
         /// Renames the selected server type and updates every reference that stores the old name as
-        /// text: used-server entries of all server types, server variables, and action server
-        /// fields. Matching is by exact string, so an action parameter that happens to equal the
-        /// old type name is renamed too.
+        /// text: used-server entries of all server types (agent types in agent view), server
+        /// variables, and action server fields. Matching is by exact string, so an action parameter
+        /// that happens to equal the old type name is renamed too.
         /// </summary>
         private void changeServButton_Click(object sender, EventArgs e) {
             if (servTypListView.SelectedItems.Count != 1)
@@ -693,6 +696,10 @@ namespace DedAn {
                 // no-op rename.
                 if (serverType == oldServTypName)
                     return;
+                if (!Model_S.Name_Ok(serverType)) {
+                    MessageBox.Show("Invalid server type name !", serverType, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    return;
+                }
                 for (int i = 0; i < model_S.serverTypes.Count; i++)
                     if ((i != servTypListView.SelectedIndices[0]) && model_S.serverTypes[i].name == serverType) {
                         MessageBox.Show("Repeated server type name !", serverType, MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -702,13 +709,13 @@ namespace DedAn {
                 // depends on the list order mirroring model_S.serverTypes.
                 servTypListView.Items[servTypListView.SelectedIndices[0]].Text = serverType;
                 model_S.serverTypes[servTypListView.SelectedIndices[0]].name = serverType;
-                // Used-server entries of agent types are not updated here; only server types'
-                // usesServers are renamed.
-                for (int i1 = 0; i1 < model_S.serverTypes.Count; i1++) {
-                    Model_S.ServerType serverTyp = model_S.serverTypes[i1];
-                    for (int i2 = 0; i2 < serverTyp.usesServers.Count; i2++)
-                        if (serverTyp.usesServers[i2].serverType == oldServTypName)
-                            serverTyp.usesServers[i2].serverType = serverType;
+                // Used servers belong to server types in server view and to agent types in agent
+                // view.
+                for (int i1 = 0; i1 < (agentView ? model_S.agentTypes.Count : model_S.serverTypes.Count); i1++) {
+                    List<Model_S.UsedServer> uses = agentView ? model_S.agentTypes[i1].usesServers : model_S.serverTypes[i1].usesServers;
+                    for (int i2 = 0; i2 < uses.Count; i2++)
+                        if (uses[i2].serverType == oldServTypName)
+                            uses[i2].serverType = serverType;
                 }
                 usedServDisplay();
                 for (int i = 0; i < model_S.serverVars.Count; i++) {
