@@ -1,0 +1,296 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+namespace DedAn.Tests
+{
+    /// <summary>Windows Forms under Mono crashes when forms run on two test threads at once.</summary>
+    [CollectionDefinition("main window edits", DisableParallelization = true)]
+    public class EditCollection { }
+
+    /// <summary>Editing a model in the main window: its handlers and the dialogs they open.</summary>
+    [Collection("main window edits")]
+    public class EditTests
+    {
+        static SysEdit Open(string name, out Model_S m, bool agentView = false)
+        {
+            Model_S model = new Model_S { modelFile = TestModels.PathOf(name), serverView = !agentView };
+            SysEdit form = agentView ? new SysEdit(true, model, new PromelaText()) : new SysEdit(model, new PromelaText());
+            form.Show();
+            TestModels.Field<Button>(form, "reloadTXTbutton").PerformClick();
+            m = TestModels.Field<Model_S>(form, "model_S");
+            return form;
+        }
+
+        static void Select(Form form, string list, int index)
+        {
+            ListView lv = TestModels.Field<ListView>(form, list);
+            lv.SelectedIndices.Clear();
+            lv.SelectedIndices.Add(index);
+        }
+
+        static IEnumerable<string> Rows(Form form, string list)
+        {
+            return TestModels.Field<ListView>(form, list).Items.Cast<ListViewItem>().Select(i => i.Text);
+        }
+
+        /// <summary>
+        /// Runs a job and answers its windows: the dialog (or input box) takes the steps in turn, the
+        /// first when it opens and each next one once the message box the last one brought is
+        /// answered; message boxes are answered Yes and their texts returned.
+        /// </summary>
+        static List<string> Answer(Action job, params Action<Form>[] steps)
+        {
+            List<string> said = new List<string>();
+            Form dialog = null;
+            int next = 0;
+            TestModels.Modal(job, f =>
+            {
+                if (f.Controls.OfType<TextBox>().Any()) dialog = f;
+                else said.Add(TestModels.MessageText(f));
+                // A step runs outside this answer, so that the message box it may open is answered too.
+                if (dialog != null && dialog.Visible && next < steps.Length)
+                {
+                    Action<Form> step = steps[next++];
+                    Form d = dialog;
+                    d.BeginInvoke((Action)(() => step(d)));
+                }
+                return f == dialog ? (DialogResult?)null : DialogResult.Yes;
+            });
+            return said;
+        }
+
+        static List<string> Press(Form form, string button, params Action<Form>[] steps)
+        {
+            return Answer(() => TestModels.Field<Button>(form, button).PerformClick(), steps);
+        }
+
+        /// <summary>Types a text into an input box and closes it with OK.</summary>
+        static Action<Form> Type(string text)
+        {
+            return f => { f.Controls.OfType<TextBox>().First().Text = text; f.DialogResult = DialogResult.OK; };
+        }
+
+        /// <summary>Fills a dialog's fields (name, text pairs) and presses its OK button.</summary>
+        static Action<Form> Fill(params string[] fields)
+        {
+            return f =>
+            {
+                for (int i = 0; i < fields.Length; i += 2)
+                    TestModels.Field<Control>(f, fields[i]).Text = fields[i + 1];
+                TestModels.Field<Button>(f, "okButton").PerformClick();
+            };
+        }
+
+        [Fact]
+        public void ServerTypeIsAddedRenamedAndDeletedButNotWithAnEmptyName()
+        {
+            using (SysEdit form = Open("twoSemDeadlock", out Model_S m))
+            {
+                Assert.Equal(new[] { "Invalid server type name !" }, Press(form, "newServTypButton", Type("")));
+                Press(form, "newServTypButton", Type("Lock"));
+                Select(form, "servTypListView", 0);
+                Press(form, "changeServButton", Type("Mutex"));
+                Assert.Equal("Mutex", m.serverTypes[0].usesServers[0].serverType);
+                Assert.Equal("Mutex", m.serverVars[1].serverType);
+                Select(form, "servTypListView", 1);
+                Press(form, "deleteServButton");
+                Assert.Equal(new[] { "Mutex" }, m.serverTypes.Select(t => t.name));
+            }
+        }
+
+        [Fact]
+        public void StatesAndServicesAreEditedWithTheActionsThatUseThem()
+        {
+            using (SysEdit form = Open("twoSemDeadlock", out Model_S m))
+            {
+                Model_S.ServerType sem = m.serverTypes[0];
+                Press(form, "newStateButton", Type("idle[2]"));
+                Assert.Equal(2, sem.states[2].count);
+                Select(form, "servStatListView", 1);
+                Press(form, "changeStateButton", Type("low"));
+                Assert.Equal("low", sem.actions[0].continState);
+                Press(form, "newServiceButton", Type("reset"));
+                Select(form, "servServiceListView", 1);
+                Press(form, "changeServiceButton", Type("post"));
+                Assert.Equal("post", sem.actions[3].serverService);
+                Press(form, "deleteServiceButton");
+                Assert.Equal(2, sem.actions.Count);
+                Select(form, "servStatListView", 1);
+                Press(form, "deleteStateButton");
+                Assert.Equal(new[] { "up", "idle" }, sem.states.Select(s => s.name));
+                Assert.Empty(sem.actions);
+            }
+        }
+
+        [Fact]
+        public void UsedServerIsAddedRenamedAndDeletedThroughItsDialog()
+        {
+            using (SysEdit form = Open("twoSemOrdered", out Model_S m))
+            {
+                Press(form, "newUsedServButton", Fill("nameTextBox", "peer[2]", "typeComboBox", "Second"));
+                Assert.Equal(2, m.serverTypes[0].usesServers[1].count);
+                Select(form, "usedServListView", 0);
+                Press(form, "changeUsedServButton", Fill("nameTextBox", "twin"));
+                Assert.Equal("twin", m.serverTypes[0].actions[0].continServ);
+                Assert.Equal(new[] { "twin", "peer[2]" }, Rows(form, "usedServListView"));
+                Select(form, "usedServListView", 0);
+                Press(form, "deleteUsedServButton");
+                Assert.Single(m.serverTypes[0].actions);
+                Assert.Equal(new[] { "peer[2]" }, Rows(form, "usedServListView"));
+            }
+        }
+
+        [Fact]
+        public void UsedAgentIsAddedRenamedAndDeletedWithItsActions()
+        {
+            using (SysEdit form = Open("twoSemDeadlock", out Model_S m))
+            {
+                Model_S.ServerType sem = m.serverTypes[0];
+                Press(form, "newUsedAgButton", Fill("nameTextBox", "guest", "typeComboBox", "Ag"));
+                Assert.Equal("guest", sem.usesAgents[2].formalActualParam);
+                Select(form, "usedAgListView", 0);
+                Press(form, "changeUsedAgButton", Fill("nameTextBox", "one"));
+                Assert.Equal("one", sem.actions[0].agentTypeOrParam);
+                Select(form, "usedAgListView", 0);
+                Press(form, "deleteUsedAgButton");
+                // The type's own actions that name it go, and the instances' agents of its type.
+                Assert.Equal(new[] { "second", "second" }, sem.actions.Select(a => a.agentTypeOrParam));
+                Assert.Empty(m.serverVars[0].servInstances[0].usedAgents);
+            }
+        }
+
+        [Fact]
+        public void AgentTypeIsRenamedAndDeletedWithWhatNamesIt()
+        {
+            using (SysEdit form = Open("twoSemDeadlock", out Model_S m))
+            {
+                Assert.Equal(new[] { "Invalid agent type name !" }, Press(form, "newAgTypButton", Type("")));
+                Press(form, "newAgTypButton", Type("Client"));
+                Select(form, "agTypListView", 0);
+                Press(form, "changeAgTypButton", Type("Walker"));
+                Assert.Equal("Walker", m.serverTypes[0].usesAgents[1].agentType);
+                Assert.Equal("Walker", ((Model_S.UsedAgent)m.serverVars[0].servInstances[0].usedAgents[0]).agentType);
+                Assert.Equal(new[] { "Walker", "Walker" }, m.agentVars.Select(v => v.agentType));
+                Select(form, "agTypListView", 0);
+                Press(form, "deleteAgTypButton");
+                Assert.Equal(new[] { "Client" }, m.agentTypes.Select(t => t.name));
+                Assert.Empty(m.serverTypes[0].usesAgents);
+                Assert.Empty(m.agentVars);
+                Assert.Empty(Rows(form, "agVarListView"));
+            }
+        }
+
+        [Fact]
+        public void VariablesAreAddedThroughTheDialogWhichChecksTheType()
+        {
+            using (SysEdit form = Open("twoSemDeadlock", out Model_S m))
+            {
+                List<string> said = Press(form, "newServVarButton",
+                    Fill("nameTextBox", "sem3", "typeComboBox", "Nope"), Fill("typeComboBox", "Sem"));
+                Assert.Equal(new[] { "No such server type !" }, said);
+                Assert.Equal("Sem", m.serverVars[2].serverType);
+                said = Press(form, "newAgVarButton", Fill("nameTextBox", "C[2]", "typeComboBox", "Client"));
+                Assert.Equal(new[] { "No such agent type, create ?" }, said);
+                Assert.Equal(2, m.agentVars[2].count);
+                Assert.Equal(new[] { "Ag", "Client" }, Rows(form, "agTypListView"));
+                Select(form, "servVarListView", 2);
+                Press(form, "changeServVarButton", Type("s3"));
+                Press(form, "deleteServVarButton");
+                Select(form, "agVarListView", 2);
+                Press(form, "changeAgVarButton", Type("D"));
+                Press(form, "deleteAgVarButton");
+                Assert.Equal(new[] { "sem1", "sem2", "A", "B" }, m.serverVars.Select(v => v.name).Concat(m.agentVars.Select(v => v.name)));
+            }
+        }
+
+        [Fact]
+        public void ActionIsAddedChangedAndDeletedThroughItsDialog()
+        {
+            using (SysEdit form = Open("twoSemOrdered", out Model_S m))
+            {
+                List<Model_S.Action> acts = m.serverTypes[0].actions;
+                Press(form, "newActionButton", Fill("repTextBox", "i=1..2", "agentComboBox", "p[i]",
+                    "serviceComboBox", "signal", "stateComboBox", "up", "contServComboBox", "second",
+                    "contServiceComboBox", "wait", "contStateComboBox", "up"));
+                Assert.Equal(3, acts.Count);
+                Assert.Equal(new[] { "p", "i", "First", "signal", "up", "second", "wait", "up" }, new[] { acts[2].agentTypeOrParam,
+                    acts[2].agentParamInd, acts[2].serverTypeOrParam, acts[2].serverService, acts[2].serverState,
+                    acts[2].continServ, acts[2].continService, acts[2].continState });
+                Assert.Equal(3, Rows(form, "actionListView").Count());
+
+                Model_S.Action first = acts[0];
+                string shown = null;
+                Select(form, "actionListView", 0);
+                Press(form, "changeActionButton", f => { shown = TestModels.Field<ComboBox>(f, "agentComboBox").Text; f.DialogResult = DialogResult.Cancel; });
+                Assert.Equal("p[i]", shown);
+                Assert.Same(first, acts[0]);
+                Press(form, "changeActionButton", Fill("stateComboBox", "down"));
+                Assert.Equal("down", acts[0].serverState);
+                Assert.Equal("i", acts[0].agentParamInd);
+                Assert.Equal("up", first.serverState);
+
+                Select(form, "actionListView", 2);
+                Press(form, "deleteActionButton");
+                Assert.Equal(2, acts.Count);
+            }
+        }
+
+        [Fact]
+        public void ActionDialogRefusesWhatTheLoadersRefuse()
+        {
+            Model_S m = TestModels.Load("twoSemOrdered");
+            EditAction dialog = new EditAction(false, new Model_S.Action(), "First", m);
+            List<string> said = Answer(() => dialog.ShowDialog(), Fill(),
+                Fill("agentComboBox", "p", "serviceComboBox", "wait", "stateComboBox", "up", "contStateComboBox", "down"),
+                Fill("agentComboBox", "p[3]"),
+                Fill("agentComboBox", "p[i]"),
+                Fill("repTextBox", "i=1..2", "stateComboBox", "idle"),
+                Fill("stateComboBox", "up", "contServComboBox", "nobody", "contServiceComboBox", "wait"),
+                Fill("contServComboBox", "second", "contServiceComboBox", "wait[i-1]"),
+                Fill("contServiceComboBox", "wait[1]"),
+                Fill("contServiceComboBox", "wait"));
+            Assert.Equal(new[] { "Agent missing in action !",
+                "Formal agent parameter is a vector, index expected in action !",
+                "Formal agent parameter index greater than vector size in action !",
+                "Undefined repeater id used in index i !",
+                "Undefined state in action !",
+                "Continuation server not in parameters !",
+                "Index value should be at least 1 in action: i-1 !",
+                "Continuation service is not a vector, index not expected in action !" }, said);
+            Assert.Equal(DialogResult.OK, dialog.DialogResult);
+            Assert.Equal("second", m.modAction.continServ);
+        }
+
+        [Fact]
+        public void AgentViewFollowsTheSelectedAgentTypeAndEditsItsTypes()
+        {
+            using (SysEdit form = Open("twoSemAgentView", out Model_S m, true))
+            {
+                Press(form, "newAgTypButton", Type("Walker"));
+                Assert.Empty(Rows(form, "usedServListView"));
+                Select(form, "agTypListView", 0);
+                Assert.Equal(new[] { "first", "second" }, Rows(form, "usedServListView"));
+                Assert.Equal(4, Rows(form, "actionListView").Count());
+
+                Press(form, "newUsedServButton", Fill("nameTextBox", "third", "typeComboBox", "Sem"));
+                Press(form, "newActionButton", Fill("serverComboBox", "third", "serviceComboBox", "wait",
+                    "stateComboBox", "up", "contStateComboBox", "down"));
+                Assert.Equal(new[] { "Ag", "third" }, new[] { m.agentTypes[0].actions[4].agentTypeOrParam, m.agentTypes[0].actions[4].serverTypeOrParam });
+
+                Select(form, "servVarListView", 0);
+                Press(form, "changeServVarButton", Type("s1"));
+                Assert.Equal("s1", m.agentVars[0].agInstances[0].usedServers[0].formalActualParam);
+
+                Press(form, "newServTypButton", Type("Extra"));
+                Select(form, "servTypListView", 1);
+                Press(form, "changeServButton", Type("Mutex"));
+                Assert.Equal("Mutex", m.agentTypes[0].usesServers[2].serverType);
+                Press(form, "deleteServButton");
+                Assert.Empty(m.agentTypes[0].usesServers);
+            }
+        }
+    }
+}
