@@ -449,6 +449,7 @@ namespace DedAn {
       this.agTypListView.TabIndex = 19;
       this.agTypListView.View = System.Windows.Forms.View.Details;
       this.agTypListView.MouseClick += new System.Windows.Forms.MouseEventHandler(this.agTypListView_MouseClick_1);
+      this.agTypListView.SelectedIndexChanged += new System.EventHandler(this.agTypListView_SelectedIndexChanged);
       // 
       // newServTypButton
       // 
@@ -601,6 +602,7 @@ namespace DedAn {
       this.changeAgTypButton.Size = new System.Drawing.Size(56, 23);
       this.changeAgTypButton.TabIndex = 36;
       this.changeAgTypButton.Text = "change";
+      this.changeAgTypButton.Click += new System.EventHandler(this.changeAgTypButton_Click);
       // 
       // deleteAgTypButton
       // 
@@ -609,6 +611,7 @@ namespace DedAn {
       this.deleteAgTypButton.Size = new System.Drawing.Size(56, 23);
       this.deleteAgTypButton.TabIndex = 37;
       this.deleteAgTypButton.Text = "delete";
+      this.deleteAgTypButton.Click += new System.EventHandler(this.deleteAgTypButton_Click);
       // 
       // label7
       // 
