@@ -125,9 +125,17 @@ namespace DedAn.Tests
             Model_S m = TestModels.Load("twoSemDeadlock");
             using (AutoShape form = SemEditor(m))
             {
-                // What the action dialog leaves behind on OK.
-                m.modAction = new Model_S.Action { agentTypeOrParam = "first", serverService = "signal", serverState = "up", continState = "up" };
-                Call(form, typeof(AutoShape), "TransitionAdded");
+                // From up to itself, through the action dialog: first.signal.
+                Mode(form, "newTransRadioButton");
+                Click(form, form.states[0].statePos);
+                var seen = TestModels.Modal(() => Click(form, form.states[0].statePos), f =>
+                {
+                    TestModels.Field<ComboBox>(f, "agentComboBox").Text = "first";
+                    TestModels.Field<ComboBox>(f, "serviceComboBox").Text = "signal";
+                    f.BeginInvoke((Action)(() => TestModels.Field<Button>(f, "okButton").PerformClick()));
+                    return null;
+                });
+                Assert.Single(seen);
                 Assert.Equal("up0>up0", Arcs(form)[4]);
 
                 // Moving a name rebuilds the drawing.
@@ -138,6 +146,7 @@ namespace DedAn.Tests
 
                 Call(form, typeof(AutoShape), "okButton_Click", null, EventArgs.Empty);
                 Assert.Same(m.modAction, m.serverTypes[0].actions[4]);
+                Assert.Equal("signal", m.modAction.serverService);
             }
         }
 
