@@ -296,9 +296,10 @@ namespace DedAn {
 
 
         /// <summary>
-        /// Error numbers are 1-based, so message n is at errTxt[n - 1]. A removed message keeps its
-        /// slot as an empty string so that every later number still maps to its own text. Deleting
-        /// an entry instead of blanking it would shift all following messages.
+        /// DispError shows errTxt[nr - 100] for error nr, so the labels below are nr - 99 up to 99
+        /// and nr - 98 from 101 on. A removed message keeps its slot as an empty string so that
+        /// every later number still maps to its own text. Deleting an entry instead of blanking it
+        /// would shift all following messages.
         /// </summary>
         static string[] errTxt = new string[] {
         // first 100 errors are source code syntax/semantic check errors
@@ -401,7 +402,6 @@ namespace DedAn {
         "", // 97 was removed
         "", // 98 was removed
         "", // 99 was removed
-        "", // 100 was removed
         "Repeater identifier not allowed as server or agent index if no repeater defined for the variable", // 101
         "Server or agent variable identifier expected in intialization part",   // 102
         "Number or repeater identifier expected in server or agent variable index in intialization part", // 103

@@ -257,12 +257,10 @@ namespace DedAn
                 if (symbol.kind != ReadWrite.SymbolType.STident)
                 { rdOk = false; DispError(130); return; }
 
-                entry.agentTypeOrParam = symbol.text;
-
-                // entry.agentTypeOrParam keeps the literal "thisag". Only symbol.text is replaced
-                // by the current agent type's name.
+                // "thisag" stands for the name of the agent type being defined.
                 if (symbol.text == "thisag" && agType != null)
                     symbol.text = agType.name;
+                entry.agentTypeOrParam = symbol.text;
                 #endregion
 
                 #region read optional index or agent parameter name:

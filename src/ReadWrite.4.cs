@@ -366,9 +366,7 @@ namespace DedAn
             if (symbol.kind != SymbolType.STident)
                { rdOk = false; DispError(294); return; }
             Model_S.ServerType servTypeInt = null;
-            // The search starts at 1, so the server type at position 0 is never matched and leads
-            // to error 295.
-            for (int index = 1; index < model_S.serverTypes.Count && servTypeInt == null; index++)
+            for (int index = 0; index < model_S.serverTypes.Count && servTypeInt == null; index++)
                 if (model_S.serverTypes[index].name == servVarInt.serverType)
                     servTypeInt = model_S.serverTypes[index];
             if (servTypeInt == null)

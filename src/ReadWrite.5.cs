@@ -184,6 +184,7 @@ namespace DedAn
                             agInstance.usedServers[parInd].count = 0;
                             if (agVar.agInstances[i].agInd == to) parInd++;
                         }
+                    if (symbol.kind == SymbolType.STcomma) getSymbol(model_S);
                 }
             }
             if (symbol.kind != SymbolType.STparClose)
@@ -206,8 +207,6 @@ namespace DedAn
             // Read additional constraint
             int index = 0;
             getSymbol(model_S);
-            // The bracket, if present, is checked but the symbol after ']' is not read, so ']' is
-            // still current when the '.' test below runs.
             if (symbol.kind == SymbolType.STbrackOpen)          // Index on servVar
             {
                 getSymbol(model_S);
@@ -220,20 +219,19 @@ namespace DedAn
                 getSymbol(model_S);
                 if (symbol.kind != SymbolType.STbrackClose)
                 { rdOk = false; DispError(232); return; }
+                getSymbol(model_S);
             }
             for (int i = 0; i < agVar.agInstances.Count; i++)
                 if (agVar.agInstances[i].agInd >= from && agVar.agInstances[i].agInd <= to)
                 {
                     Model_S.AgentInstance agInstance = agVar.agInstances[i];
                     agInstance.iniServer = servVar.name;       // Ini server
-                    // A negative index stands for the iteration variable; it is overwritten with
-                    // the first matching agent's agInd and stays at that value for every later
-                    // agent in the loop.
-                    if (index < 0) index = agVar.agInstances[i].agInd; // Variable index: Index of the server taken from the agent
+                    // A negative index stands for the iteration variable: each agent's own agInd.
+                    int ind = index < 0 ? agVar.agInstances[i].agInd : index; // Variable index: Index of the server taken from the agent
                     // Index 0 means no suffix, so a literal [0] on the server leaves iniServer as
                     // the bare name.
-                    if (index != 0)
-                        agInstance.iniServer = agInstance.iniServer + "[" + index + "]";
+                    if (ind != 0)
+                        agInstance.iniServer = agInstance.iniServer + "[" + ind + "]";
                 }
 
             if (symbol.kind != SymbolType.STpoint)
@@ -245,9 +243,7 @@ namespace DedAn
             { rdOk = false; DispError(294); return; }
 
             Model_S.ServerType serType = null;              // Find server type
-            // The search starts at 1, so a server type stored at position 0 is never found and
-            // gives error 295.
-            for (int i = 1; i < model_S.serverTypes.Count; i++)
+            for (int i = 0; i < model_S.serverTypes.Count; i++)
                 if (model_S.serverTypes[i].name == servVar.serverType) serType = model_S.serverTypes[i];
             if (serType == null) { rdOk = false; DispError(295); return; }
 
@@ -256,9 +252,9 @@ namespace DedAn
                 if (serv.name == symbol.text) servOk = true;
             if (!servOk) { rdOk = false; DispError(296); return; }
 
-            // The current symbol is the service identifier, so the bracket test below is false and
-            // no getSymbol follows; the caller receives the service name as the current symbol.
             string servName = symbol.text;
+            index = 0;
+            getSymbol(model_S);
 
             // Read additional constraint
             if (symbol.kind == SymbolType.STbrackOpen)          // Index on service
@@ -280,11 +276,9 @@ namespace DedAn
                 {
                     Model_S.AgentInstance agInstance = agVar.agInstances[i];
                     agInstance.iniService = servName;             // ini service
-                    // Index still holds the value left by the server selector; with no bracket on
-                    // the service, the server's index (or the first agent's agInd) is reused here.
-                    if (index < 0) index = agVar.agInstances[i].agInd;    // Variable index
-                    if (index != 0)
-                        agInstance.iniService = agInstance.iniService + "[" + index + "]";
+                    int ind = index < 0 ? agVar.agInstances[i].agInd : index;    // Variable index
+                    if (ind != 0)
+                        agInstance.iniService = agInstance.iniService + "[" + ind + "]";
                 }
         }
 

@@ -348,9 +348,9 @@ namespace DedAn
 				  { rdOk = false;  DispSemError(457, servType.name);  
                     return;
 				  }
-				// An agent parameter typed "self" is left unresolved here and will be reported as
-				// undefined; any other name is accepted only if it matches a declared agent type.
-				hasType = (usedAgent.agentType != "self");  // self -> server type
+				// An agent parameter typed "self" is accepted; any other name only if it matches a
+				// declared agent type.
+				hasType = (usedAgent.agentType == "self");  // self -> server type
 				foreach (Model_S.AgentType agType in model_S.agentTypes)
 				  if (agType.name == usedAgent.agentType) hasType = true;
 				if (!hasType)											// Undefined agent type

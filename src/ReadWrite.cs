@@ -540,15 +540,16 @@ private static void skipLine(Model_S model_S)
  public static void DispError(int nr)
  {
   int err=lineNr;
+  string txt=nr>=100 && nr-100<errTxt.Length ? errTxt[nr-100] : "";
   while(!sr.EndOfStream)
    sr.ReadLine();
   sr.Close();
   if(Model_S.comLine)
-  {Console.Write("Syntax or other error in line "+err+" !\n"+nr+". "+errTxt[nr-100]);
+  {Console.Write("Syntax or other error in line "+err+" !\n"+nr+". "+txt);
    Environment.Exit(97);
   }
   // In GUI mode control returns to the caller with the reader already closed.
-  System.Windows.Forms.MessageBox.Show(nr+". "+errTxt[nr-100],"Syntax or other error in line "+err+" !",
+  System.Windows.Forms.MessageBox.Show(nr+". "+txt,"Syntax or other error in line "+err+" !",
    System.Windows.Forms.MessageBoxButtons.OK,System.Windows.Forms.MessageBoxIcon.Warning);
  }//DispError
 
