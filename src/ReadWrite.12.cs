@@ -168,6 +168,7 @@ namespace DedAn
                         arg.args[arg.args.Count - 1].args = new List<ParsedIter>();
                         arg.args[arg.args.Count - 1].args.Add(new ParsedIter(arg.args[arg.args.Count - 1].kind, arg.args[arg.args.Count - 1].name));
                         arg.args[arg.args.Count - 1].args[0].value = arg.args[arg.args.Count - 1].value;
+                        arg.args[arg.args.Count - 1].args[0].usedVar = arg.args[arg.args.Count - 1].usedVar;
                         arg.args[arg.args.Count - 1].value = null;
                         arg.args[arg.args.Count - 1].args.Add(ParseIterArg(model_S));
                         arg.args[arg.args.Count - 1].kind = ParsedIter.argKind.piRange;
@@ -663,14 +664,8 @@ namespace DedAn
                         else
                         {
                             string fname1 = ih[1];
-                            string file1;
-                            // A name that does not start with a volume separator or has no
-                            // directory separator as its second character is taken relative to the
-                            // directory of the model file.
-                            if (!fname1.StartsWith(Path.VolumeSeparatorChar.ToString()) && !(fname1.Length > 1 && fname1[1] == Path.DirectorySeparatorChar))
-                                file1 = Path.GetDirectoryName(fname) + "\\" + fname1;
-                            else
-                                file1 = fname1;
+                            // A relative name is taken relative to the directory of the model file.
+                            string file1 = Path.Combine(Path.GetDirectoryName(fname), fname1);
                             if (!File.Exists(file1))
                                 sw.WriteLine(ih[0] + " " + ih[1] + " *** No such file:  " + file1);
                             else
@@ -689,7 +684,7 @@ namespace DedAn
                                     getSymbol(model_S);
                                     if (symbol.kind != SymbolType.STparams)
                                     {
-                                        sw.WriteLine(ih[0] + " " + ih[0] + " parameters expected");
+                                        sw.WriteLine(ih[0] + " " + ih[1] + " parameters expected");
                                         copyEnd = true;
                                     }
                                     else
@@ -697,7 +692,7 @@ namespace DedAn
                                         getSymbol(model_S);
                                         if (symbol.kind != SymbolType.STparOpen)
                                         {
-                                            sw.WriteLine(ih[0] + " " + ih[0] + " opening parenthesis expected");
+                                            sw.WriteLine(ih[0] + " " + ih[1] + " opening parenthesis expected");
                                             copyEnd = true;
                                         }
                                         else
@@ -725,7 +720,7 @@ namespace DedAn
                                             idUnderscore = true;
                                             // The expanded text is appended to the output in place
                                             // of the #INCLUDE line.
-                                            using (StreamReader sr1 = File.OpenText(Path.GetDirectoryName(fname) + Path.DirectorySeparatorChar + "tmp_p.txt"))
+                                            using (StreamReader sr1 = File.OpenText(Path.GetDirectoryName(file1) + Path.DirectorySeparatorChar + "tmp_p.txt"))
                                             {
                                                 while (!sr1.EndOfStream)
                                                 {

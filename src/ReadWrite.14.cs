@@ -150,7 +150,7 @@ namespace DedAn
                         {
                             // A range always fills numValues. It adds its start value first and
                             // then extends from it.
-                            seq.numValues = new List<int>();
+                            if (seq.numValues == null) seq.numValues = new List<int>();
                             if (parsedIter.args[in_seq].args[0].kind == ParsedIter.argKind.piConst)
                             {
                                 if (parsedIter.args[in_seq].args[0].value.type != preProcType.pptNumScalar)
@@ -194,7 +194,7 @@ namespace DedAn
                                     ReadWrite.startWriting(" *** numeric value expeted ", ReadWrite.lastSymbolStart - ReadWrite.spacesBefore);
                                     return null;
                                 }
-                                if (parsedIter.args[in_seq].args[1].value.numValue > parsedIter.args[in_seq].args[0].value.numValue)
+                                if (parsedIter.args[in_seq].args[1].value.numValue > seq.numValues[seq.numValues.Count - 1])
                                 {
                                     // The expansion counts up from the value just appended, so a
                                     // range of 3 to 6 adds 3, 4, 5, 6. An equal start and end
@@ -203,7 +203,7 @@ namespace DedAn
                                     for (int val = last + 1; val <= parsedIter.args[in_seq].args[1].value.numValue; val++)
                                         seq.numValues.Add(val);
                                 }
-                                else if (parsedIter.args[in_seq].args[1].value.numValue < parsedIter.args[in_seq].args[0].value.numValue)
+                                else if (parsedIter.args[in_seq].args[1].value.numValue < seq.numValues[seq.numValues.Count - 1])
                                     seq.numValues.RemoveAt(seq.numValues.Count - 1);
                             }
                             else if (parsedIter.args[in_seq].args[1].kind == ParsedIter.argKind.piVar)
@@ -213,7 +213,7 @@ namespace DedAn
                                     ReadWrite.startWriting(" *** numeric variable expeted ", ReadWrite.lastSymbolStart - ReadWrite.spacesBefore);
                                     return null;
                                 }
-                                if (parsedIter.args[in_seq].args[1].usedVar.value.numValue > parsedIter.args[in_seq].args[0].value.numValue)
+                                if (parsedIter.args[in_seq].args[1].usedVar.value.numValue > seq.numValues[seq.numValues.Count - 1])
                                 {
                                     int last = seq.numValues[seq.numValues.Count - 1];
                                     for (int val = last + 1; val <= parsedIter.args[in_seq].args[1].usedVar.value.numValue; val++)
@@ -230,7 +230,7 @@ namespace DedAn
                                     ReadWrite.startWriting(" *** numeric variable expeted ", ReadWrite.lastSymbolStart - ReadWrite.spacesBefore);
                                     return null;
                                 }
-                                if (value.numValue > parsedIter.args[in_seq].args[0].value.numValue)
+                                if (value.numValue > seq.numValues[seq.numValues.Count - 1])
                                 {
                                     int last = seq.numValues[seq.numValues.Count - 1];
                                     for (int val = last + 1; val <= value.numValue; val++)
@@ -913,7 +913,7 @@ namespace DedAn
                                 if (arguments[1].numValue <= arguments[0].numValues.Count && arguments[2].numValue > 0 && arguments[1].numValue <= arguments[2].numValue)
                                 {
                                     for (int ind = arguments[1].numValue; ind <= arguments[2].numValue; ind++)
-                                        if (ind > 0 && ind < arguments[0].numValues.Count)
+                                        if (ind > 0 && ind <= arguments[0].numValues.Count)
                                             funVal.addValue(arguments[0].numValues[ind - 1]);
                                 }
                                 funVal.baseValue = arguments[0];

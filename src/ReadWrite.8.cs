@@ -794,9 +794,9 @@ namespace DedAn
       // parsing must finish inside it.
       using (StreamReader inputStream_S = File.OpenText(model_S.modelFile))
       { sr = inputStream_S;
-		// Scanner state is static and shared by both loaders, so it is reset before the first
-		// symbol is read.
-		line = ""; lineNr = 0; currChar = ' '; chPos = 1;
+		// Scanner state is static and shared by both loaders and the preprocessor, so it is reset
+		// before the first symbol is read.
+		line = ""; lineNr = 0; currChar = ' '; chPos = 1; linesFromCopy = false;
         getSymbol(model_S);
         // Set after the first getSymbol so the loader starts clean, even if reading the first
         // symbol flagged an error.
@@ -863,7 +863,7 @@ namespace DedAn
     {
       using (StreamReader inputStream_S = File.OpenText(model_S.modelFile))
       { sr = inputStream_S;
-		line = ""; lineNr = 0; currChar = ' '; chPos = 1;
+		line = ""; lineNr = 0; currChar = ' '; chPos = 1; linesFromCopy = false;
         getSymbol(model_S);
         rdOk = true;
 		bool okServers = false, okAgents = false, okInit = false;

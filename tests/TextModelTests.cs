@@ -66,6 +66,37 @@ namespace DedAn.Tests
             }
         }
 
+        [Fact]
+        public void PreprocessButtonExpandsTheIncludedFile()
+        {
+            string dir = Folder("ppMain", "ppSem");
+            using (SysEdit form = new SysEdit(new Model_S { modelFile = Path.Combine(dir, "ppMain.txt") }, new PromelaText()))
+            {
+                form.Show();
+                TestModels.Field<Button>(form, "ppButton").PerformClick();
+            }
+
+            Model_S m = new Model_S { modelFile = Path.Combine(dir, "tmp_f.txt") };
+            ReadWrite.loadTXT_Server(ref m);
+            Assert.True(ReadWrite.rdOk);
+            // (2, 4..5), (@N..5) with N = 4, and $subset((1,2,3),1,3)
+            Assert.Equal(new[] { "2", "4", "5", "4", "5", "1", "2", "3" }, m.serverTypes[0].actions.Select(a => a.agentParamInd));
+        }
+
+        [Fact]
+        public void PreprocessorNotesBadIncludesWithTheirFileNames()
+        {
+            string dir = Folder("ppSem"), main = Path.Combine(dir, "main.txt");
+            File.WriteAllText(main, "#INCLUDE none.txt parameters(1)\n#INCLUDE ppSem.txt params(1)\n#INCLUDE ppSem.txt parameters[1]\n");
+            ReadWrite.CompleteFile(new Model_S(), main);
+
+            Assert.Equal(new[] {
+                "#INCLUDE none.txt *** No such file:  " + Path.Combine(dir, "none.txt"),
+                "#INCLUDE ppSem.txt parameters expected",
+                "#INCLUDE ppSem.txt opening parenthesis expected" }, File.ReadAllLines(Path.Combine(dir, "tmp_f.txt")));
+            Assert.Null(LoadMessage(TestModels.PathOf("twoSemDeadlock")));   // the loader starts clean after them
+        }
+
         /// <summary>A deliberate slip in a model gives the message of its own number.</summary>
         [Theory]
         [InlineData("sem1(sem2, A, B).up", "sem1(sem2, A, B) up", "222. Dot expected after closing parenthesis in server or agent variable initialization")]
