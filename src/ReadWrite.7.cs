@@ -6,7 +6,7 @@ namespace DedAn
 {
 	static partial class ReadWrite
 	{
-		static string strAct(Model_S.Action action)
+		internal static string strAct(Model_S.Action action)
 		{
 			string ret = "\naction: {" + action.agentTypeOrParam;
 			if (action.agentParamInd != "")

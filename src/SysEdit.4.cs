@@ -734,19 +734,119 @@ namespace DedAn
             }
         }
 
+        /// <summary>
+        /// Writes a server type of the server view as ReadServerType_Server reads it:
+        /// "server: S(servers s:T; agents a[2]:A)," then services, states and the actions.
+        /// </summary>
         public void servTypeIMDS (string servTypeName, ViewText panel)
         {
-            throw new NotImplementedException ();
+            Model_S.ServerType serverType = model_S.serverTypes.Find (t => t.name == servTypeName);
+            string strg = "", strgAg = "";
+            foreach (Model_S.UsedServer u in serverType.usesServers)
+                strg += (strg == "" ? "servers " : ", ") + nameInd (u.formalActualParam, u.count) + ":" + u.serverType;
+            foreach (Model_S.UsedAgent u in serverType.usesAgents)
+                strgAg += (strgAg == "" ? "agents " : ", ") + nameInd (u.formalActualParam, u.count) + ":" + u.agentType;
+            panel.AddText ("server:\t" + serverType.name + "(" + strg + (strg != "" && strgAg != "" ? "; " : "") + strgAg + "),");
+            strg = "";
+            foreach (Model_S.Service s in serverType.services)
+                strg += (strg == "" ? "" : ", ") + nameInd (s.name, s.count);
+            panel.AddText ("services\t{" + strg + "},");
+            strg = "";
+            foreach (Model_S.State s in serverType.states)
+                strg += (strg == "" ? "" : ", ") + nameInd (s.name, s.count);
+            panel.AddText ("states\t{" + strg + "},");
+            actionsIMDS (serverType.actions, panel);
         }
 
+        /// <summary>
+        /// Writes an agent type of the agent view as ReadAgentType reads it:
+        /// "agent: A(servers s:S, t[2]:T)," then the actions.
+        /// </summary>
         public void agTypeIMDS (string agTypeName, ViewText panel)
         {
-            throw new NotImplementedException ();
+            Model_S.AgentType agentType = model_S.agentTypes.Find (t => t.name == agTypeName);
+            string strg = "";
+            foreach (Model_S.UsedServer u in agentType.usesServers)
+                strg += (strg == "" ? "servers " : ", ") + nameInd (u.formalActualParam, u.count) + ":" + u.serverType;
+            panel.AddText ("agent:\t" + agentType.name + "(" + strg + "),");
+            actionsIMDS (agentType.actions, panel);
         }
 
+        /// <summary>
+        /// Writes the action list as ReadActions reads it: the repeaters, then the action as
+        /// ReadWrite.strAct formats it (timer conditions and delays are not written).
+        /// </summary>
+        private static void actionsIMDS (System.Collections.Generic.List<Model_S.Action> actions, ViewText panel)
+        {
+            panel.AddText ("actions {");
+            for (int i = 0; i < actions.Count; i++)
+            {
+                string strg = "  ";
+                foreach (Model_S.Repeater r in actions[i].repeaters)
+                    if (r.name != "") strg += "<" + r.name + "=" + r.from + ".." + r.to + ">";
+                panel.AddText (strg + ReadWrite.strAct (actions[i]).Replace ("\naction: ", "") + (i < actions.Count - 1 ? "," : ""));
+            }
+            panel.AddText ("};");
+        }
+
+        /// <summary>
+        /// Writes the variables and the initial configuration as loadTXT_Server / loadTXT_Agent
+        /// read them. The server view lists the agent types first ("agent: A, B;"); actual
+        /// parameters go with the servers in the server view and with the agents in the agent view.
+        /// </summary>
         public void varIMDS (ViewText panel)
         {
-            throw new NotImplementedException ();
+            string strg = "";
+            foreach (Model_S.AgentType t in model_S.agentTypes)
+                strg += (strg == "" ? "" : ", ") + t.name;
+            if (!agentView) panel.AddText ("agent:\t" + strg + ";");
+            strg = "";
+            foreach (Model_S.ServerVar v in model_S.serverVars)
+                strg += (strg == "" ? "" : ", ") + nameInd (v.name, v.count) + ":" + v.serverType;
+            panel.AddText ("servers\t" + strg + ";");
+            strg = "";
+            foreach (Model_S.AgentVar v in model_S.agentVars)
+                strg += (strg == "" ? "" : ", ") + nameInd (v.name, v.count) + ":" + v.agentType;
+            panel.AddText ("agents\t" + strg + ";");
+            System.Collections.Generic.List<string> init = new System.Collections.Generic.List<string> ();
+            foreach (Model_S.ServerVar v in model_S.serverVars)
+                foreach (Model_S.ServerInstance s in v.servInstances)
+                {
+                    strg = "";
+                    if (!agentView)
+                    {
+                        foreach (Model_S.UsedServer u in s.usedServers)
+                            strg += (strg == "" ? "" : ", ") + nameInd (u.formalActualParam, u.count);
+                        foreach (Model_S.UsedAgent u in s.usedAgents)
+                            strg += (strg == "" ? "" : ", ") + nameInd (u.formalActualParam, u.count);
+                        strg = "(" + strg + ")";
+                    }
+                    init.Add (nameInd (v.name, s.servInd) + strg + "." + s.iniState);
+                }
+            foreach (Model_S.AgentVar v in model_S.agentVars)
+                foreach (Model_S.AgentInstance a in v.agInstances)
+                {
+                    strg = "";
+                    if (agentView)
+                    {
+                        foreach (Model_S.UsedServer u in a.usedServers)
+                            strg += (strg == "" ? "" : ", ") + nameInd (u.formalActualParam, u.count);
+                        strg = "(" + strg + ")";
+                    }
+                    init.Add (nameInd (v.name, a.agInd) + strg + "." + a.iniServer + "." + a.iniService);
+                }
+            panel.AddText ("init -> {");
+            for (int i = 0; i < init.Count; i++)
+                panel.AddText ("  " + init[i] + (i < init.Count - 1 ? "," : ""));
+            panel.AddText ("}");
+        }
+
+        /// <summary>
+        /// A name with its count or index in brackets, or the bare name when that is 0.
+        /// </summary>
+        private static string nameInd (string name, int ind)
+        {
+            return ind > 0 ? name + "[" + ind + "]" : name;
         }
     }
 }

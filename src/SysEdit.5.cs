@@ -166,8 +166,8 @@ namespace DedAn
         {
             string filename = "syntax.txt";
             // The syntax file is looked up in a "Resources" folder next to the executable, not in
-            // the current directory.
-            string exePath = System.IO.Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName);
+            // the current directory (under Mono the process's main module is mono itself).
+            string exePath = AppDomain.CurrentDomain.BaseDirectory;
             string pathString = Path.Combine(exePath, "Resources");
             filename = Path.Combine(pathString, "syntax.txt");
             if (!File.Exists(filename))

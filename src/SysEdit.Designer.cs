@@ -972,6 +972,7 @@ namespace DedAn {
       this.openTXTbutton.Size = new System.Drawing.Size(96, 23);
       this.openTXTbutton.TabIndex = 63;
       this.openTXTbutton.Text = "OPEN TXT";
+      this.openTXTbutton.Click += new System.EventHandler(this.openTXTbutton_Click);
       // 
       // reloadTXTbutton
       // 
@@ -989,6 +990,7 @@ namespace DedAn {
       this.saveTXTbutton.Size = new System.Drawing.Size(96, 23);
       this.saveTXTbutton.TabIndex = 65;
       this.saveTXTbutton.Text = "SAVE TXT";
+      this.saveTXTbutton.Click += new System.EventHandler(this.saveTXTbutton_Click);
       // 
       // savePromelaButton
       // 
@@ -1014,6 +1016,7 @@ namespace DedAn {
       this.syntaxButton.Size = new System.Drawing.Size(96, 23);
       this.syntaxButton.TabIndex = 68;
       this.syntaxButton.Text = "SYNTAX";
+      this.syntaxButton.Click += new System.EventHandler(this.viewIMDSsyntaxToolStripMenuItem_Click);
       // 
       // viewActionsButton
       // 
@@ -2146,6 +2149,53 @@ namespace DedAn {
       model_S.promelaModel_S = null; model_S.promelaModel_T = null;
 
       allDisplay();
+    }
+
+    private void openTXTbutton_Click (object sender, System.EventArgs e) {
+
+      if (model_S.changed) {
+        DialogResult result1 = MessageBox.Show("Changes will be lost, continue ?", "", MessageBoxButtons.OKCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1);
+        if (result1 != DialogResult.OK)
+          return;
+      }
+      if (!agentView)
+        ReadWrite.openTXT_Server(ref model_S, ref agentView);
+      else
+        ReadWrite.openTXT_Agent(ref model_S, ref agentView);
+
+      model_S.promelaModel_S = null; model_S.promelaModel_T = null;
+
+      allDisplay();
+    }
+
+    private void saveTXTbutton_Click (object sender, System.EventArgs e) {
+      SaveFileDialog saveFileDialog1 = new SaveFileDialog();
+      saveFileDialog1.AddExtension = true;
+      saveFileDialog1.DefaultExt = ".txt";
+      saveFileDialog1.FileName = Path.GetFileName(model_S.modelFile);
+      saveFileDialog1.Filter = "Text files (*.txt)|*.txt|All (*.*)|*.*";
+      saveFileDialog1.Title = "Model definition file (IMDS)";
+      if (saveFileDialog1.ShowDialog() == DialogResult.OK)
+        saveTXT(saveFileDialog1.FileName);
+    }
+
+    /// <summary>
+    /// Writes the model to fileName as the IMDS view shows it, after a "system" line with the
+    /// model name, and makes that file the model file.
+    /// </summary>
+    internal void saveTXT (string fileName) {
+      ViewText viewText = new ViewText();
+      if (!string.IsNullOrEmpty(model_S.modelName))
+        viewText.AddText("system " + model_S.modelName + ";");
+      if (!agentView)
+        for (int i = 0; i < model_S.serverTypes.Count; i++) servTypeIMDS(model_S.serverTypes[i].name, viewText);
+      else {
+        typesServIMDS(viewText);
+        for (int i = 0; i < model_S.agentTypes.Count; i++) agTypeIMDS(model_S.agentTypes[i].name, viewText);
+      }
+      varIMDS(viewText);
+      File.WriteAllText(fileName, viewText.codeTextBox.Text);
+      model_S.modelFile = fileName;
     }
 
     private void button5_Click (object sender, System.EventArgs e) {

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -19,6 +20,21 @@ namespace DedAn.Tests
             Directory.CreateDirectory(dir);
             foreach (string m in models) File.Copy(TestModels.PathOf(m), Path.Combine(dir, m + ".txt"));
             return dir;
+        }
+
+        /// <summary>
+        /// Types path into a file dialog and presses its Open/Save button once the timer tick is
+        /// over; any other window is closed with OK.
+        /// </summary>
+        static DialogResult? PickFile(Form dialog, string path)
+        {
+            FieldInfo owner = dialog.GetType().GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance);
+            if (owner == null) return DialogResult.OK;
+            object fd = owner.GetValue(dialog);
+            Func<string, object> field = n => typeof(FileDialog).GetField(n, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(fd);
+            ((ComboBox)field("fileNameComboBox")).Text = path;
+            dialog.BeginInvoke((Action)(() => ((Button)field("openSaveButton")).PerformClick()));
+            return null;
         }
 
         /// <summary>Loads a server-view model file and returns the text of the message it showed.</summary>
@@ -46,6 +62,44 @@ namespace DedAn.Tests
             TestModels.Modal(() => TestModels.Field<Button>(form, "reloadTXTbutton").PerformClick(),
                 box => { text = TestModels.MessageText(box); return DialogResult.OK; });
             Assert.Null(text);
+        }
+
+        [Fact]
+        public void OpenButtonLoadsTheChosenFile()
+        {
+            // The dialog opens in the folder of the current model file.
+            using (SysEdit form = new SysEdit(new Model_S { modelFile = TestModels.PathOf("twoSemDeadlock") }, new PromelaText()))
+            {
+                form.Show();
+                var seen = TestModels.Modal(() => TestModels.Field<Button>(form, "openTXTbutton").PerformClick(),
+                    f => PickFile(f, TestModels.PathOf("twoSemOrdered")));
+
+                Assert.Equal(new[] { "Model file (server view)" }, seen);
+                Assert.Equal("twoSemOrdered", TestModels.Field<TextBox>(form, "modelNameTextBox").Text);
+                Assert.Equal(2, TestModels.Field<ListView>(form, "servTypListView").Items.Count);
+            }
+        }
+
+        [Theory]
+        [InlineData("twoSemOrdered", false)]
+        [InlineData("agentViewBufs", true)]
+        public void SavedModelReopensAsTheSameModel(string name, bool agentView)
+        {
+            string dir = Folder();
+            using (SysEdit form = Window(TestModels.PathOf(name), agentView))
+            {
+                form.saveTXT(Path.Combine(dir, "a.txt"));
+                Reload(form);
+                form.saveTXT(Path.Combine(dir, "b.txt"));
+
+                Assert.Equal(File.ReadAllText(Path.Combine(dir, "a.txt")), File.ReadAllText(Path.Combine(dir, "b.txt")));
+                Model_S m = TestModels.Field<Model_S>(form, "model_S");
+                Assert.Equal(name, m.modelName);
+                Model_S.Action a = agentView ? m.agentTypes[1].actions[0] : m.serverTypes[1].actions[1];
+                Assert.Equal("i=1..2", a.repeaters[0].name + "=" + a.repeaters[0].from + ".." + a.repeaters[0].to);
+                Model_S.ServerVar v = m.serverVars[0];
+                Assert.Equal(agentView ? "buf 2 empty" : "sem1 0 up", v.name + " " + v.servInstances.Last().servInd + " " + v.servInstances.Last().iniState);
+            }
         }
 
         /// <summary>
@@ -95,6 +149,21 @@ namespace DedAn.Tests
                 "#INCLUDE ppSem.txt parameters expected",
                 "#INCLUDE ppSem.txt opening parenthesis expected" }, File.ReadAllLines(Path.Combine(dir, "tmp_f.txt")));
             Assert.Null(LoadMessage(TestModels.PathOf("twoSemDeadlock")));   // the loader starts clean after them
+        }
+
+        [Fact]
+        public void SyntaxButtonShowsTheSyntaxFile()
+        {
+            using (SysEdit form = new SysEdit(new Model_S(), new PromelaText()))
+            {
+                form.Show();
+                string text = null;
+                var seen = TestModels.Modal(() => TestModels.Field<Button>(form, "syntaxButton").PerformClick(),
+                    f => { text = (f as ViewText)?.codeTextBox.Text; return DialogResult.OK; });
+
+                Assert.Equal(new[] { "IMDS syntax" }, seen);
+                Assert.Contains("init -> {", text);
+            }
         }
 
         /// <summary>A deliberate slip in a model gives the message of its own number.</summary>
