@@ -348,9 +348,9 @@ namespace DedAn
 				  { rdOk = false;  DispSemError(457, servType.name);  
                     return;
 				  }
-				// An agent parameter typed "self" is left unresolved here and will be reported as
-				// undefined; any other name is accepted only if it matches a declared agent type.
-				hasType = (usedAgent.agentType != "self");  // self -> server type
+				// An agent parameter typed "self" is accepted; any other name only if it matches a
+				// declared agent type.
+				hasType = (usedAgent.agentType == "self");  // self -> server type
 				foreach (Model_S.AgentType agType in model_S.agentTypes)
 				  if (agType.name == usedAgent.agentType) hasType = true;
 				if (!hasType)											// Undefined agent type
@@ -791,9 +791,9 @@ namespace DedAn
       // parsing must finish inside it.
       using (StreamReader inputStream_S = File.OpenText(model_S.modelFile))
       { sr = inputStream_S;
-		// Scanner state is static and shared by both loaders, so it is reset before the first
-		// symbol is read.
-		line = ""; lineNr = 0; currChar = ' '; chPos = 1;
+		// Scanner state is static and shared by both loaders and the preprocessor, so it is reset
+		// before the first symbol is read.
+		line = ""; lineNr = 0; currChar = ' '; chPos = 1; linesFromCopy = false;
         getSymbol(model_S);
         // Set after the first getSymbol so the loader starts clean, even if reading the first
         // symbol flagged an error.
@@ -860,7 +860,7 @@ namespace DedAn
     {
       using (StreamReader inputStream_S = File.OpenText(model_S.modelFile))
       { sr = inputStream_S;
-		line = ""; lineNr = 0; currChar = ' '; chPos = 1;
+		line = ""; lineNr = 0; currChar = ' '; chPos = 1; linesFromCopy = false;
         getSymbol(model_S);
         rdOk = true;
 		bool okServers = false, okAgents = false, okInit = false;
