@@ -902,6 +902,25 @@ namespace DedAn
         }
 
         /// <summary>
+        /// Asks for the file to write the model to, named after the model file, as writeUppaal
+        /// does; "" when cancelled.
+        /// </summary>
+        private string saveFileName(string ext, string title)
+        {
+            SaveFileDialog save = new SaveFileDialog();
+            save.AutoUpgradeEnabled = true;
+            save.AddExtension = true;
+            save.CheckPathExists = true;
+            save.DefaultExt = "." + ext;
+            save.FileName = Path.GetFileNameWithoutExtension(model_S.modelFile) + "." + ext;
+            save.Filter = "Text files (*." + ext + ")|*." + ext + "|All (*.*)|*.*";
+            save.FilterIndex = 1;
+            save.Title = "Model definition file (" + title + ")";
+            save.RestoreDirectory = true;
+            return save.ShowDialog() == DialogResult.OK ? save.FileName : "";
+        }
+
+        /// <summary>
         /// Write the model (server view) as the XML that XmlLoadServer reads back.
         /// </summary>
         /// <param name="show">Either show the XML in the text viewer or write it as a file.</param>
@@ -916,18 +935,8 @@ namespace DedAn
             string s = "";
             if (!show)
             {
-                SaveFileDialog save = new SaveFileDialog();
-                save.AutoUpgradeEnabled = true;
-                save.AddExtension = true;
-                save.CheckPathExists = true;
-                save.DefaultExt = ".xml";
-                save.FileName = Path.GetFileNameWithoutExtension(model_S.modelFile) + ".xml";
-                save.Filter = "Text files (*.xml)|*.xml|All (*.*)|*.*";
-                save.FilterIndex = 1;
-                save.Title = "Model definition file (XML)";
-                save.RestoreDirectory = true;
-                if (save.ShowDialog() != DialogResult.OK) return;
-                s = save.FileName;
+                s = saveFileName("xml", "XML");
+                if (s == "") return;
             }
             XmlDocument d = new XmlDocument();
             XmlNode add(XmlNode parent, string name, string text)
@@ -1080,18 +1089,8 @@ namespace DedAn
             string fileName = "";
             if (!show)
             {
-                SaveFileDialog save = new SaveFileDialog();
-                save.AutoUpgradeEnabled = true;
-                save.AddExtension = true;
-                save.CheckPathExists = true;
-                save.DefaultExt = ".smv";
-                save.FileName = Path.GetFileNameWithoutExtension(model_S.modelFile) + ".smv";
-                save.Filter = "Text files (*.smv)|*.smv|All (*.*)|*.*";
-                save.FilterIndex = 1;
-                save.Title = "Model definition file (SMV)";
-                save.RestoreDirectory = true;
-                if (save.ShowDialog() != DialogResult.OK) return;
-                fileName = save.FileName;
+                fileName = saveFileName("smv", "SMV");
+                if (fileName == "") return;
             }
             ViewText viewText = new ViewText();
             viewText.ClearText();
