@@ -721,6 +721,7 @@ namespace DedAn
                             strg += "[" + ((Model_S.State)serverType.states[i]).count.ToString () + "]";
                     }
                     panel.AddText ("states\t{" + strg + "}");
+                    boundsIMDS (serverType, panel);
         
                     strg = "";
 
@@ -750,6 +751,7 @@ namespace DedAn
             foreach (Model_S.State s in serverType.states)
                 strg += (strg == "" ? "" : ", ") + nameInd (s.name, s.count);
             panel.AddText ("states\t{" + strg + "},");
+            boundsIMDS (serverType, panel);
             actionsIMDS (serverType.actions, panel);
         }
 
@@ -768,8 +770,23 @@ namespace DedAn
         }
 
         /// <summary>
-        /// Writes the action list as ReadActions reads it: the repeaters, then the action as
-        /// ReadWrite.strAct formats it (timer conditions and delays are not written).
+        /// Writes the state time bounds as ReadServerHeader reads them, nothing when there are none:
+        /// "bounds {?clk(5> up, ?-1%2?clk(3) down[2]},".
+        /// </summary>
+        private static void boundsIMDS (Model_S.ServerType serverType, ViewText panel)
+        {
+            string strg = "";
+            foreach (Model_S.State s in serverType.states)
+                foreach (Model_S.TimeBound b in s.timeBounds ?? new System.Collections.Generic.List<Model_S.TimeBound> ())
+                    strg += (strg == "" ? "?" : ", ?") + (b.servInst < 0 ? "" : instIMDS (b.except, b.servInst, b.modulo) + "?")
+                        + "clk(" + b.upperTimeBound + (b.upperTimeBoundEQ ? ">" : ")") + " " + nameInd (s.name, b.stateNr);
+            if (strg != "") panel.AddText ("bounds\t{" + strg + "},");
+        }
+
+        /// <summary>
+        /// Writes the action list as ReadActions reads it: the instance "?[-]n[%m]" and the timer
+        /// condition "?clk(a,b>!" when set, the repeaters, then the action as ReadWrite.strAct
+        /// formats it with the delay after "->". A condition clk(0,0) reads as none and is not written.
         /// </summary>
         private static void actionsIMDS (System.Collections.Generic.List<Model_S.Action> actions, ViewText panel)
         {
@@ -777,17 +794,24 @@ namespace DedAn
             for (int i = 0; i < actions.Count; i++)
             {
                 string strg = "  ";
-                foreach (Model_S.Repeater r in actions[i].repeaters)
+                Model_S.Action a = actions[i];
+                bool cond = a.lowerTimerCond > 0 || a.upperTimerCond > 0 || a.lowerTimerCondEQ || a.upperTimerCondEQ;
+                if (a.instNr > 0 || a.except || a.modulo > 0) strg += "?" + instIMDS (a.except, a.instNr, a.modulo) + " ";
+                if (cond || a.timerReset)
+                    strg += "?clk" + (cond ? intervalIMDS (a.lowerTimerCond, a.lowerTimerCondEQ, a.upperTimerCond, a.upperTimerCondEQ) : "") + (a.timerReset ? "! " : " ");
+                foreach (Model_S.Repeater r in a.repeaters)
                     if (r.name != "") strg += "<" + r.name + "=" + r.from + ".." + r.to + ">";
-                panel.AddText (strg + ReadWrite.strAct (actions[i]).Replace ("\naction: ", "") + (i < actions.Count - 1 ? "," : ""));
+                string delay = a.urgentTime ? "(0) " : a.boundedTime ? intervalIMDS (a.lowerTime, a.lowerTimeEQ, a.upperTime, a.upperTimeEQ) + " " : "";
+                panel.AddText (strg + ReadWrite.strAct (a).Replace ("\naction: ", "").Replace ("} -> {", "} -> " + delay + "{") + (i < actions.Count - 1 ? "," : ""));
             }
             panel.AddText ("};");
         }
 
         /// <summary>
-        /// Writes the variables and the initial configuration as loadTXT_Server / loadTXT_Agent
-        /// read them. The server view lists the agent types first ("agent: A, B;"); actual
-        /// parameters go with the servers in the server view and with the agents in the agent view.
+        /// Writes the variables, the channels (server view) and the initial configuration as
+        /// loadTXT_Server / loadTXT_Agent read them. The server view lists the agent types first
+        /// ("agent: A, B;"); actual parameters go with the servers in the server view and with the
+        /// agents in the agent view.
         /// </summary>
         public void varIMDS (ViewText panel)
         {
@@ -803,6 +827,12 @@ namespace DedAn
             foreach (Model_S.AgentVar v in model_S.agentVars)
                 strg += (strg == "" ? "" : ", ") + nameInd (v.name, v.count) + ":" + v.agentType;
             panel.AddText ("agents\t" + strg + ";");
+            strg = "";
+            foreach (Model_S.ChanBounds c in model_S.channelBounds ?? new System.Collections.Generic.List<Model_S.ChanBounds> ())
+                strg += (strg == "" ? "" : ", ") + chanIMDS (c.serverFrom, c.exceptFrom, c.servFromInst, c.moduloFrom)
+                    + (c.serverTo == "" ? "" : "-> " + chanIMDS (c.serverTo, c.exceptTo, c.servToInst, c.moduloTo))
+                    + intervalIMDS (c.lowerTimeBound, c.lowerTimeBoundEQ, c.upperTimeBound, c.upperTimeBoundEQ);
+            if (!agentView && model_S.channelBounds != null) panel.AddText ("channels {" + strg + "};");
             System.Collections.Generic.List<string> init = new System.Collections.Generic.List<string> ();
             foreach (Model_S.ServerVar v in model_S.serverVars)
                 foreach (Model_S.ServerInstance s in v.servInstances)
@@ -842,6 +872,27 @@ namespace DedAn
         private static string nameInd (string name, int ind)
         {
             return ind > 0 ? name + "[" + ind + "]" : name;
+        }
+
+        /// <summary>An instance selector "[-]n[%m]": n, the instances but n when except, n modulo m.</summary>
+        private static string instIMDS (bool except, int inst, int modulo)
+        {
+            return (except ? "-" : "") + inst + (modulo > 0 ? "%" + modulo : "");
+        }
+
+        /// <summary>
+        /// A time interval as the parser reads it: "(t)" for a single point with both ends
+        /// inclusive, else "<" / ">" for an inclusive end and "(" / ")" for an exclusive one.
+        /// </summary>
+        private static string intervalIMDS (int lower, bool lowerEQ, int upper, bool upperEQ)
+        {
+            return lower == upper && lowerEQ && upperEQ ? "(" + lower + ")" : (lowerEQ ? "<" : "(") + lower + "," + upper + (upperEQ ? ">" : ")");
+        }
+
+        /// <summary>A channel end "s " or "s[-n%m] " as ReadChannels reads it; "" for no server.</summary>
+        private static string chanIMDS (string name, bool except, int inst, int modulo)
+        {
+            return name == "" ? "" : name + (inst > 0 || except || modulo > 0 ? "[" + instIMDS (except, inst, modulo) + "]" : "") + " ";
         }
     }
 }

@@ -99,6 +99,30 @@ namespace DedAn.Tests
             }
         }
 
+        /// <summary>State bounds, action timers and delays, and channel bounds of a model, field by field.</summary>
+        static string Timed(Model_S m)
+        {
+            Func<object, string> fields = o => string.Join(" ", o.GetType().GetFields().Where(f => f.FieldType.IsPrimitive || f.FieldType == typeof(string)).Select(f => f.GetValue(o)));
+            return string.Join("\n", m.serverTypes.SelectMany(t => t.states).Where(s => s.timeBounds != null).SelectMany(s => s.timeBounds.Select(b => s.name + " " + fields(b)))
+                .Concat(m.serverTypes.SelectMany(t => t.actions).Select(fields)).Concat(m.channelBounds.Select(fields)));
+        }
+
+        [Theory]
+        [InlineData("uppaalTimed", "channels {-> sem2 (1,3), sem1 -> sem2 (2,4)};")]
+        [InlineData("timedDelays", "?1 ?clk! {first.Sem.wait, Sem.up} -> (2,5> {first.other.signal, Sem.down[1]},")]
+        public void SavedTimedModelKeepsItsBoundsDelaysAndChannels(string name, string line)
+        {
+            string path = Path.Combine(Folder(), "a.txt");
+            using (SysEdit form = Window(TestModels.PathOf(name), false))
+            {
+                string before = Timed(TestModels.Field<Model_S>(form, "model_S"));
+                form.saveTXT(path);
+                Reload(form);
+                Assert.Equal(before, Timed(TestModels.Field<Model_S>(form, "model_S")));
+            }
+            Assert.Contains(line, File.ReadAllText(path));
+        }
+
         /// <summary>
         /// Agent view: thisag in an action, an initial server of the first declared type, and
         /// the vector form &lt;k=1..2&gt; u[k](lock, buf[k]).buf[k].put.
