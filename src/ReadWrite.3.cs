@@ -85,12 +85,11 @@ namespace DedAn
                             if (symbol.kind != ReadWrite.SymbolType.STparClose &&
                                 symbol.kind != ReadWrite.SymbolType.STangleClose)
                             { rdOk = false; DispError(334); return; }
-                            // The upper bound counts as inclusive only when the closing bracket is
-                            // ">" and both bounds are equal. "<3,5>" therefore yields
-                            // lowerTimerCondEQ = true and upperTimerCondEQ = false, while "<4,4>"
-                            // yields true for both.
+                            // The closing bracket decides whether the upper bound is inclusive,
+                            // as for the delay: "<3,5>" includes 5 and "<3,5)" does not. Equal
+                            // bounds, as a single value gives them, stay inclusive.
                             entry.upperTimerCondEQ =
-                                symbol.kind == ReadWrite.SymbolType.STangleClose &&
+                                symbol.kind == ReadWrite.SymbolType.STangleClose ||
                                 entry.lowerTimerCond == entry.upperTimerCond;
 
                             getSymbol(model_S);

@@ -159,6 +159,8 @@ namespace DedAn.Tests
                 // clk(0,0>: only the upper bound is inclusive
                 Assert.Contains("clock clk;", upp);
                 Assert.Contains("clk == 0", upp);
+                // clk<1,3>: both bounds inclusive
+                Assert.Contains("clk &gt;= 1 &amp;&amp; clk &lt;= 3", upp);
                 // the bound sem1 -> sem2 adds sem1's channel to sem2's
                 Assert.Contains("urgent chan &amp;sem1_chan", upp);
             }
