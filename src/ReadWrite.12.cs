@@ -717,6 +717,8 @@ namespace DedAn
                                             // afterwards.
                                             idUnderscore = false;
                                             preProc(model_S, file1);
+                                            // preProc's output stream is closed: later readers write nowhere.
+                                            ReadWrite.sw = null;
                                             idUnderscore = true;
                                             // The expanded text is appended to the output in place
                                             // of the #INCLUDE line.

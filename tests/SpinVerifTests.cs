@@ -59,9 +59,20 @@ namespace DedAn.Tests
             Assert.Equal(new[] { "Sem[1]: PAN exit code 1" }, seen);
         }
 
-        [Fact]
-        public void TrailReaderMarksTheDeadlockedServer()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void TrailReaderMarksTheDeadlockedServer(bool afterPreprocess)
         {
+            if (afterPreprocess)
+            {
+                // PREPROCESS writes through the reader's output stream, which must not be left to the replay.
+                string dir = Path.Combine(Path.GetTempPath(), "pp-" + Guid.NewGuid().ToString("N"));
+                Directory.CreateDirectory(dir);
+                foreach (string f in new[] { "ppMain", "ppSem" }) File.Copy(TestModels.PathOf(f), Path.Combine(dir, f + ".txt"));
+                ReadWrite.CompleteFile(new Model_S(), Path.Combine(dir, "ppMain.txt"));
+                Directory.Delete(dir, true);
+            }
             SpinVerif form = new SpinVerif(TestModels.Load("twoSemDeadlock"), new PromelaText(), false);
             List<Control> labels = null;
             TestModels.Modal(() => form.ViewTrail_Server(TestModels.PathOf("twoSemDeadlockSpinTrail"), false), f =>
