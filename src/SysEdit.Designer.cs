@@ -2154,33 +2154,31 @@ namespace DedAn {
     }
 
     private void reloadTXTbutton_Click (object sender, System.EventArgs e) {
-
-      if (model_S.changed) {
-        DialogResult result1 = MessageBox.Show("Changes will be lost, continue ?", "", MessageBoxButtons.OKCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1);
-        if (result1 != DialogResult.OK)
-          return;
-      }
-      if (!agentView)
-        ReadWrite.reloadTXT_Server(ref model_S, ref agentView);
-      else
-        ReadWrite.reloadTXT_Agent(ref model_S, ref agentView);
-
-      model_S.promelaModel_S = null; model_S.promelaModel_T = null;
-
-      allDisplay();
+      loadTXT(false);
     }
 
     private void openTXTbutton_Click (object sender, System.EventArgs e) {
+      loadTXT(true);
+    }
+
+    /// <summary>
+    /// Reads the model file again, or a file the user opens, in the loader of the current view.
+    /// </summary>
+    private void loadTXT (bool open) {
 
       if (model_S.changed) {
         DialogResult result1 = MessageBox.Show("Changes will be lost, continue ?", "", MessageBoxButtons.OKCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1);
         if (result1 != DialogResult.OK)
           return;
       }
-      if (!agentView)
+      if (!agentView && open)
         ReadWrite.openTXT_Server(ref model_S, ref agentView);
-      else
+      else if (!agentView)
+        ReadWrite.reloadTXT_Server(ref model_S, ref agentView);
+      else if (open)
         ReadWrite.openTXT_Agent(ref model_S, ref agentView);
+      else
+        ReadWrite.reloadTXT_Agent(ref model_S, ref agentView);
 
       model_S.promelaModel_S = null; model_S.promelaModel_T = null;
 
