@@ -98,6 +98,18 @@ namespace DedAn.Tests
         }
 
         [Fact]
+        public void ServerAutomatonOpensInTheAgentView()
+        {
+            using (SysEdit main = new SysEdit(true, AgentView(), new PromelaText()))
+            {
+                main.Show();
+                TestModels.Field<ListView>(main, "servTypListView").SelectedIndices.Add(0);
+                var seen = TestModels.Modal(() => TestModels.Field<Button>(main, "servAutoButton").PerformClick(), f => DialogResult.Cancel);
+                Assert.Equal(new[] { "Automaton definition of 'Sem' server type" }, seen);
+            }
+        }
+
+        [Fact]
         public void NewStateDialogRefusesAnEmptyOrRepeatedName()
         {
             Model_S.ServerType t = new Model_S.ServerType(TestModels.Load("twoSemDeadlock").serverTypes[0]);
