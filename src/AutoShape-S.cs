@@ -443,9 +443,10 @@ namespace DedAn
             }
 
             // Before auto-placing, record for each grid column n the lowest row already used by a
-            // placed instance, so new instances go below it. Column n covers X from (n-0.5)*unit
-            // up to but not including (n+0.5)*unit. Example with unit 100: X=240, Y=300 lands in
-            // column 2 and sets curX[2] to 3. Only columns 0 to stateList.Count-1 are checked.
+            // placed instance, so new instances go below it. Column n is placed at (n+1)*unit, so
+            // it covers X from (n+0.5)*unit up to but not including (n+1.5)*unit. Example with
+            // unit 100: X=340, Y=300 lands in column 2 and sets curX[2] to 3. Only columns 0 to
+            // stateList.Count-1 are checked.
             foreach(Model_S.State state in stateList )
             {
                 string sName = state.name;
@@ -456,7 +457,7 @@ namespace DedAn
                     if(state.where[j] != new System.Drawing.Point ( -1, -1 ) )
                     {
                         for ( int n = 0; n < stateList.Count; n++ )
-                            if ( state.where[j].X >= (n-0.5)* (double)unitUpDown.Value && state.where[j].X < (n + 0.5) * (double)unitUpDown.Value )
+                            if ( state.where[j].X >= (n+0.5)* (double)unitUpDown.Value && state.where[j].X < (n + 1.5) * (double)unitUpDown.Value )
                             {
                                 while ( curX.Count < n + 1 ) curX.Add ( 0 );
                                 if ( curX[n] < state.where[j].Y / unitUpDown.Value ) curX[n] = state.where[j].Y / (int)unitUpDown.Value;
@@ -1169,12 +1170,12 @@ namespace DedAn
 
 
         /// <summary>
-        /// The question appears only while change is set. Any answer but Yes, including the default
-        /// button No, cancels the close.
+        /// The question appears only while change is set and the close is not OK's. Any answer but
+        /// Yes, including the default button No, cancels the close.
         /// </summary>
         private void Mapa_FormClosing ( object sender, FormClosingEventArgs e )
         {
-            if ( change )
+            if ( change && DialogResult != DialogResult.OK )
             {
                 DialogResult dr = MessageBox.Show ( "Changes will be lost, continue ?", "", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2 );
                 if ( dr != DialogResult.Yes )
@@ -1537,6 +1538,7 @@ namespace DedAn
                         {
                             BuildAutomaton ( serverType, plainAct, workPanel );
                             workPanel.Invalidate ();
+                            change = true;
                         }
                     }
 
@@ -1554,7 +1556,10 @@ namespace DedAn
                         {
                             DialogResult dialogResult = TransitionDialog ( selState, (State)ob.obj ).ShowDialog ();
                             if ( dialogResult == DialogResult.OK )
+                            {
                                 TransitionAdded ();
+                                change = true;
+                            }
                         }
                     }
                     else
@@ -1573,7 +1578,8 @@ namespace DedAn
                 else if ( moveStatesRadioButton.Checked )
                 {
                     // A second click drops the selected instance at the click point and writes it
-                    // back to where[]. It then clears the selection and recomputes the arc ends.
+                    // back to where[]. It then clears the selection and rebuilds the drawing, as
+                    // Move names does, so the name label follows.
                     if ( selState != null )
                     {
                         selState.statePos = new System.Drawing.Point ( e.X - workPanel.AutoScrollPosition.X, e.Y - workPanel.AutoScrollPosition.Y );
@@ -1583,7 +1589,9 @@ namespace DedAn
                             selState.state.where[selState.ind - 1] = selState.statePos;
                         selState = null;
                         DispSelState ();
+                        BuildAutomaton ( serverType, plainAct, workPanel );
                         stateSizeUpDown_ValueChanged ( stateSizeUpDown, new EventArgs () );
+                        change = true;
                     }
                     else
                     {
@@ -1619,6 +1627,7 @@ namespace DedAn
                             selState.state.namePos[ind] = new System.Drawing.Point ( e.X - selState.state.where[ind].X - workPanel.AutoScrollPosition.X, e.Y - selState.state.where[ind].Y - workPanel.AutoScrollPosition.Y );
                             BuildAutomaton ( serverType, plainAct, workPanel );
                             workPanel.Invalidate ();
+                            change = true;
                         }
                     }
                     else
@@ -1688,6 +1697,8 @@ namespace DedAn
         /// </summary>
         protected virtual void okButton_Click ( object sender, EventArgs e )
         {
+            // stateList holds the moved copies of the states and the new ones.
+            serverType.states = stateList;
             if ( servTypInd < 0 )
                 model_S.serverTypes.Add ( serverType );
             else model_S.serverTypes[servTypInd] = serverType;

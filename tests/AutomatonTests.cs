@@ -98,6 +98,62 @@ namespace DedAn.Tests
         }
 
         [Fact]
+        public void NewIndexedStateGetsItsOwnPlaceAndCanBeSelected()
+        {
+            using (AutoShape form = SemEditor(TestModels.Load("twoSemDeadlock")))
+            {
+                Mode(form, "newStatesRadioButton");
+                TestModels.Modal(() => Click(form, new System.Drawing.Point(400, 300)), f => Enter(f, "broken[2]"));
+                Mode(form, "selectRadioButton");
+                Click(form, form.states[3].statePos);
+                AutoShape.State sel = TestModels.Field<AutoShape.State>(form, "selState");
+                Assert.Equal("broken2", sel.state.name + sel.ind);
+            }
+        }
+
+        [Fact]
+        public void MovedStateIsKeptAtOkAndDrawnThereOnReopening()
+        {
+            Model_S m = TestModels.Load("twoSemDeadlock");
+            using (AutoShape form = SemEditor(m))
+            {
+                Mode(form, "moveStatesRadioButton");
+                Click(form, form.states[1].statePos);
+                Click(form, new System.Drawing.Point(300, 250));
+                Call(form, typeof(AutoShape), "okButton_Click", null, EventArgs.Empty);
+            }
+            using (AutoShape form = SemEditor(m))
+                Assert.Equal(new System.Drawing.Point(300, 250), form.states[1].statePos);
+        }
+
+        [Fact]
+        public void EscAfterAMoveAsksBeforeClosing()
+        {
+            using (AutoShape form = SemEditor(TestModels.Load("twoSemDeadlock")))
+            {
+                string text = null;
+                var seen = TestModels.Modal(() => form.ShowDialog(), f =>
+                {
+                    if (f != form)
+                    {
+                        text = TestModels.MessageText(f);
+                        return DialogResult.Yes;
+                    }
+                    f.BeginInvoke((Action)(() =>
+                    {
+                        Mode(form, "moveStatesRadioButton");
+                        Click(form, form.states[0].statePos);
+                        Click(form, new System.Drawing.Point(100, 300));
+                        TestModels.Field<Button>(form, "escButton").PerformClick();
+                    }));
+                    return null;
+                });
+                Assert.Equal(2, seen.Count);
+                Assert.Equal("Changes will be lost, continue ?", text);
+            }
+        }
+
+        [Fact]
         public void ServerAutomatonOpensInTheAgentView()
         {
             using (SysEdit main = new SysEdit(true, AgentView(), new PromelaText()))
