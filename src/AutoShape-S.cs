@@ -116,8 +116,8 @@ namespace DedAn
         }
 
         /// <summary>
-        /// A label that lets the panel's drawing show through. WS_EX_TRANSPARENT is set and the
-        /// background is never painted. The text is drawn again after every WM_PAINT.
+        /// A label drawn over the panel's drawing. WS_EX_TRANSPARENT is set; Mono ignores it, so
+        /// the background is painted. The text is drawn again after every WM_PAINT.
         /// </summary>
         public class TransparentLabel : Control
         {
@@ -139,11 +139,11 @@ namespace DedAn
             }
 
             /// <summary>
-            /// Left empty so the background is not erased and the arcs behind the label stay
-            /// visible.
+            /// Erased in the parent's colour: unerased, Mono keeps the old text under the new.
             /// </summary>
             protected override void OnPaintBackground(PaintEventArgs e)
             {
+                base.OnPaintBackground(e);
             }
 
             protected override void OnPaint(PaintEventArgs e)

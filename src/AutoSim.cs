@@ -151,12 +151,13 @@ public class AutoSim : System.Windows.Forms.Form {
 			}
 		}
 		// Message labels are created only after all agents have been placed, so the first
-		// DispMessages shows the full start situation.
+		// DispMessages shows the full start situation. The label stops short of the states at
+		// x = 100, which it would hide.
 		for (int i = 0; i < automata.Count; i++) {
 			AutoShape.TransparentLabel messLab = new AutoShape.TransparentLabel();
 			messLab.ForeColor = Color.Green;
 			messLab.Location = new Point(0, 30);
-			messLab.Size = new Size(150, 250);
+			messLab.Size = new Size(90, 250);
 			messLab.Tag = i;
 			messLab.MouseClick += new System.Windows.Forms.MouseEventHandler(lab_Click);
 			automata[i].panel.Controls.Add(messLab);

@@ -43,6 +43,30 @@ namespace DedAn.Tests
         }
 
         [Fact]
+        public void ServerPanelShowsOnlyItsCurrentMessagesAndStateAfterAStep()
+        {
+            using (AutoSim form = new AutoSim(TestModels.Load("twoSemDeadlock")))
+            {
+                Action paint = () => { for (int i = 0; i < 20; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(20); } };
+                form.Show();
+                paint();
+                Fire(form, typeof(AutoSim), 0);
+                paint();
+
+                // sem1 has sent A on and holds no message; up is red, down (current) blue.
+                Panel panel = (Panel)F(TestModels.Field<IList>(form, "automata")[0], "panel");
+                var shot = new System.Drawing.Bitmap(panel.ClientSize.Width, panel.ClientSize.Height);
+                using (var g = System.Drawing.Graphics.FromImage(shot))
+                    g.CopyFromScreen(panel.PointToScreen(System.Drawing.Point.Empty), System.Drawing.Point.Empty, shot.Size);
+                Assert.Equal(System.Drawing.Color.Red.ToArgb(), shot.GetPixel(100, 100).ToArgb());
+                Assert.Equal(System.Drawing.Color.Blue.ToArgb(), shot.GetPixel(200, 100).ToArgb());
+                for (int x = 0; x < 90; x++)
+                    for (int y = 30; y < shot.Height; y++)
+                        Assert.False(shot.GetPixel(x, y).G > shot.GetPixel(x, y).R + 40, "message text at " + x + "," + y);
+            }
+        }
+
+        [Fact]
         public void AgentSimulationFiresUntilTheDeadlockAndResets()
         {
             using (AutoSimAg form = new AutoSimAg(AutomatonTests.AgentView()))
