@@ -296,6 +296,10 @@ namespace DedAn
             if (activeControl == sender) this.testloc = new RelLoc(((RelLoc)((Label)sender).Tag).srv, ((float)((Label)sender).Location.X / (float)this.modelPicture.Width), (float)((Label)sender).Location.Y / (float)this.modelPicture.Height);
             activeControl = null;
             this.Cursor = Cursors.Default;
+
+            // Arrows and buttons follow the label, as after a resize.
+            this.showActions();
+            this.modelPicture.Invalidate();
         }
 
         private void pictureButton_Click(object sender, EventArgs e)
