@@ -930,7 +930,11 @@ namespace DedAn
 							Model_S.ServerInstance inst = serverVar.servInstances[k];
 							if (serverVar.servInstances.Count > 1) actions = actions + (inst.servInd+nextId).ToString() + "";
 								else actions = actions + (nextId+1).ToString() + "";
-							actions = actions + "," + inst.iniState;
+							string iniState = inst.iniState;
+							int iniInd = 0;
+							Model_S.ExtractNameInd(ref iniState, ref iniInd);
+							if (iniInd > 0) iniState = iniState + "_" + iniInd.ToString();
+							actions = actions + "," + iniState;
 
 							model_S.FindPairsInServerTypes(model_S.serverTypes[j], false);
 							model_S.findFormalActualPairs_Server(model_S.serverTypes[j], serverVar, inst);
@@ -1026,13 +1030,23 @@ namespace DedAn
 				// #define.
 				if (serverVar.servInstances[0].servInd == 0) // just one instance of the server -- globals in Spin!
 				{
-					panel.AddText("	state[" + serverVar.name + "] = " + serverVar.servInstances[0].iniState + ";");
+					string iniState = serverVar.servInstances[0].iniState;
+					int iniInd = 0;
+					Model_S.ExtractNameInd(ref iniState, ref iniInd);
+					if (iniInd > 0) iniState = iniState + "_" + iniInd.ToString();
+					panel.AddText("	state[" + serverVar.name + "] = " + iniState + ";");
 				}
 				else
 				{
 					for (int j=0; j<serverVar.servInstances.Count; j++)
+					{
+						string iniState = serverVar.servInstances[j].iniState;
+						int iniInd = 0;
+						Model_S.ExtractNameInd(ref iniState, ref iniInd);
+						if (iniInd > 0) iniState = iniState + "_" + iniInd.ToString();
 						panel.AddText("	state[" + serverVar.name + "_" + serverVar.servInstances[j].servInd.ToString()
-							+ "] = " + serverVar.servInstances[j].iniState + ";");
+							+ "] = " + iniState + ";");
+					}
 				}
 			}
 			panel.AddText("");

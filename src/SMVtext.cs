@@ -1605,7 +1605,11 @@ namespace DedAn
 							// of an array are offset by their own index.
 							if(servV.servInstances.Count > 1) varS = varS + (servI.servInd + numArrayServInts) + ",";
 							else varS = varS + (numArrayServInts + 1) + ",";
-							varS = varS + servI.iniState;
+							string iniS = servI.iniState;
+							int iniInd = 0;
+							Model_S.ExtractNameInd(ref iniS, ref iniInd);
+							if(iniInd > 0) iniS = iniS + "_" + iniInd.ToString();
+							varS = varS + iniS;
 							// Pair and formal/actual lookups are redone per instance because they
 							// depend on servI.
 							FindPairsInServerTypes((Model_S.ServerType)model_S.serverTypes[j]);

@@ -52,6 +52,13 @@ namespace DedAn.Tests
         }
 
         [Fact]
+        public void SpinTakesAnIndexedInitialState()
+        {
+            Assert.Equal(new[] { "Ok", "Deadlock tmp_Printer_2_dd.trail" }, Run("jamPrinter", null, out var seen));
+            Assert.Empty(seen);
+        }
+
+        [Fact]
         public void FailingPanIsReportedAndTheDirectoryRestored()
         {
             // two claims, neither named after a row: pan refuses -NSem_1_dd
