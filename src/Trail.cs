@@ -2840,7 +2840,8 @@ namespace DedAn
         private void saveXMLToolStripMenuItem_Click(object sender, EventArgs e)
         {
             // Only "Deadlock" gets an Agent_ or Server_ prefix. Depending on the trail kind,
-            // servList or agList is null.
+            // servList or agList is null. A Spin trail has no verifier and no configurations.
+            if (verifier == null) { MessageBox.Show("A Spin trail has no configurations to save as XML."); return; }
             string ext = feature;
             if (ext == "Deadlock")
                 if (agentTrail) ext = "Agent_" + ext;

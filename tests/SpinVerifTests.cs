@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -94,6 +95,21 @@ namespace DedAn.Tests
             Control dead = labels.Single(c => c.Text == "DEADLOCK !");
             Func<Control, int> mid = c => c.PointToScreen(new System.Drawing.Point(c.Width / 2, 0)).X;
             Assert.Equal("sem1", labels.Where(c => c.Text == "sem1" || c.Text == "sem2").OrderBy(c => Math.Abs(mid(c) - mid(dead))).First().Text);
+        }
+
+        [Fact]
+        public void SpinTrailWindowSavesNoXml()
+        {
+            SpinVerif form = new SpinVerif(TestModels.Load("twoSemDeadlock"), new PromelaText(), false);
+            string text = null;
+            TestModels.Modal(() => form.ViewTrail_Server(TestModels.PathOf("twoSemDeadlockSpinTrail"), false), f =>
+            {
+                if (!(f is Trail)) { text = TestModels.MessageText(f); return DialogResult.OK; }
+                // run outside this answer, so that the message box it opens is answered too
+                f.BeginInvoke((Action)(() => { try { typeof(Trail).GetMethod("saveXMLToolStripMenuItem_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(f, new object[] { null, EventArgs.Empty }); } finally { f.Close(); } }));
+                return null;
+            });
+            Assert.Equal("A Spin trail has no configurations to save as XML.", text);
         }
 
         static IEnumerable<Control> All(Control c)
