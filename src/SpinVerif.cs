@@ -2662,9 +2662,8 @@ namespace DedAn
 				instanceCount = instanceCount + model_S.agentVars[i].agInstances.Count;
 
 
-			// Here the base name has no directory, so it is relative to the current directory at
-			// the time.
-			Trail trail = new Trail(model_S, null, null, null, null, pdf, instanceCount, Path.GetFileNameWithoutExtension(path), "", "", true);
+			// The base name for trail output keeps the trail file's directory.
+			Trail trail = new Trail(model_S, null, null, null, null, pdf, instanceCount, Path.Combine(Path.GetDirectoryName(path), Path.GetFileNameWithoutExtension(path)), "", "", true);
 
 			CreateTrail_Agent(path, pdf, trail, ref agentName, ref featureText);
 
@@ -2672,7 +2671,7 @@ namespace DedAn
 
 			if(diaRes == DialogResult.Yes)
 			{
-				trail = new Trail(model_S, null, null, null, null, true, instanceCount, Path.GetFileNameWithoutExtension(path), "", "", true);
+				trail = new Trail(model_S, null, null, null, null, true, instanceCount, Path.Combine(Path.GetDirectoryName(path), Path.GetFileNameWithoutExtension(path)), "", "", true);
 
 				CreateTrail_Agent(path, true, trail, ref agentName, ref featureText);
 
