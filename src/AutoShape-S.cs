@@ -1691,6 +1691,7 @@ namespace DedAn
             if ( servTypInd < 0 )
                 model_S.serverTypes.Add ( serverType );
             else model_S.serverTypes[servTypInd] = serverType;
+            model_S.changed = true;
 
             this.DialogResult = DialogResult.OK;
             this.Close ();

@@ -165,6 +165,7 @@ namespace DedAn
         protected override void okButton_Click(object sender, EventArgs e)
         {
             model_S.agentTypes[agTypInd] = agentType;
+            model_S.changed = true;
             DialogResult = DialogResult.OK;
             Close();
         }

@@ -63,6 +63,7 @@ namespace DedAn
                     return;
                 // Agent types of the agent view carry used servers and actions.
                 model_S.agentTypes.Add(model_S.serverView ? new Model_S.AgentType(type) : new Model_S.AgentType(true, type));
+                model_S.changed = true;
             }
             model_S.newElemName = nameTextBox.Text;
             model_S.newElemType = type;

@@ -72,6 +72,7 @@ namespace DedAn
 							 model_S.newElemType, count);
 
 			servTyp.usesAgents.Add(usedAg);
+			model_S.changed = true;
 
 			ListViewItem lvi;
 
@@ -150,8 +151,8 @@ namespace DedAn
 			name = model_S.newElemName;
 
 			// This compares the full text, suffix included, so renaming "a[2]" to "a[3]" continues
-			// and only updates the count.
-			if (name == nameC) return;
+			// and only updates the count; a changed type alone continues too.
+			if (name == nameC && model_S.newElemType == ((Model_S.UsedAgent)(servTyp.usesAgents[usedAgListView.SelectedIndices[0]])).agentType) return;
 
 			// The name and count are split only after the unchanged-name check. Later checks
 			// compare the bare name against the stored bare names.
@@ -184,15 +185,18 @@ namespace DedAn
 
 			if (count == 0) usedAgListView.Items[usedAgListView.SelectedIndices[0]].Text = name;
 			else usedAgListView.Items[usedAgListView.SelectedIndices[0]].Text = name + "[" + count.ToString() + "]";
+			usedAgListView.Items[usedAgListView.SelectedIndices[0]].SubItems[1].Text = model_S.newElemType;
 
 			((Model_S.UsedAgent)(servTyp.usesAgents[usedAgListView.SelectedIndices[0]])).formalActualParam = name;
 			((Model_S.UsedAgent)(servTyp.usesAgents[usedAgListView.SelectedIndices[0]])).count = count;
+			((Model_S.UsedAgent)(servTyp.usesAgents[usedAgListView.SelectedIndices[0]])).agentType = model_S.newElemType;
+			model_S.changed = true;
 
 			//   change actions
 			for (int x = 0; x < servTyp.actions.Count; x++)
 			{
 				Model_S.Action action = (Model_S.Action)(servTyp.actions[x]);
-				if (action.agentTypeOrParam == nameC) action.agentTypeOrParam = name;
+				if (action.agentTypeOrParam == Model_S.ExtractOnlyName(nameC)) action.agentTypeOrParam = name;
 			}
 
 			actionsDisplay();
@@ -220,15 +224,18 @@ namespace DedAn
 				return;
 			}
 
-			// The name and type are read before RemoveAt, because the selected index no longer
-			// refers to this entry afterwards.
+			// The name and the instances' actual slots of this parameter (one per element, after
+			// those of the parameters before it) are read before RemoveAt, because the selected
+			// index no longer refers to this entry afterwards.
 			string nameC = ((Model_S.UsedAgent)(servTyp.usesAgents[usedAgListView.SelectedIndices[0]])).formalActualParam;
-			string typeC = ((Model_S.UsedAgent)(servTyp.usesAgents[usedAgListView.SelectedIndices[0]])).agentType;
+			int slots = Math.Max(1, servTyp.usesAgents[usedAgListView.SelectedIndices[0]].count), first = 0;
+			for (int x = 0; x < usedAgListView.SelectedIndices[0]; x++) first += Math.Max(1, servTyp.usesAgents[x].count);
 
 			// The model list and the list view are removed at the same index to keep them aligned.
 			servTyp.usesAgents.RemoveAt(usedAgListView.SelectedIndices[0]);
 
 			usedAgListView.Items.RemoveAt(usedAgListView.SelectedIndices[0]);
+			model_S.changed = true;
 
 			// remove actions used agent
 
@@ -250,28 +257,19 @@ namespace DedAn
 
 			actionsDisplay();
 
-			// remove servers used agents
+			// remove the parameter's actuals from the instances of this server type
 
-			repeat = true;
-			while (repeat)
+			for (int s = 0; s < model_S.serverVars.Count; s++)
 			{
-				repeat = false;
+				Model_S.ServerVar serverVar = (Model_S.ServerVar)(model_S.serverVars[s]);
 
-				for (int s = 0; s < model_S.serverVars.Count; s++)
+				if (serverVar.serverType == servTyp.name)
+				for (int i = 0; i < serverVar.servInstances.Count; i++)
 				{
-					Model_S.ServerVar serverVar = (Model_S.ServerVar)(model_S.serverVars[s]);
+					Model_S.ServerInstance servInst = (Model_S.ServerInstance)(serverVar.servInstances[i]);
 
-					for (int i = 0; i < serverVar.servInstances.Count; i++)
-					{
-						Model_S.ServerInstance servInst = (Model_S.ServerInstance)(serverVar.servInstances[i]);
-
-						for (int x = 0; x < servInst.usedAgents.Count; x++)
-							if (((Model_S.UsedAgent)(servInst.usedAgents[x])).agentType == typeC)
-							{
-								repeat = true;
-								servInst.usedAgents.RemoveAt(x);
-							}
-					}
+					if (servInst.usedAgents.Count >= first + slots)
+						servInst.usedAgents.RemoveRange(first, slots);
 				}
 			}
 
@@ -312,6 +310,7 @@ namespace DedAn
 			Model_S.ServerVar serVar = new Model_S.ServerVar(model_S.newElemName, model_S.newElemType, count);
 
 			model_S.serverVars.Add(serVar);
+			model_S.changed = true;
 
 			ListViewItem lvi;
 
@@ -418,6 +417,7 @@ namespace DedAn
 			Model_S.AgentType agType = agentView ? new Model_S.AgentType(true, name) : new Model_S.AgentType(name);
 
 			model_S.agentTypes.Add(agType);
+			model_S.changed = true;
 
 			ListViewItem lvi = new ListViewItem(name);
 
@@ -456,6 +456,7 @@ namespace DedAn
 				return;
 			}
 			model_S.agentTypes[sel].name = name;
+			model_S.changed = true;
 			agTypListView.Items[sel].Text = name;
 			foreach (Model_S.ServerType servTyp in model_S.serverTypes)
 				if (servTyp.usesAgents != null)
@@ -496,6 +497,7 @@ namespace DedAn
 			string name = model_S.agentTypes[sel].name;
 			model_S.agentTypes.RemoveAt(sel);
 			agTypListView.Items.RemoveAt(sel);
+			model_S.changed = true;
 			foreach (Model_S.ServerType servTyp in model_S.serverTypes)
 				if (servTyp.usesAgents != null) servTyp.usesAgents.RemoveAll(u => u.agentType == name);
 			foreach (Model_S.ServerVar serVar in model_S.serverVars)
@@ -641,6 +643,8 @@ namespace DedAn
 
 			}
 
+			model_S.changed = true;
+
 			// The list is redrawn so the instance summary in the third column reflects the
 			// dialog's changes.
 			servVarDisplay();
@@ -770,6 +774,8 @@ namespace DedAn
 				}
 			}
 
+			model_S.changed = true;
+
 			agentVarDisplay();
 
 			// select agent type in agent listview
@@ -841,6 +847,7 @@ namespace DedAn
 
 			serVar.name = name;
 			serVar.count = count;
+			model_S.changed = true;
 
 			// for arrays check instance index
 			if (serVar.count > 0)
@@ -871,6 +878,11 @@ namespace DedAn
 						if (agInstance.usedServers != null)
 						foreach (Model_S.UsedServer usedServ in agInstance.usedServers)
 							if (usedServ.formalActualParam == nameC) usedServ.formalActualParam = name;
+
+			// and to the agents' initial server
+			foreach (Model_S.AgentVar agVar in model_S.agentVars)
+				foreach (Model_S.AgentInstance agInstance in agVar.agInstances)
+					if (agInstance.iniServer == nameC) agInstance.iniServer = name;
 
 		}
 
@@ -955,6 +967,7 @@ namespace DedAn
 			Model_S.AgentVar agVar = new Model_S.AgentVar(model_S.newElemName, model_S.newElemType, count);
 
 			model_S.agentVars.Add(agVar);
+			model_S.changed = true;
 
 			ListViewItem lvi;
 			if (count == 0) lvi = new ListViewItem(model_S.newElemName);
@@ -989,6 +1002,7 @@ namespace DedAn
 			model_S.serverVars.RemoveAt(servVarListView.SelectedIndices[0]);
 
 			servVarListView.Items.RemoveAt(servVarListView.SelectedIndices[0]);
+			model_S.changed = true;
 
 			// check if this server is used by other servers or agents and if so then remove it
 
@@ -1107,6 +1121,7 @@ namespace DedAn
 
 			agVar.name = name;
 			agVar.count = count;
+			model_S.changed = true;
 
 			// for arrays check instance index
 			if (agVar.count > 0)
@@ -1149,6 +1164,7 @@ namespace DedAn
 			model_S.agentVars.RemoveAt(agVarListView.SelectedIndices[0]);
 
 			agVarListView.Items.RemoveAt(agVarListView.SelectedIndices[0]);
+			model_S.changed = true;
 
 			// check if this agent is used by servers and if so then remove it
 

@@ -400,6 +400,7 @@ namespace DedAn
             dispOneAction (newAction, itemN);
             if (!agentView) serverType.actions.Add (newAction);
             else agentType.actions.Add (newAction);
+            model_S.changed = true;
             actionListView.Items.Add (itemN);
         }
 
@@ -484,6 +485,7 @@ namespace DedAn
                 serverType.actions[indOfSelAct] = act;  // replace it
             else
                 agentType.actions[indOfSelAct] = act;  // replace it
+            model_S.changed = true;
             actionListView.Items[indOfSelAct] = itemN;  // replace the view
         }
 
@@ -530,6 +532,7 @@ namespace DedAn
                 serverType.actions.RemoveAt (actionListView.SelectedIndices[0]);
             else
                 agentType.actions.RemoveAt (actionListView.SelectedIndices[0]);
+            model_S.changed = true;
 
             // remove the list row
             actionListView.Items.RemoveAt (actionListView.SelectedIndices[0]);

@@ -1039,7 +1039,7 @@ namespace DedAn
                     add(y, "agent_var_ini_service", ai.iniService);
                 }
             }
-            if (!show) { d.Save(s); return; }
+            if (!show) { d.Save(s); model_S.changed = false; return; }
             ViewText tt = new ViewText();
             tt.ClearText();
             // Shown as the file would be written

@@ -2213,6 +2213,7 @@ namespace DedAn {
       varIMDS(viewText);
       File.WriteAllText(fileName, viewText.codeTextBox.Text);
       model_S.modelFile = fileName;
+      model_S.changed = false;
     }
 
     private void button5_Click (object sender, System.EventArgs e) {

@@ -671,6 +671,7 @@ namespace DedAn {
             else
                 serverTyp = new Model_S.ServerType(true, serverType);
             model_S.serverTypes.Add(serverTyp);
+            model_S.changed = true;
             ListViewItem item = new ListViewItem(serverType);
             servTypListView.Items.Add(item);
             servTypListView.Select();
@@ -712,6 +713,7 @@ namespace DedAn {
                 // depends on the list order mirroring model_S.serverTypes.
                 servTypListView.Items[servTypListView.SelectedIndices[0]].Text = serverType;
                 model_S.serverTypes[servTypListView.SelectedIndices[0]].name = serverType;
+                model_S.changed = true;
                 // Used servers belong to server types in server view and to agent types in agent
                 // view.
                 for (int i1 = 0; i1 < (agentView ? model_S.agentTypes.Count : model_S.serverTypes.Count); i1++) {
@@ -721,10 +723,20 @@ namespace DedAn {
                             uses[i2].serverType = serverType;
                 }
                 usedServDisplay();
+                // The instances' actual servers carry the type of the variable they name.
                 for (int i = 0; i < model_S.serverVars.Count; i++) {
                     if (model_S.serverVars[i].serverType == oldServTypName)
                         model_S.serverVars[i].serverType = serverType;
+                    foreach (Model_S.ServerInstance servInst in model_S.serverVars[i].servInstances)
+                        if (servInst.usedServers != null)
+                            foreach (Model_S.UsedServer usedServ in servInst.usedServers)
+                                if (usedServ.serverType == oldServTypName) usedServ.serverType = serverType;
                 }
+                foreach (Model_S.AgentVar agVar in model_S.agentVars)
+                    foreach (Model_S.AgentInstance agInst in agVar.agInstances)
+                        if (agInst.usedServers != null)
+                            foreach (Model_S.UsedServer usedServ in agInst.usedServers)
+                                if (usedServ.serverType == oldServTypName) usedServ.serverType = serverType;
                 servVarDisplay();
                 // Actions are stored on server types in server view and on agent types in agent
                 // view, so only the collection for the current view is rewritten.

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
@@ -90,6 +91,7 @@ namespace DedAn.Tests
                 Press(form, "changeServButton", Type("Mutex"));
                 Assert.Equal("Mutex", m.serverTypes[0].usesServers[0].serverType);
                 Assert.Equal("Mutex", m.serverVars[1].serverType);
+                Assert.Equal("Mutex", ((Model_S.UsedServer)m.serverVars[0].servInstances[0].usedServers[0]).serverType);
                 Select(form, "servTypListView", 1);
                 Press(form, "deleteServButton");
                 Assert.Equal(new[] { "Mutex" }, m.serverTypes.Select(t => t.name));
@@ -111,8 +113,9 @@ namespace DedAn.Tests
                 Select(form, "servServiceListView", 1);
                 Press(form, "changeServiceButton", Type("post"));
                 Assert.Equal("post", sem.actions[3].serverService);
+                // The actions that call it go, and those that continue to it through other:Sem.
                 Press(form, "deleteServiceButton");
-                Assert.Equal(2, sem.actions.Count);
+                Assert.Single(sem.actions);
                 Select(form, "servStatListView", 1);
                 Press(form, "deleteStateButton");
                 Assert.Equal(new[] { "up", "idle" }, sem.states.Select(s => s.name));
@@ -151,9 +154,57 @@ namespace DedAn.Tests
                 Assert.Equal("one", sem.actions[0].agentTypeOrParam);
                 Select(form, "usedAgListView", 0);
                 Press(form, "deleteUsedAgButton");
-                // The type's own actions that name it go, and the instances' agents of its type.
+                // The type's own actions that name it go, and the instances' actual agents for it.
                 Assert.Equal(new[] { "second", "second" }, sem.actions.Select(a => a.agentTypeOrParam));
-                Assert.Empty(m.serverVars[0].servInstances[0].usedAgents);
+                Assert.Equal(new[] { "B", "A" }, m.serverVars.SelectMany(v => v.servInstances[0].usedAgents.Cast<Model_S.UsedAgent>()).Select(u => u.formalActualParam));
+            }
+        }
+
+        [Fact]
+        public void RenamesOfVectorsAndServicesAndTypeChangesReachEveryPlaceThatNamesThem()
+        {
+            using (SysEdit form = Open("lockLog", out Model_S m))
+            {
+                Model_S.ServerType lk = m.serverTypes[0];
+                Select(form, "servTypListView", 0);
+                Select(form, "servServiceListView", 0);
+                Press(form, "changeServiceButton", Type("take"));
+                Select(form, "servServiceListView", 1);
+                Press(form, "changeServiceButton", Type("run[2]"));
+                Select(form, "servStatListView", 1);
+                Press(form, "changeStateButton", Type("work[2]"));
+                Select(form, "usedAgListView", 1);
+                Press(form, "changeUsedAgButton", Fill("nameTextBox", "z[2]"));
+                Select(form, "usedAgListView", 2);
+                Press(form, "changeUsedAgButton", Fill("typeComboBox", "Admin"));
+                Select(form, "usedServListView", 0);
+                Press(form, "changeUsedServButton", Fill("nameTextBox", "book[2]"));
+                Select(form, "usedServListView", 1);
+                Press(form, "changeUsedServButton", Fill("typeComboBox", "Lock"));
+                Model_S.Action a = lk.actions[1];
+                Assert.Equal(new[] { "take", "take", "z", "run", "take", "work", "book", "work[1]", "run[1]", "Admin", "Lock" },
+                    new[] { m.serverTypes[1].actions[0].continService, m.agentVars[0].agInstances[0].iniService, a.agentTypeOrParam,
+                    a.serverService, a.continService, a.continState, lk.actions[0].continServ, m.serverVars[0].servInstances[0].iniState,
+                    m.agentVars[3].agInstances[0].iniService, lk.usesAgents[2].agentType, lk.usesServers[1].serverType });
+
+                Select(form, "usedServListView", 1);
+                Press(form, "deleteUsedServButton");
+                Assert.Equal(new[] { "lg", "d2" }, m.serverVars[0].servInstances[0].usedServers.Cast<Model_S.UsedServer>().Select(u => u.formalActualParam));
+            }
+        }
+
+        [Fact]
+        public void UnsavedEditIsAskedAboutBeforeReloadAndSavingClearsIt()
+        {
+            using (SysEdit form = Open("lockLog", out Model_S m))
+            {
+                Select(form, "servTypListView", 0);
+                Press(form, "newStateButton", Type("extra"));
+                Assert.Equal(new[] { "Changes will be lost, continue ?" }, Press(form, "reloadTXTbutton"));
+                Assert.Same(m, TestModels.Field<Model_S>(form, "model_S"));
+                form.saveTXT(Path.GetTempFileName());
+                Assert.Empty(Press(form, "reloadTXTbutton"));
+                Assert.Equal("extra", TestModels.Field<Model_S>(form, "model_S").serverTypes[0].states[2].name);
             }
         }
 
@@ -278,6 +329,7 @@ namespace DedAn.Tests
                 Select(form, "servVarListView", 0);
                 Press(form, "changeServVarButton", Type("s1"));
                 Assert.Equal("s1", m.agentVars[0].agInstances[0].usedServers[0].formalActualParam);
+                Assert.Equal("s1", m.agentVars[0].agInstances[0].iniServer);
 
                 Press(form, "newServTypButton", Type("Extra"));
                 Select(form, "servTypListView", 1);
