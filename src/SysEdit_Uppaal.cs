@@ -1088,19 +1088,21 @@ namespace DedAn
             if (timed && model_S.channelBounds != null)
             {
                 // This template is the default channel, built from the first bound with no target
-                // server. If no such bound exists, the template stays empty.
+                // server. If no such bound exists, its delay is 0, as in the timed search.
                 XmlNode nTem2 = d.CreateElement("template");
                 bool done = false;
                 n.AppendChild(nTem2);
                 //default channel
                 done = false;
+                Model_S.ChanBounds defBounds = new Model_S.ChanBounds { lowerTimeBoundEQ = true, upperTimeBoundEQ = true };
                 foreach (Model_S.ChanBounds b in model_S.channelBounds)
                     if (!done && b.serverTo == "")
                     {
                         done = true;
-                        CreateChannel(ref d, ref nTem2, "defChannel", b);
-                        AddToChannelList("", 0, "", 0, b, 0);
+                        defBounds = b;
                     }
+                CreateChannel(ref d, ref nTem2, "defChannel", defBounds);
+                AddToChannelList("", 0, "", 0, defBounds, 0);
                 //generic channels
                 for (int numSv = 0; numSv < model_S.serverVars.Count; numSv++)
                 {
@@ -1119,6 +1121,18 @@ namespace DedAn
                                 CreateChannel(ref d, ref nTem, sv.name + "_Channel", b);
                                 AddToChannelList(sv.name, 0, "", 0, b, 0);
                             }
+                        // Source-specific bounds with no channel of this server's own get a copy of
+                        // the default bound retargeted to this server, as for an array.
+                        if (!done && model_S.channelBounds.Exists(b => b.serverTo == sv.name && b.serverFrom != ""))
+                        {
+                            nTem = d.CreateElement("template");
+                            n.AppendChild(nTem);
+                            done = true;
+                            Model_S.ChanBounds b2 = new Model_S.ChanBounds(defBounds);
+                            b2.serverTo = sv.name;
+                            CreateChannel(ref d, ref nTem, sv.name + "_Channel", b2);
+                            AddToChannelList(sv.name, 0, "", 0, b2, 0);
+                        }
                         if (done)
                             foreach (Model_S.ChanBounds b in model_S.channelBounds)
                                 if (b.serverTo == sv.name && b.serverFrom != "")

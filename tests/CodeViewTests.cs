@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using System.Xml;
 using Xunit;
@@ -164,6 +165,24 @@ namespace DedAn.Tests
                 // the bound sem1 -> sem2 adds sem1's channel to sem2's
                 Assert.Contains("urgent chan &amp;sem1_chan", upp);
             }
+        }
+
+        // With no bare bound, defChannel has delay 0; a source-specific bound to a single server
+        // gets a channel of that server's own.
+        [Fact]
+        public void TimedUppaalDefinesEveryChannelItInstantiates()
+        {
+            XmlDocument d = new XmlDocument();
+            foreach (string model in new[] { "uppaalTimed", "sensorCtrl" })
+                using (SysEdit form = Open(model))
+                {
+                    d.LoadXml(Write(form, "writeUPPtoolStripMenuItem", ".xml"));
+                    var names = d.SelectNodes("/nta/template/name").Cast<XmlNode>().Select(x => x.InnerText);
+                    Assert.All(Regex.Matches(d.SelectSingleNode("/nta/system").InnerText, @"=\s*(\w+)\(").Cast<Match>(),
+                        m => Assert.Contains(m.Groups[1].Value, names));
+                }
+            Assert.Equal("c>1 && c<3", d.SelectSingleNode("//template[name='ctrl_Channel']/transition[source/@ref='sensor_wait']/label[@kind='guard']").InnerText);
+            Assert.Contains("ctrl_Channel(false,ci_R_ctrl,cs_R_ctrl,co_R_ctrl,cii_sensor_R_ctrl)", d.SelectSingleNode("/nta/system").InnerText);
         }
     }
 }
