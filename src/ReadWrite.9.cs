@@ -12,8 +12,8 @@ namespace DedAn
             ref List<Kripke.Configuration> conf_list, bool reverse, string fname)
         {
             // The list is replaced, not appended to, so a caller's previous path is discarded even
-            // when parsing stops early on an error.
-            conf_list = new List<Kripke.Configuration>();
+            // when parsing stops early on an error. It stays null until a configuration is read.
+            conf_list = null;
 
             using (StreamReader sr = File.OpenText(fname))
             {
@@ -29,8 +29,9 @@ namespace DedAn
 
                 // Each pass reads one "State:" block, optionally followed by one "Transition:"
                 // block. Any error is reported through DispError and ends loading, keeping the
-                // configurations read so far.
-                while (!sr.EndOfStream)
+                // configurations read so far. The scanner has read the last line before its symbols
+                // are parsed, so at the end of the stream the loop goes on to the end-of-input symbol.
+                while (!sr.EndOfStream || symbol.kind != SymbolType.STerror)
                 {
                     if (symbol.kind != SymbolType.STident || symbol.text != "State")
                     {
@@ -280,6 +281,7 @@ namespace DedAn
                     }
                     // The configuration is stored before its transition is read, so the back-link
                     // code further down can find it by position in conf_list.
+                    if (conf_list == null) conf_list = new List<Kripke.Configuration>();
                     conf_list.Add(currConf);
 
                     // Skips whatever follows "t" on the state line, then reads the next token,
@@ -599,9 +601,9 @@ namespace DedAn
                                         if (newServerTypeInd < 0)
                                         { DispError(1020); return; }
 
-                                        // Removes the formal name and its '_' to leave the service
+                                        // Removes the server type name and its '_' to leave the service
                                         // name. Services with count n > 0 appear as "service_j".
-                                        string service = symbol.text.Substring(formalName.Length + 1);
+                                        string service = symbol.text.Substring(model_S.serverTypes[newServerTypeInd].name.Length + 1);
                                         int newServerInd = -1;
                                         int serviceInd = -1;
                                         int serviceCount = 0;

@@ -2278,6 +2278,7 @@ namespace DedAn {
 
         List<Kripke.Configuration> conf1 = null;
         ReadWrite.loadPathFromUppaal(model_S, kripke1, ref serverVarList, ref agentVarList, ref conf1, true, fileNameUPP);
+        if (conf1 == null) return;
         List<Kripke.Configuration> conf2 = new List<Kripke.Configuration>();
         for (int i = conf1.Count - 1; i >= 0; i--)
           conf2.Add(conf1[i]);

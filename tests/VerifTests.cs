@@ -140,6 +140,27 @@ namespace DedAn.Tests
             }
         }
 
+        // A trace in the Uppaal export's names, one line per state: every state is drawn, up to the
+        // deadlock. A file that is not a trace gives the reader's message and draws nothing.
+        [Fact]
+        public void UppaalTrailDrawsATraceUpToTheDeadlock()
+        {
+            using (SysEdit main = Main("semRing"))
+            {
+                List<string> texts = null;
+                Assert.Equal(new[] { "Uppaal trail file", "Trail" }, TestModels.Modal(() => Click(main, "uppaalTrailButton"), f =>
+                {
+                    if (!(f is Trail)) return Pick(f, TestModels.PathOf("semRingUppaalTrail")) ?? DialogResult.OK;
+                    texts = Texts(f);
+                    return DialogResult.Cancel;
+                }));
+                // three steps to down, and down, down, down at the end
+                Assert.Equal(6, texts.Count(t => t == "down"));
+                Assert.Equal(new[] { "Uppaal trail file", "Syntax or other error in line 2 !" },
+                    TestModels.Modal(() => Click(main, "uppaalTrailButton"), f => Pick(f, TestModels.PathOf("semRing")) ?? DialogResult.OK));
+            }
+        }
+
         static OwnVerif Own(string model, string condition)
         {
             Model_S m = TestModels.Load(model);
