@@ -202,9 +202,11 @@ namespace DedAn.Tests
                 Press(form, "newStateButton", Type("extra"));
                 Assert.Equal(new[] { "Changes will be lost, continue ?" }, Press(form, "reloadTXTbutton"));
                 Assert.Same(m, TestModels.Field<Model_S>(form, "model_S"));
-                form.saveTXT(Path.GetTempFileName());
+                string saved = Path.GetTempFileName();
+                form.saveTXT(saved);
                 Assert.Empty(Press(form, "reloadTXTbutton"));
                 Assert.Equal("extra", TestModels.Field<Model_S>(form, "model_S").serverTypes[0].states[2].name);
+                File.Delete(saved);
             }
         }
 
