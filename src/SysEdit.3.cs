@@ -845,6 +845,9 @@ namespace DedAn
 			if (count == 0) servVarListView.Items[servVarListView.SelectedIndices[0]].Text = name;
 			else servVarListView.Items[servVarListView.SelectedIndices[0]].Text = name + "[" + count.ToString() + "]";
 
+			// Actual parameters hold the bare name (the index is their count), initial servers
+			// "name[i]": both are matched on the bare old name and keep their index.
+			string oldBare = serVar.name;
 			serVar.name = name;
 			serVar.count = count;
 			model_S.changed = true;
@@ -867,7 +870,7 @@ namespace DedAn
 					Model_S.ServerInstance servInstance = (Model_S.ServerInstance)(serVar2.servInstances[i]);
 
 					for (int u = 0; u < servInstance.usedServers.Count; u++)
-						if (((Model_S.UsedServer)(servInstance.usedServers[u])).formalActualParam == nameC)
+						if (((Model_S.UsedServer)(servInstance.usedServers[u])).formalActualParam == oldBare)
 							((Model_S.UsedServer)(servInstance.usedServers[u])).formalActualParam = name;
 
 				}
@@ -877,12 +880,13 @@ namespace DedAn
 					foreach (Model_S.AgentInstance agInstance in agVar.agInstances)
 						if (agInstance.usedServers != null)
 						foreach (Model_S.UsedServer usedServ in agInstance.usedServers)
-							if (usedServ.formalActualParam == nameC) usedServ.formalActualParam = name;
+							if (usedServ.formalActualParam == oldBare) usedServ.formalActualParam = name;
 
 			// and to the agents' initial server
 			foreach (Model_S.AgentVar agVar in model_S.agentVars)
 				foreach (Model_S.AgentInstance agInstance in agVar.agInstances)
-					if (agInstance.iniServer == nameC) agInstance.iniServer = name;
+					if (Model_S.ExtractOnlyName(agInstance.iniServer) == oldBare)
+						agInstance.iniServer = name + agInstance.iniServer.Substring(oldBare.Length);
 
 		}
 
@@ -1119,6 +1123,7 @@ namespace DedAn
 			if (count == 0) agVarListView.Items[agVarListView.SelectedIndices[0]].Text = name;
 			else agVarListView.Items[agVarListView.SelectedIndices[0]].Text = name + "[" + count.ToString() + "]";
 
+			string oldBare = agVar.name; // actual parameters hold the bare name, the index is their count
 			agVar.name = name;
 			agVar.count = count;
 			model_S.changed = true;
@@ -1140,7 +1145,7 @@ namespace DedAn
 						Model_S.ServerInstance servInstance = (Model_S.ServerInstance)(serVar2.servInstances[i]);
 
 						for (int u = 0; u < servInstance.usedAgents.Count; u++)
-							if (((Model_S.UsedAgent)(servInstance.usedAgents[u])).formalActualParam == nameC)
+							if (((Model_S.UsedAgent)(servInstance.usedAgents[u])).formalActualParam == oldBare)
 								((Model_S.UsedAgent)(servInstance.usedAgents[u])).formalActualParam = name;
 
 					}

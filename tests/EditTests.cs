@@ -194,6 +194,25 @@ namespace DedAn.Tests
         }
 
         [Fact]
+        public void RenamedVectorVariablesKeepEachReferencesIndexAndTheSavedFileOpens()
+        {
+            using (SysEdit form = Open("vren", out Model_S m))
+            {
+                Select(form, "servVarListView", 0);
+                Press(form, "changeServVarButton", Type("r[2]"));
+                Select(form, "agVarListView", 1);
+                Press(form, "changeAgVarButton", Type("C[2]"));
+                string saved = Path.GetTempFileName();
+                form.saveTXT(saved);
+                string text = File.ReadAllText(saved).Replace(" ", "");
+                Assert.Empty(Press(form, "reloadTXTbutton"));
+                File.Delete(saved);
+                foreach (string s in new[] { "r[1](r[2],A).shut", "r[2](e,C[1]).shut", "e(r[1],C[2]).shut", "A.r[1].knock", "C[1].r[2].knock", "C[2].e.knock" })
+                    Assert.Contains(s, text);
+            }
+        }
+
+        [Fact]
         public void UnsavedEditIsAskedAboutBeforeReloadAndSavingClearsIt()
         {
             using (SysEdit form = Open("lockLog", out Model_S m))
