@@ -288,9 +288,14 @@ namespace DedAn
             // The guard is a chain of C-style conditional expressions ending in a default bound.
             // With a specific equal bound for instance 2 of 5, and a default of 10 with
             // upperTimeBoundEQ set, the result is "clk<=((myNum==2) ? 5 : 10)".
+            // The default is allSpec, else all; with neither, "<" or "<=" follows the first
+            // instance bound, and with no bound at all the location gets no invariant.
+            Model_S.TimeBound def = allSpec ?? all;
+            Model_S.TimeBound strict = def ?? specEqual.Find(t => t != null) ?? allEqual.Find(t => t != null)
+                ?? specUnequal.Find(t => t != null) ?? allUnequal.Find(t => t != null);
+            if (strict == null) return "";
             string retString = "clk<";
-            if (allSpec != null) { if (allSpec.upperTimeBoundEQ) retString += "="; }
-            else { if (all.upperTimeBoundEQ) retString += "="; }
+            if (strict.upperTimeBoundEQ) retString += "=";
             retString += "(";
             // For each instance, a bound for stateNr wins over the all-state bound, for equality
             // and inequality tests alike. An equality test is emitted before the inequality test
@@ -329,12 +334,10 @@ namespace DedAn
                 }
             }
             // The trailing default closes the parenthesis opened after "clk<". It uses the same
-            // source, allSpec or all, as the "=" choice above, so the strictness and the value
-            // stay consistent.
-            if (allSpec != null)
-                retString += allSpec.upperTimeBound.ToString() + ")";
-            else
-                retString += all.upperTimeBound.ToString() + ")";
+            // source, allSpec or all, as the "=" choice above; with neither, the instances that
+            // no instance bound names are not bounded, and the branch takes 32767, the top of
+            // Uppaal's default int range, which stands for "no bound".
+            retString += (def != null ? def.upperTimeBound : 32767).ToString() + ")";
             return retString;
         }
 

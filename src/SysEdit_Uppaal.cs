@@ -1230,37 +1230,29 @@ namespace DedAn
                                     hasDo = true;
                                 else
                                 {
-                                    foreach (Model_S.ChanBounds b in model_S.channelBounds)
-                                        if (!hasDo && b.serverTo == "")
-                                        {
-                                            XmlNode nTem2b = d.CreateElement("template");
-                                            n.AppendChild(nTem2b);
-                                            hasDo = true;
-                                            // The bound is copied so that the shared default entry
-                                            // in model_S.channelBounds stays unchanged.
-                                            Model_S.ChanBounds b2 = new Model_S.ChanBounds(b);
-                                            b2.serverTo = sv.name;
-                                            CreateChannel(ref d, ref nTem2b, sv.name + "_Channel", b2);
-                                            AddToChannelList(sv.name, 0, "", 0, b2, 0);
-                                        }
+                                    XmlNode nTem2b = d.CreateElement("template");
+                                    n.AppendChild(nTem2b);
+                                    hasDo = true;
+                                    // The bound is copied so that the shared default entry
+                                    // in model_S.channelBounds stays unchanged.
+                                    Model_S.ChanBounds b2 = new Model_S.ChanBounds(defBounds);
+                                    b2.serverTo = sv.name;
+                                    CreateChannel(ref d, ref nTem2b, sv.name + "_Channel", b2);
+                                    AddToChannelList(sv.name, 0, "", 0, b2, 0);
                                 }
                             }
                             // Source-specific bounds for this instance, with no instance channel
                             // yet, get a copy of the default bound retargeted to this instance.
                             if (hasB && !done)
                             {
-                                foreach (Model_S.ChanBounds b in model_S.channelBounds)
-                                    if (!done && b.serverTo == "")
-                                    {
-                                        nTem = d.CreateElement("template");
-                                        n.AppendChild(nTem);
-                                        done = true;
-                                        Model_S.ChanBounds b2 = new Model_S.ChanBounds(b);
-                                        b2.serverTo = sv.name;
-                                        b2.servToInst = si.servInd;
-                                        CreateChannel(ref d, ref nTem, sv.name + "_" + si.servInd.ToString() + "_Channel", b2);
-                                        AddToChannelList(sv.name, si.servInd, "", 0, b2, 0);
-                                    }
+                                nTem = d.CreateElement("template");
+                                n.AppendChild(nTem);
+                                done = true;
+                                Model_S.ChanBounds b2 = new Model_S.ChanBounds(defBounds);
+                                b2.serverTo = sv.name;
+                                b2.servToInst = si.servInd;
+                                CreateChannel(ref d, ref nTem, sv.name + "_" + si.servInd.ToString() + "_Channel", b2);
+                                AddToChannelList(sv.name, si.servInd, "", 0, b2, 0);
                             }
 
                             foreach (Model_S.ChanBounds b in model_S.channelBounds)

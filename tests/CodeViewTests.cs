@@ -167,22 +167,36 @@ namespace DedAn.Tests
             }
         }
 
-        // With no bare bound, defChannel has delay 0; a source-specific bound to a single server
-        // gets a channel of that server's own.
+        // With no bare bound, defChannel has delay 0; a source-specific bound to a single server,
+        // or to vector instances, gets a channel of that server's (instance's) own.
         [Fact]
         public void TimedUppaalDefinesEveryChannelItInstantiates()
         {
             XmlDocument d = new XmlDocument();
-            foreach (string model in new[] { "uppaalTimed", "sensorCtrl" })
+            foreach (string model in new[] { "vecSemDeadlock", "uppaalTimed", "sensorCtrl" })
                 using (SysEdit form = Open(model))
                 {
                     d.LoadXml(Write(form, "writeUPPtoolStripMenuItem", ".xml"));
                     var names = d.SelectNodes("/nta/template/name").Cast<XmlNode>().Select(x => x.InnerText);
                     Assert.All(Regex.Matches(d.SelectSingleNode("/nta/system").InnerText, @"=\s*(\w+)\(").Cast<Match>(),
                         m => Assert.Contains(m.Groups[1].Value, names));
+                    if (model == "vecSemDeadlock")
+                        Assert.Equal("c<=5", d.SelectSingleNode("//template[name='sem_1_Channel']/location[@id='sem_2_wait_sem_1']/label").InnerText);
                 }
             Assert.Equal("c>1 && c<3", d.SelectSingleNode("//template[name='ctrl_Channel']/transition[source/@ref='sensor_wait']/label[@kind='guard']").InnerText);
             Assert.Contains("ctrl_Channel(false,ci_R_ctrl,cs_R_ctrl,co_R_ctrl,cii_sensor_R_ctrl)", d.SelectSingleNode("/nta/system").InnerText);
+        }
+
+        // A state bound for some instances only: a location no bound applies to has no
+        // invariant, and the instances no bound names are not bounded (32767).
+        [Fact]
+        public void TimedUppaalBoundsOnlyTheLocationsAndInstancesABoundNames()
+        {
+            XmlDocument d = new XmlDocument();
+            using (SysEdit form = Open("timedDelays"))
+                d.LoadXml(Write(form, "writeUPPtoolStripMenuItem", ".xml"));
+            Func<string, string> inv = id => d.SelectSingleNode("//template[name='Sem']/location[@id='" + id + "']/label[@kind='invariant']")?.InnerText;
+            Assert.Equal(new[] { "clk<=(5)", null, "clk<((myNum39!=1) ? 3 : 32767)" }, new[] { inv("up"), inv("down_1"), inv("down_2") });
         }
     }
 }
