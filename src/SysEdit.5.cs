@@ -619,6 +619,28 @@ namespace DedAn
         }
 
         /// <summary>
+        /// Create, in a new template, the channel of a server (inst 0: a single server or a whole
+        /// array) or of an array instance that has source-specific bounds only, from a copy of the
+        /// default bound retargeted to it, and list it
+        /// </summary>
+        /// <param name="xmlDoc">The XML with the struture</param>
+        /// <param name="ntaNode">The node the template is added to</param>
+        /// <param name="defBounds">The default bound; the copy leaves it unchanged</param>
+        /// <param name="servName">The server variable</param>
+        /// <param name="inst">The instance, 0 for all</param>
+        private XmlNode CreateDefaultCopyChannel(ref XmlDocument xmlDoc, XmlNode ntaNode, Model_S.ChanBounds defBounds, string servName, int inst)
+        {
+            XmlNode chanNode = xmlDoc.CreateElement("template");
+            ntaNode.AppendChild(chanNode);
+            Model_S.ChanBounds b2 = new Model_S.ChanBounds(defBounds);
+            b2.serverTo = servName;
+            b2.servToInst = inst;
+            CreateChannel(ref xmlDoc, ref chanNode, servName + (inst > 0 ? "_" + inst.ToString() : "") + "_Channel", b2);
+            AddToChannelList(servName, inst, "", 0, b2, 0);
+            return chanNode;
+        }
+
+        /// <summary>
         /// Add a channel to channelBounds
         /// </summary>
         /// <param name="servTo">The to server (the channel is called by)</param>

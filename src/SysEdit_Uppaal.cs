@@ -1125,13 +1125,8 @@ namespace DedAn
                         // the default bound retargeted to this server, as for an array.
                         if (!done && model_S.channelBounds.Exists(b => b.serverTo == sv.name && b.serverFrom != ""))
                         {
-                            nTem = d.CreateElement("template");
-                            n.AppendChild(nTem);
+                            nTem = CreateDefaultCopyChannel(ref d, n, defBounds, sv.name, 0);
                             done = true;
-                            Model_S.ChanBounds b2 = new Model_S.ChanBounds(defBounds);
-                            b2.serverTo = sv.name;
-                            CreateChannel(ref d, ref nTem, sv.name + "_Channel", b2);
-                            AddToChannelList(sv.name, 0, "", 0, b2, 0);
                         }
                         if (done)
                             foreach (Model_S.ChanBounds b in model_S.channelBounds)
@@ -1230,29 +1225,16 @@ namespace DedAn
                                     hasDo = true;
                                 else
                                 {
-                                    XmlNode nTem2b = d.CreateElement("template");
-                                    n.AppendChild(nTem2b);
+                                    CreateDefaultCopyChannel(ref d, n, defBounds, sv.name, 0);
                                     hasDo = true;
-                                    // The bound is copied so that the shared default entry
-                                    // in model_S.channelBounds stays unchanged.
-                                    Model_S.ChanBounds b2 = new Model_S.ChanBounds(defBounds);
-                                    b2.serverTo = sv.name;
-                                    CreateChannel(ref d, ref nTem2b, sv.name + "_Channel", b2);
-                                    AddToChannelList(sv.name, 0, "", 0, b2, 0);
                                 }
                             }
                             // Source-specific bounds for this instance, with no instance channel
                             // yet, get a copy of the default bound retargeted to this instance.
                             if (hasB && !done)
                             {
-                                nTem = d.CreateElement("template");
-                                n.AppendChild(nTem);
+                                nTem = CreateDefaultCopyChannel(ref d, n, defBounds, sv.name, si.servInd);
                                 done = true;
-                                Model_S.ChanBounds b2 = new Model_S.ChanBounds(defBounds);
-                                b2.serverTo = sv.name;
-                                b2.servToInst = si.servInd;
-                                CreateChannel(ref d, ref nTem, sv.name + "_" + si.servInd.ToString() + "_Channel", b2);
-                                AddToChannelList(sv.name, si.servInd, "", 0, b2, 0);
                             }
 
                             foreach (Model_S.ChanBounds b in model_S.channelBounds)
