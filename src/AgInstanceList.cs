@@ -90,8 +90,9 @@ namespace DedAn {
             if(e.Button != MouseButtons.Left || e.Clicks != 2) return;
             if(instListView.Items.Count == 0) return;
             int deltaY = instListView.Items[0].Bounds.Height;
+            int top = instListView.TopItem != null ? instListView.TopItem.Index : 0;
             int Height = 0;
-            for(int i=0; i < instListView.Items.Count; i++) {
+            for(int i=top; i < instListView.Items.Count; i++) {
                 Height += instListView.Items[i].Bounds.Height;
             }
             Height += deltaY;
@@ -100,9 +101,9 @@ namespace DedAn {
                 Width += instListView.Columns[i].Width;
             }
             if(!(e.X < Width && e.Y < Height)) return;
-            int colNum = 0,rowNum = 0;
+            int colNum = 0,rowNum = top;
             int bX = instListView.Columns[0].Width;//right margine x of 0 column
-            int bY = deltaY+instListView.Items[0].Bounds.Height;//bottom margin y of 0 row
+            int bY = deltaY+instListView.Items[top].Bounds.Height;//bottom margin y of top visible row
 
             while(e.X > bX) {
                 colNum++;
