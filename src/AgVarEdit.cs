@@ -66,8 +66,8 @@ namespace DedAn
                     // proposed, e.g. "v[5]" proposes 5.
                     if (ind == 1) vectLengthstr = "2";
                     else vectLengthstr = ind.ToString();
-                    if (SysEdit.InputBox("Enter agent vector " + varName + " count", "minimum 2", ref vectLengthstr) == DialogResult.OK)
-                    { }
+                    if (SysEdit.InputBox("Enter agent vector " + varName + " count", "minimum 2", ref vectLengthstr) != DialogResult.OK)
+                        return;
                     try
                     {
                         grNumber = Int32.Parse(vectLengthstr);
