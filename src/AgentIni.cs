@@ -230,6 +230,7 @@ namespace DedAn {
                 model_S.serverVars.Add(servVar);
             }
             //--service of server var:
+            string servName = name;
             name = iniServiceComboBox.Text;
             n = 0;
             exist = false;
@@ -237,7 +238,7 @@ namespace DedAn {
             if(servVar == null) {//servVar variable of agent initial server exist
 //----for server type of exist servVar:
                 Model_S.ServerType servTyp = null;
-                for(int i=0; i < model_S.serverVars.Count; i++) if(model_S.serverVars[i].name == iniServComboBox.Text) {
+                for(int i=0; i < model_S.serverVars.Count; i++) if(model_S.serverVars[i].name == servName) {
                         for(int j=0; j < model_S.serverTypes.Count; j++) if(model_S.serverTypes[j].name == 
                           model_S.serverVars[i].serverType) {
                             servTyp = model_S.serverTypes[j];
