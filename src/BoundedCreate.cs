@@ -47,6 +47,7 @@ namespace DedAn
 
         private void okButton_Click(object sender, EventArgs e)
         {
+            if (running) return;
             statesCount =  0;
             levelsCount = 0;
 
@@ -103,6 +104,7 @@ namespace DedAn
             // Checked before modelReady, so Stop wins even if the worker has already finished.
             if (verifier.stopped)
             {
+                if (workerThread != null && workerThread.IsAlive) return;
                 timer1.Enabled = false;
                 verifier.create_Bouded_model();
                 DialogResult = System.Windows.Forms.DialogResult.Abort;
