@@ -163,9 +163,8 @@ namespace DedAn
                                 verifier.add_Bounded_shpere(ref bounded_Model, ref curr_Sph, ref next_Sph);
                         }
 
-                        // When curr_Sph ends empty, this branch writes no verdict, so the checked
-                        // rows keep an empty RESULT column. The per-variable branches write
-                        // Deadlock in that case.
+                        // When curr_Sph ends empty, this branch writes Deadlock for the checked
+                        // rows, as the per-variable branches do.
                         if (curr_Sph.Count > 0)
                         {
 
@@ -208,6 +207,15 @@ namespace DedAn
                                                 typListView.Items[i].SubItems[2].Text = "Deadlock";
                                 }
                             }
+                        }
+                        else
+                        {
+                            for (int i = 0; i < typListView.Items.Count; i++)
+                                if (typListView.Items[i].Checked)
+                                    if (typListView.Items[i].SubItems.Count < 3)
+                                        typListView.Items[i].SubItems.Add("Deadlock");
+                                    else
+                                        typListView.Items[i].SubItems[2].Text = "Deadlock";
                         }
                     }
                     else
@@ -326,11 +334,10 @@ namespace DedAn
                                     for (int falr = 0; falr < fallers.Count; falr++)
                                     {
                                         fallerLabel.Text = "faller " + (falr + 1).ToString()+ " out of " + fallers.Count.ToString();
-                                        // Lets the label repaint and the window handle input
-                                        // during a long faller loop. Other handlers of this form
-                                        // can run here, in the middle of this one, including ones
-                                        // that rebuild or re-check typListView.
-                                        Application.DoEvents();
+                                        // Repaints the label during a long faller loop without
+                                        // handling input, so no other handler of this form runs
+                                        // in the middle of this one.
+                                        fallerLabel.Refresh();
                                         fallers2[0] = fallers[falr];
 
                                         verifier.create_Bouded_initialSph(fallers2, ref bounded_Model, ref curr_Sph, ref next_Sph);
@@ -486,6 +493,15 @@ namespace DedAn
                                 }
                             }
                         }
+                        else
+                        {
+                            for (int i = 0; i < typListView.Items.Count; i++)
+                                if (typListView.Items[i].Checked)
+                                    if (typListView.Items[i].SubItems.Count < 3)
+                                        typListView.Items[i].SubItems.Add("Deadlock");
+                                    else
+                                        typListView.Items[i].SubItems[2].Text = "Deadlock";
+                        }
                     }
                     else
                     {
@@ -588,7 +604,7 @@ namespace DedAn
                                     {
                                         fallerLabel.Text = "faller " + (falr + 1).ToString() + " out of " + fallers.Count.ToString();
 
-                                        Application.DoEvents();
+                                        fallerLabel.Refresh();
                                         fallers2[0] = fallers[falr];
 
                                         verifier.create_Bouded_initialSph(fallers2, ref bounded_Model, ref curr_Sph, ref next_Sph);
