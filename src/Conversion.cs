@@ -2020,7 +2020,7 @@ namespace DedAn
                 // puts p straight after the last pair of the same actual variable, so the pairs of
                 // one variable stay together in the list.
                 modNew.formalActualPairs.Add(modNew.formalActualPairs[modNew.formalActualPairs.Count - 1]);
-                for (int k = modNew.formalActualPairs.Count - 3; k > lastServIndex + 1; k--)
+                for (int k = modNew.formalActualPairs.Count - 3; k >= lastServIndex + 1; k--)
                   modNew.formalActualPairs[k + 1] = modNew.formalActualPairs[k];
                 modNew.formalActualPairs[lastServIndex + 1] = p;
               }
@@ -2074,7 +2074,7 @@ namespace DedAn
                 int elemInd = u1.count + 1;
                 if (elemInd == 1) elemInd = 2;
                 Model_S.UsedElemParamPair p = new Model_S.UsedElemParamPair(false, o.continServType, elemInd, o.continServType);
-                p.UsedElemParamPairSupplement(o.serverVarNotParam, indSC, myContVar.count, myContVar.serverType);
+                p.UsedElemParamPairSupplement(o.continServNotParam, indSC, myContVar.count, myContVar.serverType);
                 o.continServNotParam = o.continServType;
                 o.continServIndNotParam = elemInd.ToString();
 
@@ -2083,7 +2083,7 @@ namespace DedAn
                 else
                 {
                   modNew.formalActualPairs.Add(modNew.formalActualPairs[modNew.formalActualPairs.Count - 1]);
-                  for (int k = modNew.formalActualPairs.Count - 3; k > lastContServIndex + 1; k--)
+                  for (int k = modNew.formalActualPairs.Count - 3; k >= lastContServIndex + 1; k--)
                     modNew.formalActualPairs[k + 1] = modNew.formalActualPairs[k];
                   modNew.formalActualPairs[lastContServIndex + 1] = p;
                 }
@@ -2250,8 +2250,8 @@ namespace DedAn
               bool oneDiffIsRight = false;
               for (int z = 0; z < oldD.Length; z++)
               {
-                if (conDiff[z] && !(oi.conversion.n_diffFrom[z] == oldD[z])) conDiff[z] = false;
-                if (conDiffmin[z] && !(oi.conversion.n_diffFrom_min[z] == oldDmin[z])) conDiffmin[z] = false;
+                if (conDiff[z] && !(oa.conversion.n_diffFrom[z] == oldD[z])) conDiff[z] = false;
+                if (conDiffmin[z] && !(oa.conversion.n_diffFrom_min[z] == oldDmin[z])) conDiffmin[z] = false;
                 if (conDiff[z] || conDiffmin[z]) oneDiffIsRight = true;
               }
 
@@ -2406,12 +2406,12 @@ namespace DedAn
               bool oneDiffIsRight = false;
               for (int z = 0; z < oldD.Length; z++)
               {
-                if (conDiff[z] && !(oi.conversion.m_diffFrom[z] == oldD[z])) conDiff[z] = false;
-                if (conDiffmin[z] && !(oi.conversion.m_diffFrom_min[z] == oldDmin[z])) conDiffmin[z] = false;
+                if (conDiff[z] && !(oa.conversion.m_diffFrom[z] == oldD[z])) conDiff[z] = false;
+                if (conDiffmin[z] && !(oa.conversion.m_diffFrom_min[z] == oldDmin[z])) conDiffmin[z] = false;
                 if (conDiff[z] || conDiffmin[z]) oneDiffIsRight = true;
               }
 
-              if (roomForrep && !(oa.conversion.n_contServiceConst - oldC == new_i - i)) roomForrep = false;
+              if (roomForrep && !(oa.conversion.m_contStateConst - oldC == new_i - i)) roomForrep = false;
 
               if (!consecC && !oneDiffIsRight && !roomForrep) pogoj = false;
             }
