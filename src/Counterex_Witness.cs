@@ -403,7 +403,7 @@ namespace DedAn
             for (int i = 0; i < serverLabs.Count; i++)
             {
                 Label sLab = (Label)serverLabs[i];
-                sLab.Left = (int)((3 + i) * 1.2 * inch);
+                sLab.Left = (int)((3 + (i - 1)) * 1.2 * inch);
                 DrawControl(sLab, bitmap1);
             }
             g.DrawImage(bitmap, new System.Drawing.Rectangle
