@@ -732,6 +732,7 @@ namespace DedAn
                     // server_tag is used directly as the server index; the saved server_name is
                     // not compared with the model.
                     newInd = Convert.ToInt32(newTag);
+                    if (newInd >= this.servers.Length) continue;
                     xServVarPosX = xnode.SelectSingleNode("server_pos_X");
                     newPosX = xServVarPosX.InnerText;
                     xServVarPosY = xnode.SelectSingleNode("server_pos_Y");
