@@ -155,7 +155,6 @@ namespace DedAn
                     if (newConf1 != null)
                     {
                         ca.newConf = newConf1;
-                        newConf1.prevConfs.Add(conf);
                     }
                     else
                     {
@@ -578,11 +577,11 @@ namespace DedAn
                             testedConf.actions.RemoveAt(i); i--;
                             // remove isolated configurations
                             Configuration curConf = testedConf;
-                            // Walks back through configurations left with a single predecessor
-                            // that are no longer waiting in toCheck, removing each one and its
+                            // Walks back through configurations left with no actions and a single
+                            // predecessor that are no longer waiting in toCheck, removing each one and its
                             // incoming edge. The walk stops at the initial configuration or at a
                             // fork.
-                            while (curConf != iniConf && curConf.prevConfs.Count == 1 && !toCheck.Contains(curConf))
+                            while (curConf != iniConf && curConf.prevConfs.Count == 1 && curConf.actions.Count == 0 && !toCheck.Contains(curConf))
                             {
                                 Configuration prevConf = curConf.prevConfs[0];
 
@@ -669,6 +668,7 @@ namespace DedAn
                                 {
                                     w = S[S.Count - 1];
                                     S.RemoveAt(S.Count - 1);
+                                    inS[potSCC.IndexOf(w)] = false;
                                     toLis.Add(w);
                                 } while (w != v);
                                 if (toLis.Count > 1)
@@ -820,8 +820,11 @@ namespace DedAn
                         {
                             for (int ind = 0; ind < nexConf.actions[j].newConf.prevConfs.Count; ind++)
                             {
-                                if (nexConf.actions[j].newConf.prevConfs[ind] == nexConf) nexConf.actions[j].newConf.prevConfs.RemoveAt(ind);
-                                break;
+                                if (nexConf.actions[j].newConf.prevConfs[ind] == nexConf)
+                                {
+                                    nexConf.actions[j].newConf.prevConfs.RemoveAt(ind);
+                                    break;
+                                }
                             }
                             nexConf.actions.RemoveAt(j);
                             j--;
