@@ -150,7 +150,7 @@ public static bool Name_rep_Ok(string strName)
 
 public static bool Name_ind_Ok(string strName)
   {
-   Regex removeDisallowed = new Regex("[^A-Za-z_0-9[\\]]");
+   Regex removeDisallowed = new Regex("[^A-Za-z_0-9[\\]\\-+]");
     Regex checkIfValid = new Regex("^[A-Za-z_][A-Za-z_0-9]*([\\[][A_Za-z_0-9\\-+]+[\\]])?$");
     bool ok = ! removeDisallowed.IsMatch(strName);
     ok = ok && checkIfValid.IsMatch(strName);
