@@ -60,8 +60,8 @@ namespace DedAn
 					for (int iter=0; iter < iterators.iterList.Count; iter++) {
 						if (iterators.iterList [iter].variable.name == ppVarList.preProcVarList [i].name) {
 							// An iterator that has no value yet yields a text value "NOVALUE" here
-							// instead of failing; the sequence branches below do not make this
-							// check.
+							// instead of failing; as a sequence element below it is reported as
+							// an error.
 							newPpvVal = iterators.iterList [iter].value == null ? new PreProcValue ("NOVALUE") : iterators.iterList [iter].value.copyValue ();
 							break;
 						}
@@ -101,6 +101,7 @@ namespace DedAn
 					getSymbol(model_S);
 					if (symbol.kind!=SymbolType.STident) {newPpvVal.type=preProcType.pptNoType; return newPpvVal; }
 					result=evaluateFunction(model_S, list,symbol.text);
+					if (result == null) return null;
 					if (result.type==preProcType.pptNumScalar) {
 						newPpvVal.numValues=new List<int>();
 						newPpvVal.numValues.Add(result.numValue);
@@ -123,6 +124,10 @@ namespace DedAn
 					if (ppVarList.preProcVarList[i].scope==preProcVars.preProcVar.PreProcScope.ppsLine) {
 						for (int iter=0; iter < iterators.iterList.Count; iter++) {
 							if (iterators.iterList [iter].variable.name == ppVarList.preProcVarList [i].name) {
+								if (iterators.iterList [iter].value == null) {
+									startWriting(" *** invalid iterator value ",(lastSymbolStart-spacesBefore));
+									return null;
+								}
 								newPpvVal = iterators.iterList [iter].value.copyValue ();
 								break;
 							}
@@ -189,10 +194,12 @@ namespace DedAn
 								return null;
 							}
 							// Rejects mixing, e.g. a number sequence followed by a function
-							// returning text; the check uses the result's list fields, so a scalar
-							// result passes and is then sorted by its type.
+							// returning text; a scalar result's type is compared with the list
+							// already started, and the result is then sorted by its type.
 							if ((newPpvVal.numValues != null && result.textValues != null) ||
-								(newPpvVal.textValues != null && result.numValues != null)) {
+								(newPpvVal.textValues != null && result.numValues != null) ||
+								(newPpvVal.numValues == null && result.type==preProcType.pptNumScalar) ||
+								(newPpvVal.textValues == null && ((result.type==preProcType.pptTextScalar) || (result.type==preProcType.pptBits)))) {
 								startWriting(" *** sequence elements types mismatch ",(lastSymbolStart-spacesBefore));
 								return null;
 							}
@@ -217,6 +224,10 @@ namespace DedAn
 							if (ppVarList.preProcVarList[i].scope==preProcVars.preProcVar.PreProcScope.ppsLine) {
 								for (int iter=0; iter < iterators.iterList.Count; iter++) {
 									if (iterators.iterList [iter].variable.name == ppVarList.preProcVarList [i].name) {
+										if (iterators.iterList [iter].value == null) {
+											startWriting(" *** invalid iterator value ",(lastSymbolStart-spacesBefore));
+											return null;
+										}
 										newPpvVal.addToList (iterators.iterList [iter].value.copyValue ());
 										break;
 									}
