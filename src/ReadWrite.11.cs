@@ -53,6 +53,11 @@ namespace DedAn
                             return null;
                         }
                         value.type = preProcType.pptSet;
+                        if (backgroundValues[0].baseValue == null)
+                        {
+                            startWriting(" *** parameter should come from $subsets or $subset in $newel ", lastSymbolStart - spacesBefore);
+                            return null;
+                        }
                         if (backgroundValues[0].numValues != null)
                         {
                             value.numValues = new List<int>();
@@ -120,7 +125,7 @@ namespace DedAn
                         }
                         else if (backgroundValues[0].type == preProcType.pptTextScalar || backgroundValues[0].type == preProcType.pptBits)
                         {
-                            bool isNumber = true;
+                            bool isNumber = backgroundValues[0].textBitValue.Length > 0;
                             for (int i = 0; i < backgroundValues[0].textBitValue.Length; i++)
                                 if (backgroundValues[0].textBitValue[i] < '0' || backgroundValues[0].textBitValue[i] > '9')
                                     isNumber = false;
@@ -136,10 +141,15 @@ namespace DedAn
                         else
                         {
                             // The elements are joined as decimal digits, so {1,23} becomes 123. An
-                            // empty set gives "", which Convert.ToInt32 rejects with an exception.
+                            // empty set gives "", which is reported as an error.
                             string z = "";
                             for (int i = 0; i < backgroundValues[0].numValues.Count; i++)
                                 z += backgroundValues[0].numValues[i].ToString();
+                            if (z == "")
+                            {
+                                startWriting(" *** parameter cannot be converted to $number ", lastSymbolStart - spacesBefore);
+                                return null;
+                            }
                             value.numValue = Convert.ToInt32(z);
                             return value;
                         }
