@@ -209,10 +209,12 @@ namespace DedAn
                                 {
                                     if ((this.iterList[cc].variable.value.type == preProcType.pptSetSequence) || (this.iterList[cc].variable.value.type == preProcType.pptTupleSequence))
                                     {
-                                        // For a loop whose index was reset to 0, the element at
-                                        // index 0 is read before maxIter is checked.
+                                        // For a loop whose index was reset to 0, an empty list
+                                        // leaves maxIter -1 and no element is read.
                                         this.iterList[cc].maxIter = this.iterList[cc].variable.value.listValues.Count - 1;
                                         this.iterList[cc].value = new PreProcValue();
+                                        if (this.iterList[cc].maxIter < 0)
+                                            continue;
                                         if (this.iterList[cc].variable.value.type == preProcType.pptSetSequence)
                                             this.iterList[cc].value.baseValue = this.iterList[cc].variable.value.listValues[this.iterList[cc].currentIter].baseValue;
                                         if (this.iterList[cc].variable.value.listValues[this.iterList[cc].currentIter].numValues != null)
