@@ -172,11 +172,11 @@ namespace DedAn
                                         string[] x78 = a.Split(new char[] { '[' });
                                         a = a.Substring(0, s1) + "_" + a.Remove(a.Length - 1).Substring(s1 + 1);
                                     }
-                                    // This is a substring match, so the first agent whose
-                                    // rewritten name appears anywhere in the identifier is taken.
+                                    // The identifier must start with the rewritten agent name
+                                    // followed by '_', and the first such agent is taken.
                                     // The text after that name and its separating '_' is the
                                     // server instance.
-                                    if (symbol.text.IndexOf(a) >= 0) { agInd = i; agName = a; }
+                                    if (symbol.text.IndexOf(a + "_") == 0) { agInd = i; agName = a; }
                                 }
                                 if (agInd < 0) { DispError(1008); return; }
                                 // For example, with agent "A_1" and identifier "A_1_S_2", this
@@ -563,14 +563,14 @@ namespace DedAn
                                         { DispError(1019); return; }
 
                                         string formal2 = checkColl.Substring(0, model_S.formalActualPairs[formalPairInd2].formalParam.Length);
-                                        if (checkColl.IndexOf('_') > 0)
+                                        checkColl = checkColl.Length > formal2.Length ? checkColl.Substring(formal2.Length + 1) : "";
+                                        if (checkColl != "")
                                         {
-                                            string coll = checkColl.Substring(0, checkColl.IndexOf('_'));
+                                            string coll = checkColl;
                                             int tmp = 0;
                                             if (int.TryParse(coll, out tmp))
                                             {
                                                 if (tmp > 0) formalPairInd2 += tmp - 1;  // 0 goes with no _#
-                                                checkColl = checkColl.Substring(coll.Length + 1);
                                                 formal2 = formal2 + "_" + coll;
                                             }
                                         }
@@ -646,7 +646,7 @@ namespace DedAn
 
                                         // if not the first configuration, share info on the
                                         // resulting configuration with the action in the previous one
-                                        if (conf_list.Count > 1)
+                                        if (conf_list.Count > 1 && conf_list[conf_list.Count - 2].actions.Count > 0)
                                         {
                                             Kripke.Configuration.ConfAction transf = new Kripke.Configuration.ConfAction();
                                             // The transition just parsed belongs to the
