@@ -104,6 +104,8 @@ internal static partial class ReadWrite
 	   if(sr.EndOfStream)
 	   {line="*";currChar=line[0];return;}
 	   line=sr.ReadLine();
+	   if(writing)
+	    lineWr=line;
 	   lineNr++;
 	   chPos=0;
        if(line=="")
@@ -234,6 +236,8 @@ private static void StartFromCopy()
   lastSymbolStart=0;
   currChar=' ';
   chPos++;
+  linesFromCopy=true;
+  copyLineNo=0;
   copyEnd=true;
  }
  else
