@@ -392,10 +392,6 @@ namespace DedAn
                confNode.AppendChild(shiftNode);
             }
          }
-         // The file name is cut to its first 100 characters before saving, so a longer path is
-         // saved under a shortened name and may point to a different folder.
-         if (fname.Length > 100)
-            fname = fname.Substring(0, 100);
          doc.Save(fname);
       } // Save a path in XML-format
 
@@ -627,9 +623,10 @@ namespace DedAn
             {
                Kripke.Configuration.ConfAction conf_action = new Kripke.Configuration.ConfAction();
 
-               // The "unknown number" written for actions with no action reference makes this
-               // conversion throw.
-               int i = Convert.ToInt32(actNode.SelectSingleNode("action_tag").InnerText);
+               // The "unknown number" written for actions with no action reference is not a
+               // number and leaves i at 0.
+               int i;
+               int.TryParse(actNode.SelectSingleNode("action_tag").InnerText, out i);
                int j = Convert.ToInt32(actNode.SelectSingleNode("agent_tag").InnerText);
                int k = Convert.ToInt32(actNode.SelectSingleNode("server_tag").InnerText);
                string state = actNode.SelectSingleNode("state").InnerText;
