@@ -119,6 +119,7 @@ namespace DedAn
 								string contServerC = contServerL + servLabel;
 								// Linear duplicate check on the composed names, matching both the
 								// agent label and the continuation label.
+								found = false;
 								foreach(AgServPair ag_servPair in serv_serv_pairs)
 								{
 									if(agentC == ag_servPair.agent && contServerC == ag_servPair.contServer) found = true;
@@ -230,6 +231,7 @@ namespace DedAn
 									if(contSLabelInt>0) servLabel = "_" + contSLabelInt.ToString();
 								}
 								string contServerC = contServerL + servLabel;
+								found = false;
 								foreach(AgServPair ag_servPair in ag_serv_pairs)
 								{
 									if(agentC == ag_servPair.agent && contServerC == ag_servPair.contServer) found = true;
@@ -1362,10 +1364,10 @@ namespace DedAn
 							foreach(Model_S.Action action in agT.actions)
 							{
 								int servNum = 0;
-								// int.Parse throws on a serverParamInd that is not a plain number.
-								// An index of 0 or an empty index is treated as server 1.
-								if(action.serverParamInd != "")
-									servNum = int.Parse(action.serverParamInd);
+								// An index that is not a plain number is matched per instance by
+								// FindTuplesInAgentVar. An index of 0 or an empty index is treated as server 1.
+								if(action.serverParamInd != "" && !int.TryParse(action.serverParamInd, out servNum))
+									servNum = k;
 								if(servNum == 0) servNum = 1;
 								if(action.serverTypeOrParam == usv.formalActualParam && servNum == k)
 								{
@@ -1699,12 +1701,12 @@ namespace DedAn
 						((Model_S.ServerInstance)servV.servInstances[0]).iniState + ";");
 				else
 				{
-					// Every indexed instance is given the iniState of the first instance.
+					// Every indexed instance is given its own iniState.
 					for(int k=0; k<servV.servInstances.Count; k++)
 						panel.AddText("\tstate[" + servV.name + "_" + 
 							((Model_S.ServerInstance)servV.servInstances[k]).servInd.ToString() + 
 							"] = " + 
-							((Model_S.ServerInstance)servV.servInstances[0]).iniState + ";");
+							((Model_S.ServerInstance)servV.servInstances[k]).iniState + ";");
 				}
 			}
 			panel.AddText("");
