@@ -79,7 +79,7 @@ namespace DedAn
 					item.SubItems.Add("... ->");
                                         item.SubItems.Add("");
 					instListView.Items.Add(item);
-					Model_S.ServerInstance cpInst = new Model_S.ServerInstance();
+					Model_S.ServerInstance cpInst = instance;
 				        locInstanceList.Add(cpInst);
 				}
 			}
