@@ -161,7 +161,7 @@ namespace DedAn
                 actLab[i].Tag = null;
                 actLab[i].Visible = false;
             }
-            for (int i = 0; i < conf.actions.Count; i++)
+            for (int i = 0; i < Math.Min(conf.actions.Count, maxAct); i++)
             {
                 // An empty message from the acting agent in the new configuration is shown as
                 // STOP; otherwise the message and its receiving server are shown.
@@ -193,7 +193,7 @@ namespace DedAn
 
             g.Clear(drawPanel.BackColor);
 
-            for (int i = 0; i < conf.actions.Count; i++)
+            for (int i = 0; i < Math.Min(conf.actions.Count, maxAct); i++)
             {
                 Kripke.Configuration.ConfAction CA = conf.actions[i];
                 p.StartCap = System.Drawing.Drawing2D.LineCap.Round;
