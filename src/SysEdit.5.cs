@@ -496,10 +496,9 @@ namespace DedAn
             tNode.AppendChild(sNode);
             tagNode = xmlDoc.CreateElement("target");
             attr = xmlDoc.CreateAttribute("ref");
-            // This target depends on whether the model has any channel bounds at all, not on this
-            // channel's bounds. If channelBounds is non-empty while bounds is null, the edge
-            // points to "wait", but "wait" is not created for this channel.
-            if (model_S.channelBounds.Count > 0) attr.Value = "wait";
+            // This target depends on this
+            // channel's bounds. The edge points to "wait" only when this channel created it.
+            if (bounds != null) attr.Value = "wait";
             else attr.Value = "send";
             tagNode.Attributes.Append(attr);
             tNode.AppendChild(tagNode);
@@ -753,7 +752,7 @@ namespace DedAn
             string serv = "";
             if (bounds.serverFrom != "")
                 if (inst == 0) serv += bounds.serverFrom + "_";
-                else serv += bounds.serverFrom + "_" + bounds.servFromInst.ToString() + "_";
+                else serv += bounds.serverFrom + "_" + inst.ToString() + "_";
             string locName = serv + "wait";
             // When the to-instance is above 0, a suffix naming the to-server and to-instance is
             // added. This keeps the names distinct when one from-server calls several instances of
@@ -892,10 +891,10 @@ namespace DedAn
             { // Add all instances comply with modulo where place is from 1 to modulo
                 // Instances are numbered from 1 to servVar.count. The count comes from the to-side
                 // server variable, not from the from-server. An instance is chosen when i %
-                // moduloFrom equals servFromInst. With moduloFrom 3, servFromInst 1 and count 7,
+                // moduloFrom equals servFromInst % moduloFrom. With moduloFrom 3, servFromInst 1 and count 7,
                 // instances 1, 4 and 7 are chosen.
                 for (int i = 1; i <= servVar.count; i++)
-                    if ((i % bounds.moduloFrom == bounds.servFromInst) && !ChannelInList(servVar.name, bounds.servToInst, bounds.serverFrom, i))
+                    if ((i % bounds.moduloFrom == bounds.servFromInst % bounds.moduloFrom) && !ChannelInList(servVar.name, bounds.servToInst, bounds.serverFrom, i))
                     {
                         int numPars = AddInstToChannel(i, ref xmlDoc, ref varChanNode, bounds);
                         AddToChannelList(servVar.name, bounds.servToInst, bounds.serverFrom, i, bounds, numPars);
@@ -918,7 +917,7 @@ namespace DedAn
                 // The complement of the modulo case. With moduloFrom 3, servFromInst 1 and count
                 // 7, instances 2, 3, 5 and 6 are chosen.
                 for (int i = 1; i <= servVar.count; i++)
-                    if ((i % bounds.moduloFrom != bounds.servFromInst) && !ChannelInList(servVar.name, bounds.servToInst, bounds.serverFrom, i))
+                    if ((i % bounds.moduloFrom != bounds.servFromInst % bounds.moduloFrom) && !ChannelInList(servVar.name, bounds.servToInst, bounds.serverFrom, i))
                     {
                         int numPars = AddInstToChannel(i, ref xmlDoc, ref varChanNode, bounds);
                         AddToChannelList(servVar.name, bounds.servToInst, bounds.serverFrom, i, bounds, numPars);
