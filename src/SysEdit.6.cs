@@ -108,7 +108,7 @@ namespace DedAn
             if (ind.IndexOf("+") >= 0)
             {
                 int x = ind.IndexOf("+");
-                v1 = ind.Substring(0, x - 1);
+                v1 = ind.Substring(0, x);
                 v2 = ind.Substring(x + 1, ind.Length - x - 1);
                 s = '+';
             }
@@ -116,7 +116,7 @@ namespace DedAn
                 if (ind.IndexOf("-") >= 0)
                 {
                     int x = ind.IndexOf("-");
-                    v1 = ind.Substring(0, x - 1);
+                    v1 = ind.Substring(0, x);
                     v2 = ind.Substring(x + 1, ind.Length - x - 1);
                     s = '-';
                 }
