@@ -93,6 +93,7 @@ namespace DedAn
                 {
                     def = int.Parse(s);
                     locations[l] = def;
+                    l++;
                     state = state + " " + def.ToString();
                 }
                 if (!lsr.EndOfStream)
@@ -100,6 +101,7 @@ namespace DedAn
                     s = lsr.ReadLine();
                     c = s[0];
                 }
+                else break;
             }
             state = state + ") ";
             if (!lsr.EndOfStream)
@@ -185,6 +187,7 @@ namespace DedAn
                          // Values are stored in file order from index zero. More than
                          // variableCount lines would run past the array.
                          integers[v1] = def;
+                         v1++;
                          state = state + ","+def.ToString();
                      }
                      if (!lsr.EndOfStream)
