@@ -96,8 +96,8 @@ namespace DedAn
             if (feature != "") fname = fname + "," + feature;
             // The file base name is capped at 100 characters. It is shared by the .pdf, image and
             // .XML outputs.
-            if (fname.Length > 100)
-                fname = fname.Substring(0, 100);
+            if (System.IO.Path.GetFileName(fname).Length > 100)
+                fname = fname.Substring(0, fname.Length - System.IO.Path.GetFileName(fname).Length + 100);
 
             wasCycle = false;
             wasEnd = false;
@@ -441,6 +441,9 @@ namespace DedAn
 
             //create trail
             t.CreateConfList(verifier, confSet, t);
+
+            //draw trail
+            t.Finish();
         }
 
         // CREATE server trail
@@ -577,7 +580,7 @@ namespace DedAn
                                                 conf.states[ind].state == action.state &&
                                                 conf.messages[in1].serv.ind == action.servInd && conf.messages[in1].mess == action.service &&
                                                 nextConf.states[conf.messages[i].serv.ind].state == action.newConf.states[conf.messages[i].serv.ind].state &&
-                                                (nextConf.messages[in1].serv.ind == action.newServInd || nextConf.messages[in1].serv == null) &&
+                                                (nextConf.messages[in1].serv == null || nextConf.messages[in1].serv.ind == action.newServInd) &&
                                                 nextConf.messages[in1].mess == action.service)
                                             {
                                                 in2 = action.newServInd;
@@ -674,7 +677,7 @@ namespace DedAn
             {
                 Kripke.Configuration conf = confSet[ic];
 
-                for (int i = 0; i < servers.Count; i++)
+                for (int i = 0; i < servers.Count - 1; i++)
                     trail.AddState(true, i + 1, conf.states[i].state, -1);
                 // A zero step leaves position unchanged. Each AddState call has already advanced
                 // it.
