@@ -928,9 +928,8 @@ namespace DedAn
                 }
             }
 
-            // If the last success lies at least maxSteps - 1 steps before the loop ended, null is
-            // returned instead of the saved trail.
-            if ((i - iter) >= (maxSteps - 1))
+            // If no success was recorded, null is returned instead of a trail.
+            if (retVal == null)
             {
                 return null;
             }
