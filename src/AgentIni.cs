@@ -201,7 +201,7 @@ namespace DedAn {
                 if(n > 0) {
                     string cnt = "2";
                     if(SysEdit.InputBox("Enter server "+name+" count","minimum 2",ref cnt) != DialogResult.OK) {
-
+                        return;
                     }
                     try {
                         count = Int32.Parse(cnt);
@@ -257,7 +257,7 @@ namespace DedAn {
                         if(n == 1) cnt = "2";
                         else cnt = n.ToString();
                         if(SysEdit.InputBox("Enter service "+name+" count","minimum 2",ref cnt) != DialogResult.OK) {
-
+                            return;
                         }
                         try {
                             count = Int32.Parse(cnt);
