@@ -103,9 +103,10 @@ namespace DedAn
 		return;
 
 		int headHeight = instListView.Items[0].Bounds.Height;
+		int top = instListView.TopItem != null ? instListView.TopItem.Index : 0;
 
 		int height = 0;
-		for (int i = 0; i < instListView.Items.Count; i++)
+		for (int i = top; i < instListView.Items.Count; i++)
 		{
 			height += instListView.Items[i].Bounds.Height;
 		}
@@ -126,9 +127,9 @@ namespace DedAn
 		return;
 
 		int X = 0;
-		int Y = 0;
+		int Y = top;
 		int pw = instListView.Columns[0].Width;
-		int ph = headHeight + instListView.Items[0].Bounds.Height;
+		int ph = headHeight + instListView.Items[top].Bounds.Height;
 
 		while (e.X > pw)
 		{
