@@ -1156,7 +1156,7 @@ namespace DedAn
                                 }
                             if (!done)
                                 foreach (Model_S.ChanBounds b in model_S.channelBounds)
-                                    if (!done && sv.name == b.serverTo && b.moduloTo != 0 && si.servInd % b.moduloTo == b.servToInst && b.serverFrom == "")
+                                    if (!done && sv.name == b.serverTo && b.moduloTo != 0 && si.servInd % b.moduloTo == b.servToInst % b.moduloTo && b.serverFrom == "")
                                     {
                                         nTem = d.CreateElement("template");
                                         n.AppendChild(nTem);
@@ -1176,7 +1176,7 @@ namespace DedAn
                                     }
                             if (!done)
                                 foreach (Model_S.ChanBounds b in model_S.channelBounds)
-                                    if (!done && sv.name == b.serverTo && b.exceptTo && b.moduloTo != 0 && si.servInd % b.moduloTo != b.servToInst && b.serverFrom == "")
+                                    if (!done && sv.name == b.serverTo && b.exceptTo && b.moduloTo != 0 && si.servInd % b.moduloTo != b.servToInst % b.moduloTo && b.serverFrom == "")
                                     {
                                         nTem = d.CreateElement("template");
                                         n.AppendChild(nTem);

@@ -305,7 +305,7 @@ namespace DedAn
 				// Indices run from 1 through servVar.count, the count of the target variable.
 				// Example: moduloFrom 3, servFromInst 1 and count 7 select 1, 4 and 7.
 				for (int i= 1; i<=servVar.count; i++)
-					if (i%bounds.moduloFrom == bounds.servFromInst &&
+					if (i%bounds.moduloFrom == bounds.servFromInst%bounds.moduloFrom &&
 						!ChannelInList(servVar.name, bounds.servToInst, bounds.serverFrom, i))
 						{
 						int num= AddInstToChannel(i, bounds);
@@ -328,7 +328,7 @@ namespace DedAn
 				// Indices whose remainder differs from servFromInst. Example: moduloFrom 3,
 				// servFromInst 1 and count 7 select 2, 3, 5 and 6.
 				for (int i= 1; i<=servVar.count; i++)
-					if (i%bounds.moduloFrom != bounds.servFromInst &&
+					if (i%bounds.moduloFrom != bounds.servFromInst%bounds.moduloFrom &&
 						!ChannelInList(servVar.name, bounds.servToInst, bounds.serverFrom, i))
 						{
 						int num= AddInstToChannel(i, bounds);
@@ -428,7 +428,7 @@ namespace DedAn
 							if (!done)
 								foreach (Model_S.ChanBounds cb in model_S.channelBounds)
 									if (!done && sv.name == cb.serverTo && cb.moduloTo != 0 &&
-										si.servInd%cb.moduloTo == cb.servToInst && cb.serverFrom == "")
+										si.servInd%cb.moduloTo == cb.servToInst%cb.moduloTo && cb.serverFrom == "")
 										{
 										done= true;
 										AddToChannelList(sv.name, si.servInd, "", 0, cb, 0);
@@ -447,7 +447,7 @@ namespace DedAn
 							if (!done)
 								foreach (Model_S.ChanBounds cb in model_S.channelBounds)
 									if (!done && sv.name == cb.serverTo && cb.exceptTo && cb.moduloTo != 0 &&
-										si.servInd%cb.moduloTo != cb.servToInst && cb.serverFrom == "")
+										si.servInd%cb.moduloTo != cb.servToInst%cb.moduloTo && cb.serverFrom == "")
 										{
 										done= true;
 										AddToChannelList(sv.name, si.servInd, "", 0, cb, 0);
