@@ -791,8 +791,9 @@ namespace DedAn
 							{
 								int parInd = 0;
  								// An empty or zero server parameter index counts as instance 1, so
- 								// it matches the first instance of the used server.
- 								if (ac.serverParamInd != "") parInd = int.Parse(ac.serverParamInd);
+ 								// it matches the first instance of the used server. An index that is
+ 								// not a plain number is matched per instance by FindTuplesInAgentVar.
+ 								if (ac.serverParamInd != "" && !int.TryParse(ac.serverParamInd, out parInd)) parInd = j;
 								if (parInd == 0) parInd = 1;
 
 								if (ac.serverTypeOrParam == used_server.formalActualParam && parInd == j)
