@@ -363,6 +363,11 @@ namespace DedAn
                                     return null;
                                 }
                                 funVal.type = preProcType.pptSet;
+                                if (arguments[0].baseValue == null)
+                                {
+                                    ReadWrite.startWriting(" *** parameter should come from $subsets or $subset in $newel ", ReadWrite.lastSymbolStart - ReadWrite.spacesBefore);
+                                    return null;
+                                }
                                 // The kind of the set, number or text, picks which base list is
                                 // scanned.
                                 if (arguments[0].numValues != null)
@@ -431,7 +436,7 @@ namespace DedAn
                                 {
                                     // Only the characters 0 to 9 are accepted. A sign or a space
                                     // makes the text fail with a message.
-                                    bool onlyDig = true;
+                                    bool onlyDig = arguments[0].textBitValue.Length > 0;
                                     for (int ch = 0; ch < arguments[0].textBitValue.Length; ch++)
                                         if (arguments[0].textBitValue[ch] < '0' || arguments[0].textBitValue[ch] > '9') onlyDig = false;
                                     if (!onlyDig)
@@ -448,6 +453,11 @@ namespace DedAn
                                     string n = "";
                                     for (int a = 0; a < arguments[0].numValues.Count; a++)
                                         n = n + arguments[0].numValues[a].ToString();
+                                    if (n == "")
+                                    {
+                                        ReadWrite.startWriting(" *** set cannot be converted to $number ", ReadWrite.lastSymbolStart - ReadWrite.spacesBefore);
+                                        return null;
+                                    }
                                     funVal.numValue = Convert.ToInt32(n);
                                 }
                                 return funVal;
