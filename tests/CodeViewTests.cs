@@ -198,5 +198,43 @@ namespace DedAn.Tests
             Func<string, string> inv = id => d.SelectSingleNode("//template[name='Sem']/location[@id='" + id + "']/label[@kind='invariant']")?.InnerText;
             Assert.Equal(new[] { "clk<=(5)", null, "clk<((myNum39!=1) ? 3 : 32767)" }, new[] { inv("up"), inv("down_1"), inv("down_2") });
         }
+
+        // A repeater action's agent/continuation pairs after a duplicate (a[1].next twice, then a[2].next)
+        [Fact]
+        public void SmvKeepsEveryPairOfARepeaterAction()
+        {
+            using (SysEdit form = Open("xmlIndexed"))
+                Assert.Contains("proctype Buf(byte num; byte inistate; chan a_1_next,a_2_next,a_1,a_2)", View(form, "viewSMVtoolStripMenuItem"));
+        }
+
+        // The state index j+1 names s[2] and s[3], not "s0_"
+        [Fact]
+        public void UppaalNamesTheStateOfAnIndexSum()
+        {
+            using (SysEdit form = Open("xmlIndexed"))
+                Assert.Contains("<location id=\"s1__act_1_1_1_s2_\">", View(form, "viewUPPtoolStripMenuItem"));
+        }
+
+        // Sending-side except and modulo bounds over sem[1..3]: one wait location per sending instance
+        [Theory]
+        [InlineData("sem[-3] -> sem[1] <5>", "sem_1_wait_sem_1 sem_2_wait_sem_1")]
+        [InlineData("sem[3%3] -> sem[2] <5>", "sem_3_wait_sem_2")]
+        [InlineData("sem[0%3] -> sem[2] <5>", "sem_3_wait_sem_2")]
+        public void TimedUppaalGivesEachSendingInstanceItsWait(string bound, string waits)
+        {
+            string path = Path.Combine(Path.GetTempPath(), "bound" + Guid.NewGuid() + ".txt");
+            File.WriteAllText(path, File.ReadAllText(TestModels.PathOf("vecSemDeadlock")).Replace("sem[2]:Sem", "sem[3]:Sem")
+                .Replace("sem[1] -> sem[2] <5>, sem[2] -> sem[1] <5>", bound)
+                .Replace("sem[2](sem[1], B, A).up,", "sem[2](sem[3], B, A).up, sem[3](sem[1], A, B).up,"));
+            XmlDocument d = new XmlDocument();
+            using (SysEdit form = new SysEdit(new Model_S { modelFile = path }, new PromelaText()))
+            {
+                form.Show();
+                TestModels.Field<Button>(form, "reloadTXTbutton").PerformClick();
+                d.LoadXml(View(form, "viewUPPtoolStripMenuItem"));
+            }
+            File.Delete(path);
+            Assert.Equal(waits, string.Join(" ", d.SelectNodes("//location/@id").Cast<XmlNode>().Select(a => a.Value).Where(v => v.StartsWith("sem_")).OrderBy(v => v)));
+        }
     }
 }

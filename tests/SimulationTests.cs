@@ -1,7 +1,9 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -136,21 +138,57 @@ namespace DedAn.Tests
             }
         }
 
-        [Fact]
-        public void CustomSpaceLabelsFollowAPictureResize()
+        static CustomSpace Space(string model)
         {
-            Model_S m = TestModels.Load("twoSemDeadlock");
+            Model_S m = TestModels.Load(model);
             Kripke kripke = new Kripke(m);
             m.globalActions = new List<Model_S.Action>();
             Conversion.allPlainActionsServ(m);
             kripke.create_Kripke_structures();
             kripke.prepare_iniState();
-            using (CustomSpace form = new CustomSpace(m, kripke))
+            return new CustomSpace(m, kripke);
+        }
+
+        [Fact]
+        public void CustomSpaceLabelsFollowAPictureResize()
+        {
+            using (CustomSpace form = Space("twoSemDeadlock"))
             {
                 PictureBox picture = TestModels.Field<PictureBox>(form, "modelPicture");
                 picture.Height *= 2;
                 Assert.Equal(40, TestModels.Field<Label[]>(form, "servers")[1].Top);
             }
+        }
+
+        // A layout saved for semRing's three servers, loaded for twoSemDeadlock's two
+        [Fact]
+        public void CustomSpaceLoadsTheLayoutOfALargerModel()
+        {
+            string xml = Path.Combine(Path.GetTempPath(), "semRingLayout.XML");
+            const BindingFlags P = BindingFlags.NonPublic | BindingFlags.Instance;
+            using (CustomSpace big = Space("semRing"))
+                typeof(CustomSpace).GetMethod("saveLayoutAsXML", P).Invoke(big, new object[] { xml });
+            using (CustomSpace small = Space("twoSemDeadlock"))
+                typeof(CustomSpace).GetMethod("loadPathFromXML", P).Invoke(small, new object[] { xml });
+        }
+
+        // 51 servers each with an agent waiting: the first configuration has 51 actions, 50 of them shown
+        [Fact]
+        public void SimulatorShowsAConfigurationWithMoreThanFiftyActions()
+        {
+            var r = Enumerable.Range(1, 51);
+            string path = Path.Combine(Path.GetTempPath(), "manyAgents.txt");
+            File.WriteAllText(path, "system manyAgents;\nserver: S(agents a:Ag),\n  states {s},\n  services {go},\n  actions {\n    {a.this.go, this.s} -> {this.s}\n  };\nagent: Ag;\n"
+                + "servers " + string.Join(", ", r.Select(i => "s" + i + ":S")) + ";\nagents " + string.Join(", ", r.Select(i => "A" + i + ":Ag")) + ";\n"
+                + "init -> {\n" + string.Join(",\n", r.Select(i => "  s" + i + "(A" + i + ").s").Concat(r.Select(i => "  A" + i + ".s" + i + ".go"))) + "\n}\n");
+            Model_S m = new Model_S { modelFile = path, serverView = true };
+            ReadWrite.loadTXT_Server(ref m);
+            Kripke k = new Kripke(m);
+            k.create_Bouded_model();
+            k.add_Bounded_shpere(ref k.bounded_Model, ref k.configurations, ref k.toCheck);
+            Assert.Equal(51, k.iniConf.actions.Count);
+            using (Simulator sim = new Simulator(k))
+                Assert.Equal(50, TestModels.Field<List<Label>>(sim, "actLab").Count(l => l.Tag != null));
         }
     }
 }

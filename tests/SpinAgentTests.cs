@@ -10,16 +10,23 @@ namespace DedAn.Tests
 {
     public class SpinAgentTests
     {
-        [Fact]
-        public void AgentViewSpinFindsTheDeadlocksAndDrawsTheTrail()
+        /// <summary>The agent-view model that the conversion of a server-view model opens.</summary>
+        static Model_S AgentView(string name, PromelaText pt)
         {
             Model_S ag = null;
-            PromelaText pt = new PromelaText();
-            TestModels.Modal(() => Conversion.convertToAgentView(TestModels.Load("twoSemDeadlock"), pt), f =>
+            TestModels.Modal(() => Conversion.convertToAgentView(TestModels.Load(name), pt), f =>
             {
                 if (f is SysEdit) ag = TestModels.Field<Model_S>(f, "model_S");
                 return DialogResult.OK;
             });
+            return ag;
+        }
+
+        [Fact]
+        public void AgentViewSpinFindsTheDeadlocksAndDrawsTheTrail()
+        {
+            PromelaText pt = new PromelaText();
+            Model_S ag = AgentView("twoSemDeadlock", pt);
             string dir = Path.Combine(Path.GetTempPath(), "spinagent-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             SpinVerif form = new SpinVerif(ag, pt, true);
@@ -48,6 +55,21 @@ namespace DedAn.Tests
             Assert.Equal("A", column("DEADLOCK !"));
             Assert.Equal("sem2", column("A -> wait"));
             Assert.Equal("sem1", column("Ag__1 -> wait"));
+        }
+
+        // A starts at sem1 and is passed on to sem2, B the other way round
+        [Fact]
+        public void AgentViewPassesTheContinuationServerAsActual()
+        {
+            Assert.Equal(new[] { "sem1 sem2", "sem2 sem1" }, AgentView("uppaalTimed", new PromelaText()).agentVars
+                .Select(v => string.Join(" ", v.agInstances[0].usedServers.Select(u => u.formalActualParam))));
+        }
+
+        // go[1] and go[3] as continuation services: two actions, neither merged into the other
+        [Fact]
+        public void AgentViewKeepsActionsWithDifferentContinuationIndices()
+        {
+            Assert.Equal(2, AgentView("repRun3", new PromelaText()).agentTypes[0].actions.Count);
         }
 
         [Fact]

@@ -172,6 +172,40 @@ namespace DedAn.Tests
             Assert.Null(LoadMessage(TestModels.PathOf("twoSemDeadlock")));   // the loader starts clean after them
         }
 
+        /// <summary>Bad values in an included file are noted in its expansion, not thrown.</summary>
+        [Theory]
+        [InlineData("@Z = $number($elseq((\"\", \"7\"), 1))", "*** parameter cannot be converted to $number")]
+        [InlineData("@Z = $number($subset((1,2,3),2,1))", "*** parameter cannot be converted to $number")]
+        [InlineData("@Z = $newel($union(1,2))", "*** parameter should come from $subsets or $subset in $newel")]
+        [InlineData("@Z = (1, $elseq((\"a\"), 1))", "*** sequence elements types mismatch")]
+        [InlineData("@Z = ($number(\"a\"), 2)", "*** parameter cannot be converted to $number")]
+        public void PreprocessorNotesBadValues(string line, string note)
+        {
+            string dir = Folder(), main = Path.Combine(dir, "main.txt");
+            File.WriteAllText(Path.Combine(dir, "inc.txt"), "parameters(@N = num)\n" + line + "\nagent: Ag;\n");
+            File.WriteAllText(main, "#INCLUDE inc.txt parameters(4)\n");
+            ReadWrite.CompleteFile(new Model_S(), main);
+            Assert.Contains(note, File.ReadAllText(Path.Combine(dir, "tmp_f.txt")));
+        }
+
+        [Fact]
+        public void PreprocessorSkipsAnInnerLoopTheOuterOneEmptied()
+        {
+            string dir = Folder("ppMain", "ppSem"), sem = Path.Combine(dir, "ppSem.txt");
+            File.WriteAllText(sem, File.ReadAllText(sem).Replace("<@j = (@N..5)>", "<@i1 = (1,3)> <@j = $subsets((1,2),@i1,@i1)>"));
+            ReadWrite.CompleteFile(new Model_S(), Path.Combine(dir, "ppMain.txt"));
+            Assert.Contains("{p[2].this.signal", File.ReadAllText(Path.Combine(dir, "tmp_f.txt")));
+        }
+
+        [Fact]
+        public void PreprocessorKeepsTheLineAfterADefine()
+        {
+            string dir = Folder("ppMain", "ppSem"), sem = Path.Combine(dir, "ppSem.txt");
+            File.WriteAllText(sem, File.ReadAllText(sem).Replace("  services", "#DEFINE M 3\n  services"));
+            ReadWrite.CompleteFile(new Model_S(), Path.Combine(dir, "ppMain.txt"));
+            Assert.Contains("  services {wait, signal},", File.ReadAllLines(Path.Combine(dir, "tmp_f.txt")));
+        }
+
         [Fact]
         public void SyntaxButtonShowsTheSyntaxFile()
         {
@@ -209,6 +243,19 @@ namespace DedAn.Tests
             TestModels.Modal(() => ReadWrite.DispError(21), f => { text = TestModels.MessageText(f); return DialogResult.OK; });
 
             Assert.StartsWith("21.", text);
+        }
+
+        // Solo's <i=1..2> {Solo.s[i].get, ...}: the server index is a repeater name
+        [Fact]
+        public void AgentViewPromelaTakesARepeaterServerIndex()
+        {
+            using (SysEdit form = Window(TestModels.PathOf("agentViewBufs"), true))
+            {
+                string pml = null;
+                TestModels.Modal(() => TestModels.Field<ToolStripMenuItem>(form, "viewPMLtoolStripMenuItem").PerformClick(),
+                    f => { pml = ((ViewText)f).codeTextBox.Text; return DialogResult.OK; });
+                Assert.Contains(":: (state[s_2_nr]==full) && (mes==get)", pml);
+            }
         }
     }
 }

@@ -89,5 +89,30 @@ namespace DedAn.Tests
             Assert.Equal(servs, s);
             Assert.Equal(trail.Count, confs.Count);
         }
+
+        // A model deep in folders: the exports still land beside it.
+        [Fact]
+        public void ExportsLandBesideAModelInALongFolder()
+        {
+            string deep = Directory.CreateDirectory(Path.Combine(dir, new string('d', 100))).FullName;
+            m.modelFile = Path.Combine(deep, "twoSemDeadlock.txt");
+            fname = Path.Combine(deep, "twoSemDeadlock,sem1+sem2,Deadlock");
+            Export(DialogResult.Cancel, "saveXMLToolStripMenuItem_Click", "saveAsPNGToolStripMenuItem_Click");
+            Assert.True(File.Exists(fname + ".XML"));
+            Assert.True(File.Exists(fname + ".png"));
+        }
+
+        // A trail read from a file has no action references; saved again, it still loads.
+        [Fact]
+        public void LoadedTrailSavesAndLoadsAgain()
+        {
+            List<string> s = null, a = null;
+            List<Kripke.Configuration> confs = null, again = null;
+            string feature = "";
+            ReadWrite.loadPathFromXML(m, k, ref s, ref a, ref confs, ref feature, false, TestModels.PathOf("twoSemDeadlockTrail").Replace(".txt", ".xml"));
+            ReadWrite.savePathAsXML(m, k, s, a, confs, feature, false, fname + ".XML");
+            ReadWrite.loadPathFromXML(m, k, ref s, ref a, ref again, ref feature, false, fname + ".XML");
+            Assert.Equal(confs.Count, again.Count);
+        }
     }
 }

@@ -161,6 +161,50 @@ namespace DedAn.Tests
             }
         }
 
+        /// <summary>Reads an Uppaal trace of a model as the Uppaal trail button does; no message may show.</summary>
+        static List<Kripke.Configuration> UppaalPath(string model, string trace)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "u-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, "m.txt"), model);
+            File.WriteAllText(Path.Combine(dir, "t.txt"), trace);
+            Model_S m = new Model_S { modelFile = Path.Combine(dir, "m.txt"), serverView = true };
+            ReadWrite.loadTXT_Server(ref m);
+            Kripke k = new Kripke(m);
+            new Vagabonds(null, m, k, false).create_Vagab_model();
+            List<string> s = m.serverVars.SelectMany(v => v.servInstances.Select(i => i.servInd == 0 ? v.name : v.name + "[" + i.servInd + "]")).ToList();
+            List<string> a = m.agentVars.SelectMany(v => v.agInstances.Select(i => i.agInd == 0 ? v.name : v.name + "[" + i.agInd + "]")).ToList();
+            List<Kripke.Configuration> conf = null;
+            Assert.Empty(TestModels.Modal(() => ReadWrite.loadPathFromUppaal(m, k, ref s, ref a, ref conf, true, Path.Combine(dir, "t.txt")), f => DialogResult.OK));
+            return conf;
+        }
+
+        [Fact]
+        public void UppaalTraceTellsAgentTenFromAgentOne()
+        {
+            string model = "system ten;\nserver: Sem(agents a[10]:Ag),\n  states {up},\n  services {wait},\n  actions {\n    <i=1..10> {a[i].this.wait, this.up} -> {this.up}\n  };\n" +
+                "agent: Ag;\nservers s:Sem;\nagents A[10]:Ag;\ninit -> {\n  s(A[1..10]).up,\n  <k=1..10> A[k].s.wait\n}\n";
+            Assert.Equal("wait", UppaalPath(model, "State: s.up A_1_s=1 A_10_s=1 t(0)\n")[0].messages[9].mess);
+        }
+
+        [Fact]
+        public void UppaalTraceReadsTheIndexOfTheSecondFormal()
+        {
+            string model = "system two;\nserver: Sem(servers nx[2]:Sem; agents first:Ag),\n  states {up, down},\n  services {wait},\n  actions {\n    {first.this.wait, this.up} -> {first.nx[2].wait, this.down}\n  };\n" +
+                "agent: Ag;\nservers s1:Sem, s2:Sem, s3:Sem;\nagents A:Ag;\ninit -> {\n  s1(s2, s3, A).up,\n  s2(s3, s1, A).up,\n  s3(s1, s2, A).up,\n  A.s1.wait\n}\n";
+            var conf = UppaalPath(model, "State: s1.up s2.up s3.up A_s1=1 t(0)\n" +
+                "Transition: s1.up -> s1.down { first_Sem == Sem_wait, first_Sem = none, Sem_first_nx_2 = Sem_wait; }\n" +
+                "State: s1.down s2.up s3.up A_s3=1 t(0)\n");
+            Assert.Equal(2, conf[0].actions[0].newServInd);   // nx[2] of s1 is s3
+        }
+
+        [Fact]
+        public void UppaalTraceWithAnEmptyTransitionFirst()
+        {
+            string trace = File.ReadAllText(TestModels.PathOf("semRingUppaalTrail")).Replace(" first_Sem = none, Sem_first_next = Sem_wait; }\nState: sem1.down sem2.up", " first_Sem = none; }\nState: sem1.down sem2.up");
+            Assert.Equal(4, UppaalPath(File.ReadAllText(TestModels.PathOf("semRing")), trace).Count);
+        }
+
         static OwnVerif Own(string model, string condition)
         {
             Model_S m = TestModels.Load(model);
@@ -264,6 +308,43 @@ namespace DedAn.Tests
                 + "<server_var_state>up</server_var_state></server_var></server_vars></trail>");
             using (SysEdit main = Main("twoSemOrdered"))
                 Assert.Single(TestModels.Modal(() => Click(main, "customTrailButton"), f => Pick(f, xml)));
+        }
+
+        // One predecessor entry per edge into a configuration.
+        [Fact]
+        public void EveryEdgeGivesOnePredecessor()
+        {
+            Kripke k = new Kripke(TestModels.Load("twoSemDeadlock"));
+            k.create_Kripke_model();
+            foreach (Kripke.Configuration c in k.configurations)
+                Assert.Equal(k.configurations.Sum(p => p.actions.Count(a => a.newConf == c)), c.prevConfs.Count);
+        }
+
+        // The second reduction drops only configurations left without successors: each one kept is still reached.
+        [Fact]
+        public void SecondReductionKeepsEveryConfigurationReached()
+        {
+            Kripke k = new Kripke(TestModels.Load("semRing"));
+            k.create_Kripke_reduced2();
+            foreach (Kripke.Configuration c in k.configurations)
+                Assert.True(c == k.iniConf || k.configurations.Any(p => p.actions.Any(a => a.newConf == c)));
+        }
+
+        // The server trail of a run where the agent stops, while the first action of the step lets it go on.
+        [Fact]
+        public void ServerTrailShowsAnAgentThatStops()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "stopOrGo.txt");
+            File.WriteAllText(path, "system stopOrGo;\nserver: S(agents a:Ag),\n  states {up, down},\n  services {go},\n  actions {\n"
+                + "    {a.this.go, this.up} -> {a.this.go, this.down},\n    {a.this.go, this.up} -> {this.down}\n  };\n"
+                + "agent: Ag;\nservers s:S;\nagents A:Ag;\ninit -> {\n  s(A).up,\n  A.s.go\n}\n");
+            Model_S m = new Model_S { modelFile = path, serverView = true };
+            ReadWrite.loadTXT_Server(ref m);
+            Kripke k = new Kripke(m);
+            k.create_Kripke_model();
+            List<Kripke.Configuration> trail = new List<Kripke.Configuration> { k.iniConf.actions[1].newConf, k.iniConf };
+            Assert.Single(TestModels.Modal(() => Trail.ViewTrail_Server(m, k, new List<string> { "s" }, false, false, trail, null, "Trail", false),
+                f => DialogResult.Cancel));
         }
     }
 }
