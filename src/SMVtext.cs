@@ -35,13 +35,13 @@ namespace DedAn
 				string[] reps = {"","",""};
 				int[] from = new int[3];
 				int[] to = new int[3];
-				Model_S.Action action = (Model_S.Action)agType.actions[aind];
+				Model_S.Action action = agType.actions[aind];
 				string serverL = action.serverTypeOrParam;
 				string contServerL = action.continServ;
 				
 				for(int k=0; k<action.repeaters.Count; k++)
 				{
-					Model_S.Repeater rep = (Model_S.Repeater)action.repeaters[k];
+					Model_S.Repeater rep = action.repeaters[k];
 					if(k<3)
 					{
 						reps[k] = rep.name;
@@ -138,9 +138,9 @@ namespace DedAn
 		{
 			serv_serv_pairs = new List<AgServPair>();
 			for(int i=0; i<model_S.agentTypes.Count; i++)
-				if(((Model_S.AgentType)model_S.agentTypes[i]).name == agVar.agentType)
+				if(model_S.agentTypes[i].name == agVar.agentType)
 				{
-					Model_S.AgentType agType = (Model_S.AgentType)model_S.agentTypes[i];
+					Model_S.AgentType agType = model_S.agentTypes[i];
 					FindPairsInAgentTypes(agType);
 				}
 		}
@@ -157,13 +157,13 @@ namespace DedAn
 				string[] reps = {"","",""};
 				int[] from = new int[3];
 				int[] to = new int[3];
-				Model_S.Action action = (Model_S.Action)servType.actions[aind];
+				Model_S.Action action = servType.actions[aind];
 				string agentL = action.agentTypeOrParam;
 				string contServerL = action.continServ;
 				
 				for(int k=0; k<action.repeaters.Count; k++)
 				{
-					Model_S.Repeater rep = (Model_S.Repeater)action.repeaters[k];
+					Model_S.Repeater rep = action.repeaters[k];
 					if(k<3)
 					{
 						reps[k] = rep.name;
@@ -250,9 +250,9 @@ namespace DedAn
 		{
 			ag_serv_pairs = new List<AgServPair>();
 			for(int i=0; i<model_S.serverTypes.Count; i++)
-				if(((Model_S.ServerType)model_S.serverTypes[i]).name == servVar.serverType)
+				if(model_S.serverTypes[i].name == servVar.serverType)
 				{
-					Model_S.ServerType servType = (Model_S.ServerType)model_S.serverTypes[i];
+					Model_S.ServerType servType = model_S.serverTypes[i];
 					FindPairsInServerTypes(servType);
 				}
 		}
@@ -274,7 +274,7 @@ namespace DedAn
 			string contService = action.continService;
 			for(int k=0; k<action.repeaters.Count; k++)
 			{
-				Model_S.Repeater rep = (Model_S.Repeater)action.repeaters[k];
+				Model_S.Repeater rep = action.repeaters[k];
 				if(k<3)
 				{
 					reps[k] = rep.name;
@@ -486,7 +486,7 @@ namespace DedAn
 			string contService = action.continService;
 			for(int k=0; k<action.repeaters.Count; k++)
 			{
-				Model_S.Repeater rep = (Model_S.Repeater)action.repeaters[k];
+				Model_S.Repeater rep = action.repeaters[k];
 				if(k<3)
 				{
 					reps[k] = rep.name;
@@ -682,18 +682,18 @@ namespace DedAn
 			List<string> serviceStates = new List<string>();
 			for(int i=0; i<model_S.serverTypes.Count; i++)
 			{
-				Model_S.ServerType servType = (Model_S.ServerType)model_S.serverTypes[i];
+				Model_S.ServerType servType = model_S.serverTypes[i];
 				for(int k=0; k<servType.services.Count; k++)
 				{
 					// A count above 0 expands a name into name_1..name_count. A count of 0 gives
 					// one unsuffixed name.
 					int n = 1;
-					if(((Model_S.Service)servType.services[(int)k]).count > 0)
-						n = ((Model_S.Service)servType.services[(int)k]).count;
+					if(servType.services[(int)k].count > 0)
+						n = servType.services[(int)k].count;
 					for(int n1=1; n1<=n; n1++)
 					{
-						string newMtype = ((Model_S.Service)servType.services[k]).name;
-						if(((Model_S.Service)servType.services[k]).count > 0)	 
+						string newMtype = servType.services[k].name;
+						if(servType.services[k].count > 0)	 
 							newMtype = newMtype + "_" + n1.ToString();
 						bool contains = false;
 						for(int kk=0; kk<serviceStates.Count; kk++)
@@ -706,12 +706,12 @@ namespace DedAn
 				for(int k=0; k<servType.states.Count; k++)
 				{
 					int n = 1;
-					if(((Model_S.State)servType.states[k]).count > 0)
-						n = ((Model_S.State)servType.states[k]).count;
+					if(servType.states[k].count > 0)
+						n = servType.states[k].count;
 					for(int n1=1; n1<=n; n1++)
 					{
-						string newMtype = ((Model_S.State)servType.states[k]).name;
-						if(((Model_S.State)servType.states[k]).count > 0)	 
+						string newMtype = servType.states[k].name;
+						if(servType.states[k].count > 0)	 
 							newMtype = newMtype + "_" + n1.ToString();
 						bool contains = false;
 						for(int kk=0; kk<serviceStates.Count; kk++)
@@ -733,17 +733,17 @@ namespace DedAn
 			{
 				for(int i=0; i<model_S.serverTypes.Count; i++)
 				{
-					Model_S.ServerType st = (Model_S.ServerType)model_S.serverTypes[i];
+					Model_S.ServerType st = model_S.serverTypes[i];
 					for(int k=0; k<st.services.Count; k++)
 					{
 						int n = 1;
-						if(((Model_S.Service)st.services[(int)k]).count > 0)
-							n = ((Model_S.Service)st.services[(int)k]).count;
+						if(st.services[(int)k].count > 0)
+							n = st.services[(int)k].count;
 						for(int n1=1; n1<=n; n1++)
 						{
 							if(sststr != "") sststr += ",";
-							sststr += ((Model_S.Service)st.services[k]).name;
-							if(((Model_S.Service)st.services[k]).count > 0)
+							sststr += st.services[k].name;
+							if(st.services[k].count > 0)
 								sststr = sststr + "_" + n1.ToString();
 						}
 					}
@@ -752,13 +752,13 @@ namespace DedAn
 					for(int k=0; k<st.states.Count; k++)
 					{
 						int n = 1;
-						if(((Model_S.State)st.states[k]).count > 0)
-							n = ((Model_S.State)st.states[k]).count;
+						if(st.states[k].count > 0)
+							n = st.states[k].count;
 						for(int n1=1; n1<=n; n1++)
 						{
 							if(sststr != "") sststr += ",";
-							sststr += ((Model_S.State)st.states[k]).name;
-							if(((Model_S.State)st.states[k]).count > 0)
+							sststr += st.states[k].name;
+							if(st.states[k].count > 0)
 								sststr = sststr + "_" + n1.ToString();
 						}
 					}
@@ -771,10 +771,10 @@ namespace DedAn
 				int stateInd = 1;
 				for(int i=0; i<model_S.serverVars.Count; i++)
 				{
-					Model_S.ServerVar svar = (Model_S.ServerVar)model_S.serverVars[i];
+					Model_S.ServerVar svar = model_S.serverVars[i];
 					// Whether the variable is indexed is judged only by its first instance. An
 					// index of 0 means one unsuffixed define.
-					if(((Model_S.ServerInstance)svar.servInstances[0]).servInd == 0)
+					if(svar.servInstances[0].servInd == 0)
 					{
 						panel.AddText("#define " + svar.name + " " + stateInd.ToString());
 						stateInd++;
@@ -784,7 +784,7 @@ namespace DedAn
 						for(int k=0; k<svar.servInstances.Count; k++)
 						{
 							panel.AddText("#define " + svar.name + "_" + 
-								((Model_S.ServerInstance)svar.servInstances[k]).servInd.ToString() + 
+								svar.servInstances[k].servInd.ToString() + 
 								" " + (stateInd).ToString());
 							stateInd++;
 						}
@@ -830,18 +830,18 @@ namespace DedAn
 			string definesS = "";
 			string s1 = "";
 			for(int i=0; i<model_S.serverTypes.Count; i++)
-				if(((Model_S.ServerType)model_S.serverTypes[i]).name == servTyp)
+				if(model_S.serverTypes[i].name == servTyp)
 				{
 					// broj instanci
 					int numArrayServInts = 0;
 					// Counts all instances of this type. A variable with count 0 counts as one.
 					for(int k=0; k<model_S.serverVars.Count; k++)
 					{
-						if(((Model_S.ServerVar)model_S.serverVars[k]).serverType == servTyp) 
+						if(model_S.serverVars[k].serverType == servTyp) 
 						{
-							if(((Model_S.ServerVar)model_S.serverVars[k]).count == 0)
+							if(model_S.serverVars[k].count == 0)
 								numArrayServInts++;
-							else numArrayServInts += ((Model_S.ServerVar)model_S.serverVars[k]).count;
+							else numArrayServInts += model_S.serverVars[k].count;
 						}
 					}
 					// Arrays are used only when there is more than one instance. They are sized
@@ -849,17 +849,17 @@ namespace DedAn
 					// instances give [4].
 					int numServInts = numArrayServInts;
 					if(numServInts == 0) numServInts = 1;
-					Model_S.ServerType servT = (Model_S.ServerType)model_S.serverTypes[i];
+					Model_S.ServerType servT = model_S.serverTypes[i];
 					for(int k=0; k<servT.services.Count; k++)
 					{
 						 int n = 1;
-						 if(((Model_S.Service)servT.services[(int)k]).count > 0)
-							 n = ((Model_S.Service)servT.services[k]).count;
+						 if(servT.services[(int)k].count > 0)
+							 n = servT.services[k].count;
 						 for(int n1=1; n1<=n; n1++)
 						 {	
 							 if(definesS != "") definesS += ",";
-							 definesS += ((Model_S.Service)servT.services[k]).name;
-							 if(((Model_S.Service)servT.services[k]).count > 0)	 
+							 definesS += servT.services[k].name;
+							 if(servT.services[k].count > 0)	 
 								 definesS = definesS + "_" + n1.ToString();
 						 }
 					}
@@ -868,13 +868,13 @@ namespace DedAn
 					for(int k=0; k<servT.states.Count; k++)
 					{
 						int n = 1;
-						if(((Model_S.State)servT.states[k]).count > 0)
-							n = ((Model_S.State)servT.states[k]).count;
+						if(servT.states[k].count > 0)
+							n = servT.states[k].count;
 						for(int n1=1; n1<=n; n1++)
 						{	
 							if(definesS != "") definesS += ",";
-							definesS += ((Model_S.State)servT.states[k]).name;
-							if(((Model_S.State)servT.states[k]).count > 0)	 
+							definesS += servT.states[k].name;
+							if(servT.states[k].count > 0)	 
 								definesS = definesS + "_" + n1.ToString();
 						}
 					}
@@ -1009,7 +1009,7 @@ namespace DedAn
 							{
 								for(int l=0; l<servT.actions.Count; l++)
 								{
-									Model_S.Action action = (Model_S.Action)servT.actions[l];
+									Model_S.Action action = servT.actions[l];
 									if(action.agentTypeOrParam == uag.formalActualParam)
 									{
 										FindTuplesInServerVar(action,uag.formalActualParam,k);
@@ -1089,7 +1089,7 @@ namespace DedAn
 						{
 							for(int l=0; l<servT.actions.Count; l++)
 							{
-								Model_S.Action action = (Model_S.Action)servT.actions[l];
+								Model_S.Action action = servT.actions[l];
 								if(action.agentTypeOrParam == uag.formalActualParam)
 								{
 									FindTuplesInServerVar(action,uag.formalActualParam,k);
@@ -1242,24 +1242,24 @@ namespace DedAn
 			string definesS = "";
 			string s1 = "";
 			for(int i=0; i<model_S.agentTypes.Count; i++)
-				if(((Model_S.AgentType)model_S.agentTypes[i]).name == agTyp)
+				if(model_S.agentTypes[i].name == agTyp)
 				{
 					// broj instanci
 					int numTravInts = 0;
 					for(int k=0; k<model_S.agentVars.Count; k++)
 					{
-						if(((Model_S.AgentVar)model_S.agentVars[k]).agentType == agTyp) 
+						if(model_S.agentVars[k].agentType == agTyp) 
 						{
-							if(((Model_S.AgentVar)model_S.agentVars[k]).count == 0)
+							if(model_S.agentVars[k].count == 0)
 								numTravInts++;
-							else numTravInts += ((Model_S.AgentVar)model_S.agentVars[k]).count;
+							else numTravInts += model_S.agentVars[k].count;
 						}
 					}
 					// Arrays are used only for more than one instance, sized count+1 because num
 					// starts at 1.
 					int numAgentInts = numTravInts;
 					if(numAgentInts == 0) numAgentInts = 1;
-					Model_S.AgentType agT = (Model_S.AgentType)model_S.agentTypes[i];
+					Model_S.AgentType agT = model_S.agentTypes[i];
 					// action
 					definesS = "bool " + agT.name + "_action";
 					if(numAgentInts > 1) definesS = definesS + "[" + (numAgentInts+1).ToString() + "]";
@@ -1513,28 +1513,28 @@ namespace DedAn
 			string varS;
 			for(int i=0; i<model_S.agentVars.Count; i++)
 			{
-				for(int k=0; k<((Model_S.AgentVar)model_S.agentVars[i]).agInstances.Count; k++)
+				for(int k=0; k<model_S.agentVars[i].agInstances.Count; k++)
 				{
 					varS = "";
 					// postoji li server koji je osim glavnog sa ovim iniserver
 					for(int n=0; n<model_S.serverVars.Count; n++)
 					{
-						for(int k1=0; k1<((Model_S.ServerVar)model_S.serverVars[n]).servInstances.Count; k1++)
+						for(int k1=0; k1<model_S.serverVars[n].servInstances.Count; k1++)
 						{
-							Model_S.ServerInstance si = ((Model_S.ServerVar)model_S.serverVars[n]).servInstances[k1];
+							Model_S.ServerInstance si = model_S.serverVars[n].servInstances[k1];
 							for(int n1=0; n1<si.usedAgents.Count; n1++)
 							{
 								Model_S.UsedAgent ua = (Model_S.UsedAgent)si.usedAgents[n1]; 
 								string un = ua.formalActualParam;
 								int ui = 0;
 								Model_S.ExtractNameInd(ref un, ref ui);
-								if(un == ((Model_S.AgentVar)model_S.agentVars[i]).name &&
-									ui == ((Model_S.AgentVar)model_S.agentVars[i]).agInstances[k].agInd)
+								if(un == model_S.agentVars[i].name &&
+									ui == model_S.agentVars[i].agInstances[k].agInd)
 								{
 									//je li to glavni agent?
 									for(int j=0; j<model_S.serverTypes.Count; j++)
-										if(((Model_S.ServerType)(model_S.serverTypes[j])).name ==
-											((Model_S.ServerVar)model_S.serverVars[n]).serverType)
+										if(model_S.serverTypes[j].name ==
+											model_S.serverVars[n].serverType)
 										{
 											varS += ",";
 										}
@@ -1547,27 +1547,27 @@ namespace DedAn
 			// Channels are named agent_server, which is the name the run arguments below refer to.
 			for(int i=0; i<model_S.serverVars.Count; i++)
 			{
-				Model_S.ServerVar servV = (Model_S.ServerVar)model_S.serverVars[i];
+				Model_S.ServerVar servV = model_S.serverVars[i];
 				int cnt = 1;
 				if(servV.count > 0) cnt = servV.count;
 				for(int j=0; j<model_S.serverTypes.Count; j++)
-				if(((Model_S.ServerType)(model_S.serverTypes[j])).name == 
-					((Model_S.ServerVar)model_S.serverVars[i]).serverType) 
+				if(model_S.serverTypes[j].name == 
+					model_S.serverVars[i].serverType) 
 				{
 					for(int k=0; k<cnt; k++)
 					{
 						Model_S.ServerInstance servI = servV.servInstances[k];
 						FindPairsInServerTypes((Model_S.ServerType)model_S.serverTypes[j]);
 						model_S.findFormalActualPairs_Server(
-							(Model_S.ServerType)model_S.serverTypes[j], servV, servI);
+							model_S.serverTypes[j], servV, servI);
 						// za svaki svaki chan
 						for(int k1=0; k1<model_S.formalActualPairs.Count; k1++)
-							if(((Model_S.UsedElemParamPair)model_S.formalActualPairs[k1]).ifAgent)
+							if(model_S.formalActualPairs[k1].ifAgent)
 							{
 								String agsn = servV.name;
 								int agsi = servI.servInd;
-								String contagsn = ((Model_S.UsedElemParamPair)model_S.formalActualPairs[k1]).actualParam;
-								int contagsi = ((Model_S.UsedElemParamPair)model_S.formalActualPairs[k1]).actualParamInd;
+								String contagsn = model_S.formalActualPairs[k1].actualParam;
+								int contagsi = model_S.formalActualPairs[k1].actualParamInd;
 								if(contagsi > 0) contagsn = contagsn + "_" + contagsi.ToString();
 								if(agsi > 0) agsn = agsn + "_" + agsi.ToString();
 								panel.AddText("\tchan " + contagsn + "_" + agsn + " = [1] of {mtype};");
@@ -1578,26 +1578,26 @@ namespace DedAn
 			panel.AddText("");
 			for(int i=0; i<model_S.serverVars.Count; i++)
 			{
-				Model_S.ServerVar servV = (Model_S.ServerVar)model_S.serverVars[i];
+				Model_S.ServerVar servV = model_S.serverVars[i];
 				int numArrayServInts = 0;
 				// Sums the instances of earlier variables of the same type, so the instance
 				// numbers run on across variables. For example, a second variable's first instance
 				// becomes 3 when the earlier one had 2.
 				for(int k=0; k<i; k++)
 				{
-					if(((Model_S.ServerVar)model_S.serverVars[k]).serverType ==
-						((Model_S.ServerVar)model_S.serverVars[i]).serverType) 
+					if(model_S.serverVars[k].serverType ==
+						model_S.serverVars[i].serverType) 
 					{
-						if(((Model_S.ServerVar)model_S.serverVars[k]).count == 0)
+						if(model_S.serverVars[k].count == 0)
 							numArrayServInts++;
-						else numArrayServInts += ((Model_S.ServerVar)model_S.serverVars[k]).count;
+						else numArrayServInts += model_S.serverVars[k].count;
 					}
 				}
 				int cnt = 1;
 				if(servV.count > 0) cnt = servV.count;
 				for(int j=0; j<model_S.serverTypes.Count; j++)
-					if(((Model_S.ServerType)(model_S.serverTypes[j])).name == 
-						((Model_S.ServerVar)model_S.serverVars[i]).serverType) 
+					if(model_S.serverTypes[j].name == 
+						model_S.serverVars[i].serverType) 
 					{
 						for(int k=0; k<cnt; k++)
 						{
@@ -1616,7 +1616,7 @@ namespace DedAn
 							// depend on servI.
 							FindPairsInServerTypes((Model_S.ServerType)model_S.serverTypes[j]);
 							model_S.findFormalActualPairs_Server(
-								(Model_S.ServerType)model_S.serverTypes[j] ,servV, servI);
+								model_S.serverTypes[j] ,servV, servI);
 							foreach(AgServPair su in ag_serv_pairs)
 							{
 								String contagsn = "";
@@ -1643,31 +1643,31 @@ namespace DedAn
 							}
 							// za svaki svaki chan
 							for(int k1=0; k1<model_S.formalActualPairs.Count; k1++)
-								if(((Model_S.UsedElemParamPair)model_S.formalActualPairs[k1]).ifAgent)
+								if(model_S.formalActualPairs[k1].ifAgent)
 								{
 									String agsn = servV.name;
 									int agsi = servI.servInd;
-									String contagsn = ((Model_S.UsedElemParamPair)model_S.formalActualPairs[k1]).actualParam;
-									int contagsi = ((Model_S.UsedElemParamPair)model_S.formalActualPairs[k1]).actualParamInd;
+									String contagsn = model_S.formalActualPairs[k1].actualParam;
+									int contagsi = model_S.formalActualPairs[k1].actualParamInd;
 									if(contagsi > 0) contagsn = contagsn + "_" + contagsi.ToString();
 									if(agsi > 0) agsn = agsn + "_" + agsi.ToString();
 									varS = varS + "," + contagsn + "_" + agsn;
 								}
-							panel.AddText("\trun " + ((Model_S.ServerType)model_S.serverTypes[j]).name
+							panel.AddText("\trun " + model_S.serverTypes[j].name
 								+ "(" + varS + ");");
 						}
 					}
 			}
 			for(int i=0; i<model_S.agentVars.Count; i++)
 			{
-				Model_S.AgentVar agentV = (Model_S.AgentVar)model_S.agentVars[i];
+				Model_S.AgentVar agentV = model_S.agentVars[i];
 				int cnt = 1;
 				if(agentV.count > 0) cnt = agentV.count;
 				// The instance number k starts at 1, and the name gets a suffix only when there is
 				// more than one instance.
 				for(int k=1; k<=cnt; k++)
 				{
-					Model_S.AgentInstance agentI = (Model_S.AgentInstance)agentV.agInstances[k-1];
+					Model_S.AgentInstance agentI = agentV.agInstances[k-1];
 					string preName = agentV.name;
 					if(cnt > 1) preName = preName + "_" + k.ToString();
 					string iniS = agentI.iniServer;
@@ -1695,43 +1695,43 @@ namespace DedAn
 			panel.AddText("init\t{");
 			for(int i=0; i<model_S.serverVars.Count; i++)
 			{
-				Model_S.ServerVar servV = (Model_S.ServerVar)model_S.serverVars[i];
-				if(((Model_S.ServerInstance)servV.servInstances[0]).servInd == 0)
+				Model_S.ServerVar servV = model_S.serverVars[i];
+				if(servV.servInstances[0].servInd == 0)
 					panel.AddText("\tstate[" + servV.name + "] = " + 
-						((Model_S.ServerInstance)servV.servInstances[0]).iniState + ";");
+						servV.servInstances[0].iniState + ";");
 				else
 				{
 					// Every indexed instance is given its own iniState.
 					for(int k=0; k<servV.servInstances.Count; k++)
 						panel.AddText("\tstate[" + servV.name + "_" + 
-							((Model_S.ServerInstance)servV.servInstances[k]).servInd.ToString() + 
+							servV.servInstances[k].servInd.ToString() + 
 							"] = " + 
-							((Model_S.ServerInstance)servV.servInstances[k]).iniState + ";");
+							servV.servInstances[k].iniState + ";");
 				}
 			}
 			panel.AddText("");
 			string varS;
 			for(int i=0; i<model_S.agentVars.Count; i++)
 			{
-				Model_S.AgentVar agentV = (Model_S.AgentVar)model_S.agentVars[i];
+				Model_S.AgentVar agentV = model_S.agentVars[i];
 				// Sums earlier variables of the same agent type to offset the num argument, in the
 				// same way as the server view.
 				int numArrayTravInts = 0;
 				for(int k=0; k<i; k++)
 				{
-					if(((Model_S.AgentVar)model_S.agentVars[k]).agentType ==
-						((Model_S.AgentVar)model_S.agentVars[i]).agentType) 
+					if(model_S.agentVars[k].agentType ==
+						model_S.agentVars[i].agentType) 
 					{
-						if(((Model_S.AgentVar)model_S.agentVars[k]).count == 0)
+						if(model_S.agentVars[k].count == 0)
 							numArrayTravInts++;
-						else numArrayTravInts += ((Model_S.AgentVar)model_S.agentVars[k]).count;
+						else numArrayTravInts += model_S.agentVars[k].count;
 					}
 				}
 				int cnt = 1;
 				if(agentV.count > 0) cnt = agentV.count;
 				for(int j=0; j<model_S.agentTypes.Count; j++)
-					if(((Model_S.AgentType)(model_S.agentTypes[j])).name == 
-						((Model_S.AgentVar)model_S.agentVars[i]).agentType) 
+					if(model_S.agentTypes[j].name == 
+						model_S.agentVars[i].agentType) 
 					{
 						for(int k=0; k<cnt; k++)
 						{
@@ -1756,10 +1756,10 @@ namespace DedAn
 							for(int k1=0; k1<agentI.usedServers.Count; k1++)
 								{
 									varS = varS + "," + 
-										((Model_S.UsedServer)agentI.usedServers[k1]).formalActualParam;
-									if(((Model_S.UsedServer)agentI.usedServers[k1]).count > 0) 
+										agentI.usedServers[k1].formalActualParam;
+									if(agentI.usedServers[k1].count > 0) 
 										varS = varS + "_" +
-											((Model_S.UsedServer)agentI.usedServers[k1]).count.ToString();
+											agentI.usedServers[k1].count.ToString();
 								}
 							panel.AddText("\trun " + varS + ");");
 						}

@@ -51,7 +51,7 @@ namespace DedAn
 		for (int i = 0; i < model_S.serverVars.Count; i++)
 			if (model_S.serverVars[i].name == varName)
 			{
-				servVar = (Model_S.ServerVar)model_S.serverVars[i];
+				servVar = model_S.serverVars[i];
 				for (int j = 0; j < servVar.servInstances.Count; j++)
 				{
 					Model_S.ServerInstance instance =
@@ -233,7 +233,7 @@ namespace DedAn
                 {
 			ins = false;
 			for (int i = 0; i < locInstanceList.Count; i++)
-			if (((Model_S.ServerInstance)locInstanceList[i]).servInd == 0)
+			if (locInstanceList[i].servInd == 0)
 			{
                            locInstanceList.RemoveAt(i);
                            ins = true;

@@ -80,13 +80,13 @@ namespace DedAn
                 iniStateComboBox.Text = instance.iniState;
 
 		for (int i = 0; i < model_S.serverTypes.Count; i ++)
-		if (((Model_S.ServerType)model_S.serverTypes[i]).name == servTypName)
+		if (model_S.serverTypes[i].name == servTypName)
 		{
 			Model_S.ServerType serverType =
-					(Model_S.ServerType)model_S.serverTypes[i];
+					model_S.serverTypes[i];
 			for (int j = 0; j < serverType.states.Count; j ++)
 			iniStateComboBox.Items.Add(
-			    ((Model_S.State)serverType.states[j]).name);
+			    serverType.states[j].name);
 
                         if (model_S.serverView)
                         {
@@ -100,14 +100,14 @@ namespace DedAn
 			// the type with an empty name.
 			for (int j = 0; j < serverType.usesServers.Count; j++)
 			{
-				useServer = (Model_S.UsedServer)serverType.usesServers[j];
+				useServer = serverType.usesServers[j];
 				int cnt = useServer.count;
 				if (cnt == 0) cnt = 1;
 
 				for (int n = 0; n < cnt; n++)
 				{
 					usedServer = 
-					  (Model_S.UsedServer)serverType.usesServers[j];
+					  serverType.usesServers[j];
 
 					ListViewItem item;
 
@@ -158,7 +158,7 @@ Model_S.ExtractNameInd(ref forActParam, ref forAct_count);
 				{
 
 				Model_S.UsedAgent usedAgent = 
-					(Model_S.UsedAgent)serverType.usesAgents[j];
+					serverType.usesAgents[j];
 
 				ListViewItem item = new ListViewItem(usedAgent.agentType);
 				if (k < instance.usedAgents.Count)
@@ -252,11 +252,11 @@ Model_S.ExtractNameInd(ref forActParam, ref forAct_count);
 
 			for (int i = 0;
 					i < model_S.serverTypes.Count; i ++)
-			if (((Model_S.ServerType)model_S.serverTypes[i]).name == 
+			if (model_S.serverTypes[i].name == 
 					paramsListView.Items[Y].Text)
 			{
 				serverType = 
-					(Model_S.ServerType)model_S.serverTypes[i];
+					model_S.serverTypes[i];
 
 			}
 
@@ -344,11 +344,11 @@ Model_S.ExtractNameInd(ref forActParam, ref forAct_count);
 
 			for (int i = 0;
 					i < model_S.agentTypes.Count; i ++)
-			if (((Model_S.AgentType)model_S.agentTypes[i]).name == 
+			if (model_S.agentTypes[i].name == 
 					agParamsListView.Items[Y].Text)
 			{
 				agentType = 
-					(Model_S.AgentType)model_S.agentTypes[i];
+					model_S.agentTypes[i];
 
 			}
 
@@ -576,11 +576,11 @@ Model_S.ExtractNameInd(ref forActParam, ref forAct_count);
                 Model_S.ServerType serverType = null;
 
 		for (int i = 0; i <model_S.serverTypes.Count; i++)
-		if (((Model_S.ServerType)model_S.serverTypes[i]).name == servTypName)
+		if (model_S.serverTypes[i].name == servTypName)
 		{
-			serverType = (Model_S.ServerType)model_S.serverTypes[i]; 
+			serverType = model_S.serverTypes[i]; 
 			for (int j = 0; j < serverType.states.Count; j++)
-			if (((Model_S.State)serverType.states[j]).name == stateName)
+			if (serverType.states[j].name == stateName)
 			found = true;
 		}
 

@@ -355,7 +355,7 @@ namespace DedAn
                 // The list index is used directly as the index into serverTypes, so the list view
                 // order must match the model's list order.
                 indOfSelServType = servTypListView.SelectedIndices[0];
-                serverType = (Model_S.ServerType)model_S.serverTypes[indOfSelServType];
+                serverType = model_S.serverTypes[indOfSelServType];
                 newAction = new Model_S.Action ();  // new action
                 edACD = new EditAction (false, newAction,
                     servTypListView.Items[indOfSelServType].Text, model_S);
@@ -369,7 +369,7 @@ namespace DedAn
                     return;
                 }
                 indOfSelAgType = agTypListView.SelectedIndices[0];
-                agentType = (Model_S.AgentType)model_S.agentTypes[indOfSelAgType];
+                agentType = model_S.agentTypes[indOfSelAgType];
                 newAction = new Model_S.Action ();  // new action
                 edACD = new EditAction (true, newAction,
                     agTypListView.Items[indOfSelAgType].Text, model_S);
@@ -426,7 +426,7 @@ namespace DedAn
                     return;
                 }
                 indOfSelServType = servTypListView.SelectedIndices[0];
-                serverType = (Model_S.ServerType)model_S.serverTypes[indOfSelServType];
+                serverType = model_S.serverTypes[indOfSelServType];
             }
             else // agent view
             {
@@ -437,7 +437,7 @@ namespace DedAn
                     return;
                 }
                 indOfSelAgType = agTypListView.SelectedIndices[0];
-                agentType = (Model_S.AgentType)model_S.agentTypes[indOfSelAgType];
+                agentType = model_S.agentTypes[indOfSelAgType];
             }
 
             if (actionListView.SelectedItems.Count != 1)
@@ -507,7 +507,7 @@ namespace DedAn
                             , MessageBoxIcon.Warning);
                     return;
                 }
-                serverType = (Model_S.ServerType)model_S.serverTypes[servTypListView.SelectedIndices[0]];
+                serverType = model_S.serverTypes[servTypListView.SelectedIndices[0]];
             }
             else // agent view
             {
@@ -517,7 +517,7 @@ namespace DedAn
                             , MessageBoxIcon.Warning);
                     return;
                 }
-                agentType = (Model_S.AgentType)model_S.agentTypes[agTypListView.SelectedIndices[0]];
+                agentType = model_S.agentTypes[agTypListView.SelectedIndices[0]];
             }
 
             // Check if an action is selected
@@ -699,7 +699,7 @@ namespace DedAn
             {
                 for (int k = 0; k < model_S.serverTypes.Count; k++)
                 {
-                    Model_S.ServerType serverType = (Model_S.ServerType)model_S.serverTypes[k];
+                    Model_S.ServerType serverType = model_S.serverTypes[k];
 
                     panel.AddText ("server:\t" + serverType.name + ",");
               
@@ -708,9 +708,9 @@ namespace DedAn
                     for (int i = 0; i < serverType.services.Count; i++)
                     {
                         if (strg != "") strg += ", ";
-                        strg += ((Model_S.Service)serverType.services[i]).name;
-                        if (((Model_S.Service)serverType.services[i]).count > 0)
-                            strg += "[" + ((Model_S.Service)serverType.services[i]).count.ToString () + "]";
+                        strg += serverType.services[i].name;
+                        if (serverType.services[i].count > 0)
+                            strg += "[" + serverType.services[i].count.ToString () + "]";
                     }
                     panel.AddText ("services\t{" + strg + "}");
         
@@ -719,9 +719,9 @@ namespace DedAn
                     for (int i = 0; i < serverType.states.Count; i++)
                     {
                         if (strg != "") strg += ", ";
-                        strg += ((Model_S.State)serverType.states[i]).name;
-                        if (((Model_S.State)serverType.states[i]).count > 0)
-                            strg += "[" + ((Model_S.State)serverType.states[i]).count.ToString () + "]";
+                        strg += serverType.states[i].name;
+                        if (serverType.states[i].count > 0)
+                            strg += "[" + serverType.states[i].count.ToString () + "]";
                     }
                     panel.AddText ("states\t{" + strg + "}");
                     boundsIMDS (serverType, panel);

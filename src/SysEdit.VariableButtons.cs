@@ -49,7 +49,7 @@ namespace DedAn
 			// check used agent name rep
 
 			for (int x = 0; x < servTyp.usesAgents.Count; x++)
-				if (((Model_S.UsedAgent)(servTyp.usesAgents[x])).formalActualParam == model_S.newElemName)
+				if (servTyp.usesAgents[x].formalActualParam == model_S.newElemName)
 				{
 						MessageBox.Show("Repeated name of agent used !",
 										model_S.newElemName,
@@ -119,12 +119,12 @@ namespace DedAn
 
 			// A count of 0 means a plain name; any other count is shown as "name[count]", the same
 			// text as in the list.
-			if (((Model_S.UsedAgent)(servTyp.usesAgents[usedAgListView.SelectedIndices[0]])).count == 0)
-				nameC = ((Model_S.UsedAgent)(servTyp.usesAgents[usedAgListView.SelectedIndices[0]])).formalActualParam;
+			if (servTyp.usesAgents[usedAgListView.SelectedIndices[0]].count == 0)
+				nameC = servTyp.usesAgents[usedAgListView.SelectedIndices[0]].formalActualParam;
 			else
 			{
-				nameC = ((Model_S.UsedAgent)(servTyp.usesAgents[usedAgListView.SelectedIndices[0]])).formalActualParam;
-				nameC = nameC + "[" + ((Model_S.UsedAgent)(servTyp.usesAgents[usedAgListView.SelectedIndices[0]])).count.ToString() + "]";
+				nameC = servTyp.usesAgents[usedAgListView.SelectedIndices[0]].formalActualParam;
+				nameC = nameC + "[" + servTyp.usesAgents[usedAgListView.SelectedIndices[0]].count.ToString() + "]";
 			}
 
 			string name = nameC;
@@ -133,7 +133,7 @@ namespace DedAn
 
 			NewElemOfType newElemDialog = 
 				new NewElemOfType(NewElemOfType.NewElemKind.usedAgent, nameC,
-			    ((Model_S.UsedAgent)(servTyp.usesAgents[usedAgListView.SelectedIndices[0]])).agentType, model_S);
+			    servTyp.usesAgents[usedAgListView.SelectedIndices[0]].agentType, model_S);
 
 			if (newElemDialog.ShowDialog() != DialogResult.OK) return;
 
@@ -152,7 +152,7 @@ namespace DedAn
 
 			// This compares the full text, suffix included, so renaming "a[2]" to "a[3]" continues
 			// and only updates the count; a changed type alone continues too.
-			if (name == nameC && model_S.newElemType == ((Model_S.UsedAgent)(servTyp.usesAgents[usedAgListView.SelectedIndices[0]])).agentType) return;
+			if (name == nameC && model_S.newElemType == servTyp.usesAgents[usedAgListView.SelectedIndices[0]].agentType) return;
 
 			// The name and count are split only after the unchanged-name check. Later checks
 			// compare the bare name against the stored bare names.
@@ -172,7 +172,7 @@ namespace DedAn
 
 			for (int x = 0; x < servTyp.usesAgents.Count; x++)
 				if (x != usedAgListView.SelectedIndices[0])
-					if (((Model_S.UsedAgent)(servTyp.usesAgents[x])).formalActualParam == name)
+					if (servTyp.usesAgents[x].formalActualParam == name)
 					{
 						MessageBox.Show("Repeated used agent name !",
 							name,
@@ -187,15 +187,15 @@ namespace DedAn
 			else usedAgListView.Items[usedAgListView.SelectedIndices[0]].Text = name + "[" + count.ToString() + "]";
 			usedAgListView.Items[usedAgListView.SelectedIndices[0]].SubItems[1].Text = model_S.newElemType;
 
-			((Model_S.UsedAgent)(servTyp.usesAgents[usedAgListView.SelectedIndices[0]])).formalActualParam = name;
-			((Model_S.UsedAgent)(servTyp.usesAgents[usedAgListView.SelectedIndices[0]])).count = count;
-			((Model_S.UsedAgent)(servTyp.usesAgents[usedAgListView.SelectedIndices[0]])).agentType = model_S.newElemType;
+			servTyp.usesAgents[usedAgListView.SelectedIndices[0]].formalActualParam = name;
+			servTyp.usesAgents[usedAgListView.SelectedIndices[0]].count = count;
+			servTyp.usesAgents[usedAgListView.SelectedIndices[0]].agentType = model_S.newElemType;
 			model_S.changed = true;
 
 			//   change actions
 			for (int x = 0; x < servTyp.actions.Count; x++)
 			{
-				Model_S.Action action = (Model_S.Action)(servTyp.actions[x]);
+				Model_S.Action action = servTyp.actions[x];
 				if (action.agentTypeOrParam == Model_S.ExtractOnlyName(nameC)) action.agentTypeOrParam = name;
 			}
 
@@ -227,7 +227,7 @@ namespace DedAn
 			// The name and the instances' actual slots of this parameter (one per element, after
 			// those of the parameters before it) are read before RemoveAt, because the selected
 			// index no longer refers to this entry afterwards.
-			string nameC = ((Model_S.UsedAgent)(servTyp.usesAgents[usedAgListView.SelectedIndices[0]])).formalActualParam;
+			string nameC = servTyp.usesAgents[usedAgListView.SelectedIndices[0]].formalActualParam;
 			int slots = Math.Max(1, servTyp.usesAgents[usedAgListView.SelectedIndices[0]].count), first = 0;
 			for (int x = 0; x < usedAgListView.SelectedIndices[0]; x++) first += Math.Max(1, servTyp.usesAgents[x].count);
 
@@ -248,7 +248,7 @@ namespace DedAn
 				repeat = false;
 
 				for (int x = 0; x < servTyp.actions.Count; x++)
-				if (((Model_S.Action)(servTyp.actions[x])).agentTypeOrParam == nameC)
+				if (servTyp.actions[x].agentTypeOrParam == nameC)
 				{
 					repeat = true;
 					servTyp.actions.RemoveAt(x);
@@ -261,12 +261,12 @@ namespace DedAn
 
 			for (int s = 0; s < model_S.serverVars.Count; s++)
 			{
-				Model_S.ServerVar serverVar = (Model_S.ServerVar)(model_S.serverVars[s]);
+				Model_S.ServerVar serverVar = model_S.serverVars[s];
 
 				if (serverVar.serverType == servTyp.name)
 				for (int i = 0; i < serverVar.servInstances.Count; i++)
 				{
-					Model_S.ServerInstance servInst = (Model_S.ServerInstance)(serverVar.servInstances[i]);
+					Model_S.ServerInstance servInst = serverVar.servInstances[i];
 
 					if (servInst.usedAgents.Count >= first + slots)
 						servInst.usedAgents.RemoveRange(first, slots);
@@ -294,7 +294,7 @@ namespace DedAn
 			// check name repetition
 
 			for (int x = 0; x < model_S.serverVars.Count; x++)
-				if (((Model_S.ServerVar)(model_S.serverVars[x])).name == model_S.newElemName)
+				if (model_S.serverVars[x].name == model_S.newElemName)
 				{
 					MessageBox.Show("Repeated name of server variable !",
 									model_S.newElemName,
@@ -402,7 +402,7 @@ namespace DedAn
 			}
 
 			for (int x = 0; x < model_S.agentTypes.Count; x++)
-				if (((Model_S.AgentType)model_S.agentTypes[x]).name == name)
+				if (model_S.agentTypes[x].name == name)
 				{
 					MessageBox.Show("Repeated agent type name !",
 									name,
@@ -582,7 +582,7 @@ namespace DedAn
 
 			// The row index is used directly on model_S.serverVars, so the list rows must stay in
 			// the same order as the model list.
-			Model_S.ServerVar serVar = (Model_S.ServerVar)model_S.serverVars[row];
+			Model_S.ServerVar serVar = model_S.serverVars[row];
 
 			if (serVar.servInstances.Count == 0)
 			{
@@ -625,11 +625,11 @@ namespace DedAn
 				if (serVar.count == 0)
 				{
 
-					ServParamsList SPDialog = new ServParamsList(serVar.name, serVar.serverType, (Model_S.ServerInstance)serVar.servInstances[0], model_S);
+					ServParamsList SPDialog = new ServParamsList(serVar.name, serVar.serverType, serVar.servInstances[0], model_S);
 
 					if (SPDialog.ShowDialog() != DialogResult.OK) return;
 
-					((Model_S.ServerInstance)serVar.servInstances[0]).iniState = model_S.newElemName;
+					serVar.servInstances[0].iniState = model_S.newElemName;
 	
 				}
 				else
@@ -652,7 +652,7 @@ namespace DedAn
 			// select server type in server listview
 
 			for (int x = 0; x < model_S.serverTypes.Count; x++)
-				if (((Model_S.ServerType)model_S.serverTypes[x]).name == serVar.serverType)
+				if (model_S.serverTypes[x].name == serVar.serverType)
 				{
 					servTypListView.SelectedIndices.Clear();
 					servTypListView.SelectedIndices.Add(x);
@@ -713,7 +713,7 @@ namespace DedAn
 
 			// The row index is used directly on model_S.agentVars, so the list rows must stay in
 			// the same order as the model list.
-			Model_S.AgentVar agVar = (Model_S.AgentVar)model_S.agentVars[row];
+			Model_S.AgentVar agVar = model_S.agentVars[row];
 
 			if (agVar.agInstances.Count == 0)
 			{
@@ -756,12 +756,12 @@ namespace DedAn
 				if (agVar.count == 0)
 				{
 
-					AgentIni IDialog = new AgentIni(agVar.name, agVar.agentType, (Model_S.AgentInstance)agVar.agInstances[0], model_S);
+					AgentIni IDialog = new AgentIni(agVar.name, agVar.agentType, agVar.agInstances[0], model_S);
 
 					if (IDialog.ShowDialog() != DialogResult.OK) return;
 
-					((Model_S.AgentInstance)agVar.agInstances[0]).iniServer = model_S.newElemName;
-					((Model_S.AgentInstance)agVar.agInstances[0]).iniService = model_S.newElem2Name;
+					agVar.agInstances[0].iniServer = model_S.newElemName;
+					agVar.agInstances[0].iniService = model_S.newElem2Name;
 
 				}
 				else
@@ -781,7 +781,7 @@ namespace DedAn
 			// select agent type in agent listview
 
 			for (int x = 0; x < model_S.agentTypes.Count; x++)
-				if (((Model_S.AgentType)model_S.agentTypes[x]).name == agVar.agentType)
+				if (model_S.agentTypes[x].name == agVar.agentType)
 				{
 					agTypListView.SelectedIndices.Clear();
 					agTypListView.SelectedIndices.Add(x);
@@ -829,7 +829,7 @@ namespace DedAn
 
 			for (int x = 0; x < model_S.serverVars.Count; x++)
 				if (x != servVarListView.SelectedIndices[0])
-					if (((Model_S.ServerVar)model_S.serverVars[x]).name == name)
+					if (model_S.serverVars[x].name == name)
 					{
 						MessageBox.Show("Repeated server variable name !",
 							name,
@@ -855,19 +855,19 @@ namespace DedAn
 			// for arrays check instance index
 			if (serVar.count > 0)
 				if (serVar.servInstances.Count > 0)
-					if (((Model_S.ServerInstance)serVar.servInstances[0]).servInd == 0)
-						((Model_S.ServerInstance)serVar.servInstances[0]).servInd = 1;
+					if (serVar.servInstances[0].servInd == 0)
+						serVar.servInstances[0].servInd = 1;
 
 			// propagate change to formal parameter of used servers: those of server instances in
 			// server view, of agent instances in agent view (as deleteServVarButton_Click does)
 			if (!agentView)
 			for (int s = 0; s < model_S.serverVars.Count; s++)
 			{
-				Model_S.ServerVar serVar2 = (Model_S.ServerVar)(model_S.serverVars[s]);
+				Model_S.ServerVar serVar2 = model_S.serverVars[s];
 
 				for (int i = 0; i < serVar2.servInstances.Count; i++)
 				{
-					Model_S.ServerInstance servInstance = (Model_S.ServerInstance)(serVar2.servInstances[i]);
+					Model_S.ServerInstance servInstance = serVar2.servInstances[i];
 
 					for (int u = 0; u < servInstance.usedServers.Count; u++)
 						if (((Model_S.UsedServer)(servInstance.usedServers[u])).formalActualParam == oldBare)
@@ -957,7 +957,7 @@ namespace DedAn
 			// check name repetition
 
 			for (int x = 0; x < model_S.agentVars.Count; x++)
-				if (((Model_S.AgentVar)(model_S.agentVars[x])).name == model_S.newElemName)
+				if (model_S.agentVars[x].name == model_S.newElemName)
 				{
 					MessageBox.Show("Repeated name of agent variable !",
 									model_S.newElemName,
@@ -999,7 +999,7 @@ namespace DedAn
 				return;
 			}
 
-			string varName = ((Model_S.ServerVar)(model_S.serverVars[servVarListView.SelectedIndices[0]])).name;
+			string varName = model_S.serverVars[servVarListView.SelectedIndices[0]].name;
 
 			// The name is read before RemoveAt, while the selected index still points to this
 			// variable.
@@ -1024,11 +1024,11 @@ namespace DedAn
 
 					for (int s = 0; s < model_S.serverVars.Count; s++)
 					{
-						Model_S.ServerVar serVar = (Model_S.ServerVar)(model_S.serverVars[s]);
+						Model_S.ServerVar serVar = model_S.serverVars[s];
 
 						for (int i = 0; i < serVar.servInstances.Count; i++)
 						{
-							Model_S.ServerInstance servInstance = (Model_S.ServerInstance)(serVar.servInstances[i]);
+							Model_S.ServerInstance servInstance = serVar.servInstances[i];
 
 							for (int u = 0; u < servInstance.usedServers.Count; u++)
 								if (((Model_S.UsedServer)(servInstance.usedServers[u])).formalActualParam == varName)
@@ -1046,14 +1046,14 @@ namespace DedAn
 
 					for (int a = 0; a < model_S.agentVars.Count; a++)
 					{
-						Model_S.AgentVar agVar = (Model_S.AgentVar)(model_S.agentVars[a]);
+						Model_S.AgentVar agVar = model_S.agentVars[a];
 
 						for (int i = 0; i < agVar.agInstances.Count; i++)
 						{
-							Model_S.AgentInstance agInstance = (Model_S.AgentInstance)(agVar.agInstances[i]);
+							Model_S.AgentInstance agInstance = agVar.agInstances[i];
 
 							for (int x = 0; x < agInstance.usedServers.Count; x++)
-								if (((Model_S.UsedServer)(agInstance.usedServers[x])).formalActualParam == varName)
+								if (agInstance.usedServers[x].formalActualParam == varName)
 								{
 									repeat = true;
 									agInstance.usedServers.RemoveAt(x);
@@ -1109,7 +1109,7 @@ namespace DedAn
 
 			for (int x = 0; x < model_S.agentVars.Count; x++)
 				if (x != agVarListView.SelectedIndices[0])
-					if (((Model_S.AgentVar)model_S.agentVars[x]).name == name)
+					if (model_S.agentVars[x].name == name)
 					{
 						MessageBox.Show("Repeated agent variable name !",
 							name,
@@ -1131,18 +1131,18 @@ namespace DedAn
 			// for arrays check instance index
 			if (agVar.count > 0)
 				if (agVar.agInstances.Count > 0)
-					if (((Model_S.AgentInstance)agVar.agInstances[0]).agInd == 0)
-						((Model_S.AgentInstance)agVar.agInstances[0]).agInd = 1;
+					if (agVar.agInstances[0].agInd == 0)
+						agVar.agInstances[0].agInd = 1;
 
 			// propagate change to formal parameter of used agents of servers
 			if (!agentView)
 				for (int s = 0; s < model_S.serverVars.Count; s++)
 				{
-					Model_S.ServerVar serVar2 = (Model_S.ServerVar)(model_S.serverVars[s]);
+					Model_S.ServerVar serVar2 = model_S.serverVars[s];
 
 					for (int i = 0; i < serVar2.servInstances.Count; i++)
 					{
-						Model_S.ServerInstance servInstance = (Model_S.ServerInstance)(serVar2.servInstances[i]);
+						Model_S.ServerInstance servInstance = serVar2.servInstances[i];
 
 						for (int u = 0; u < servInstance.usedAgents.Count; u++)
 							if (((Model_S.UsedAgent)(servInstance.usedAgents[u])).formalActualParam == oldBare)
@@ -1162,7 +1162,7 @@ namespace DedAn
 				return;
 			}
 
-			string varName = ((Model_S.AgentVar)(model_S.agentVars[agVarListView.SelectedIndices[0]])).name;
+			string varName = model_S.agentVars[agVarListView.SelectedIndices[0]].name;
 
 			// The model and the list view are removed at the same selected index to keep them
 			// aligned.
@@ -1186,11 +1186,11 @@ namespace DedAn
 
 					for (int s = 0; s < model_S.serverVars.Count; s++)
 					{
-						Model_S.ServerVar serVar = (Model_S.ServerVar)(model_S.serverVars[s]);
+						Model_S.ServerVar serVar = model_S.serverVars[s];
 
 						for (int i = 0; i < serVar.servInstances.Count; i++)
 						{
-							Model_S.ServerInstance servInstance = (Model_S.ServerInstance)(serVar.servInstances[i]);
+							Model_S.ServerInstance servInstance = serVar.servInstances[i];
 
 							for (int u = 0; u < servInstance.usedAgents.Count; u++)
 								if (((Model_S.UsedAgent)(servInstance.usedAgents[u])).formalActualParam == varName)
