@@ -566,12 +566,11 @@ namespace DedAn
                                         checkColl = checkColl.Length > formal2.Length ? checkColl.Substring(formal2.Length + 1) : "";
                                         if (checkColl != "")
                                         {
-                                            string coll = checkColl;
                                             int tmp = 0;
-                                            if (int.TryParse(coll, out tmp))
+                                            if (int.TryParse(checkColl, out tmp))
                                             {
                                                 if (tmp > 0) formalPairInd2 += tmp - 1;  // 0 goes with no _#
-                                                formal2 = formal2 + "_" + coll;
+                                                formal2 = formal2 + "_" + checkColl;
                                             }
                                         }
                                         string formalName = model_S.formalActualPairs[formalPairInd2].formalParam;
