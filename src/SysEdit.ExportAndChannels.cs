@@ -496,8 +496,8 @@ namespace DedAn
             tNode.AppendChild(sNode);
             tagNode = xmlDoc.CreateElement("target");
             attr = xmlDoc.CreateAttribute("ref");
-            // This target depends on this
-            // channel's bounds. The edge points to "wait" only when this channel created it.
+            // This target depends on this channel's bounds. The edge points to "wait" only when
+            // this channel created it.
             if (bounds != null) attr.Value = "wait";
             else attr.Value = "send";
             tagNode.Attributes.Append(attr);
