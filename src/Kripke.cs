@@ -2155,8 +2155,7 @@ namespace DedAn
 
             public Arrow CopyFrom()
             {
-                Arrow arr = new Arrow(this.fromConf, this.fromX, this.fromY);
-                return arr;
+                return new Arrow(this.fromConf, this.fromX, this.fromY);
             }
 
             public void setTo(int toX, int toY)

@@ -928,12 +928,7 @@ namespace DedAn
                 }
             }
 
-            // If no success was recorded, null is returned instead of a trail.
-            if (retVal == null)
-            {
-                return null;
-            }
-
+            // If no success was recorded, retVal is still null.
             return retVal;
         }
     }
