@@ -11,10 +11,12 @@ namespace DedAn.Tests
 {
     public class CodeViewTests
     {
-        static SysEdit Open(string model)
+        static SysEdit Open(string model) => OpenFile(TestModels.PathOf(model));
+
+        static SysEdit OpenFile(string path)
         {
             Model_S m = new Model_S();
-            m.modelFile = TestModels.PathOf(model);
+            m.modelFile = path;
             SysEdit form = new SysEdit(m, new PromelaText());
             form.Show();
             TestModels.Field<Button>(form, "reloadTXTbutton").PerformClick();
@@ -227,12 +229,8 @@ namespace DedAn.Tests
                 .Replace("sem[1] -> sem[2] <5>, sem[2] -> sem[1] <5>", bound)
                 .Replace("sem[2](sem[1], B, A).up,", "sem[2](sem[3], B, A).up, sem[3](sem[1], A, B).up,"));
             XmlDocument d = new XmlDocument();
-            using (SysEdit form = new SysEdit(new Model_S { modelFile = path }, new PromelaText()))
-            {
-                form.Show();
-                TestModels.Field<Button>(form, "reloadTXTbutton").PerformClick();
+            using (SysEdit form = OpenFile(path))
                 d.LoadXml(View(form, "viewUPPtoolStripMenuItem"));
-            }
             File.Delete(path);
             Assert.Equal(waits, string.Join(" ", d.SelectNodes("//location/@id").Cast<XmlNode>().Select(a => a.Value).Where(v => v.StartsWith("sem_")).OrderBy(v => v)));
         }

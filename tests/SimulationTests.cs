@@ -181,9 +181,7 @@ namespace DedAn.Tests
             File.WriteAllText(path, "system manyAgents;\nserver: S(agents a:Ag),\n  states {s},\n  services {go},\n  actions {\n    {a.this.go, this.s} -> {this.s}\n  };\nagent: Ag;\n"
                 + "servers " + string.Join(", ", r.Select(i => "s" + i + ":S")) + ";\nagents " + string.Join(", ", r.Select(i => "A" + i + ":Ag")) + ";\n"
                 + "init -> {\n" + string.Join(",\n", r.Select(i => "  s" + i + "(A" + i + ").s").Concat(r.Select(i => "  A" + i + ".s" + i + ".go"))) + "\n}\n");
-            Model_S m = new Model_S { modelFile = path, serverView = true };
-            ReadWrite.loadTXT_Server(ref m);
-            Kripke k = new Kripke(m);
+            Kripke k = new Kripke(TestModels.LoadFile(path));
             k.create_Bouded_model();
             k.add_Bounded_shpere(ref k.bounded_Model, ref k.configurations, ref k.toCheck);
             Assert.Equal(51, k.iniConf.actions.Count);

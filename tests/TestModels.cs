@@ -22,8 +22,14 @@ namespace DedAn.Tests
 
         internal static Model_S Load(string name)
         {
+            return LoadFile(PathOf(name));
+        }
+
+        /// <summary>Loads a model file in the server view.</summary>
+        internal static Model_S LoadFile(string path)
+        {
             Model_S model_S = new Model_S();
-            model_S.modelFile = PathOf(name);
+            model_S.modelFile = path;
             model_S.serverView = true;
             ReadWrite.loadTXT_Server(ref model_S);
             return model_S;

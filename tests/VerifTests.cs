@@ -168,8 +168,7 @@ namespace DedAn.Tests
             Directory.CreateDirectory(dir);
             File.WriteAllText(Path.Combine(dir, "m.txt"), model);
             File.WriteAllText(Path.Combine(dir, "t.txt"), trace);
-            Model_S m = new Model_S { modelFile = Path.Combine(dir, "m.txt"), serverView = true };
-            ReadWrite.loadTXT_Server(ref m);
+            Model_S m = TestModels.LoadFile(Path.Combine(dir, "m.txt"));
             Kripke k = new Kripke(m);
             new Vagabonds(null, m, k, false).create_Vagab_model();
             List<string> s = m.serverVars.SelectMany(v => v.servInstances.Select(i => i.servInd == 0 ? v.name : v.name + "[" + i.servInd + "]")).ToList();
@@ -338,8 +337,7 @@ namespace DedAn.Tests
             File.WriteAllText(path, "system stopOrGo;\nserver: S(agents a:Ag),\n  states {up, down},\n  services {go},\n  actions {\n"
                 + "    {a.this.go, this.up} -> {a.this.go, this.down},\n    {a.this.go, this.up} -> {this.down}\n  };\n"
                 + "agent: Ag;\nservers s:S;\nagents A:Ag;\ninit -> {\n  s(A).up,\n  A.s.go\n}\n");
-            Model_S m = new Model_S { modelFile = path, serverView = true };
-            ReadWrite.loadTXT_Server(ref m);
+            Model_S m = TestModels.LoadFile(path);
             Kripke k = new Kripke(m);
             k.create_Kripke_model();
             List<Kripke.Configuration> trail = new List<Kripke.Configuration> { k.iniConf.actions[1].newConf, k.iniConf };
