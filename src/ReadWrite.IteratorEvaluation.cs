@@ -57,7 +57,7 @@ namespace DedAn
                                 // to it.
                                 if (in_seq == 0)
                                     seq.numValues = new List<int>();
-                                else if (parsedIter.args[in_seq].value.type != preProcType.pptNumScalar)
+                                else if (seq.numValues == null)
                                 {
                                     ReadWrite.startWriting(" *** sequence elements types mismatch ", ReadWrite.lastSymbolStart - ReadWrite.spacesBefore);
                                     return null;
@@ -68,7 +68,7 @@ namespace DedAn
                             {
                                 if (in_seq == 0)
                                     seq.textValues = new List<string>();
-                                else if (parsedIter.args[in_seq].value.type != preProcType.pptTextScalar && parsedIter.args[in_seq].value.type != preProcType.pptBits)
+                                else if (seq.textValues == null || parsedIter.args[in_seq].value.type != preProcType.pptTextScalar && parsedIter.args[in_seq].value.type != preProcType.pptBits)
                                 {
                                     ReadWrite.startWriting(" *** sequence elements types mismatch ", ReadWrite.lastSymbolStart - ReadWrite.spacesBefore);
                                     return null;
@@ -101,7 +101,7 @@ namespace DedAn
                                 {
                                     if (in_seq == 0)
                                         seq.numValues = new List<int>();
-                                    else if (seqVal.type != preProcType.pptNumScalar)
+                                    else if (seq.numValues == null)
                                     {
                                         ReadWrite.startWriting(" *** numeric variable expeted ", ReadWrite.lastSymbolStart - ReadWrite.spacesBefore);
                                         return null;
@@ -112,7 +112,7 @@ namespace DedAn
                                 {
                                     if (in_seq == 0)
                                         seq.textValues = new List<string>();
-                                    else if (seqVal.type != preProcType.pptTextScalar && seqVal.type != preProcType.pptBits)
+                                    else if (seq.textValues == null || seqVal.type != preProcType.pptTextScalar && seqVal.type != preProcType.pptBits)
                                     {
                                         ReadWrite.startWriting(" *** text variable expeted ", ReadWrite.lastSymbolStart - ReadWrite.spacesBefore);
                                         return null;
@@ -126,7 +126,7 @@ namespace DedAn
                                 {
                                     if (in_seq == 0)
                                         seq.numValues = new List<int>();
-                                    else if (parsedIter.args[in_seq].usedVar.value.type != preProcType.pptNumScalar)
+                                    else if (seq.numValues == null)
                                     {
                                         ReadWrite.startWriting(" *** numeric variable expeted ", ReadWrite.lastSymbolStart - ReadWrite.spacesBefore);
                                         return null;
@@ -137,7 +137,7 @@ namespace DedAn
                                 {
                                     if (in_seq == 0)
                                         seq.textValues = new List<string>();
-                                    else if (parsedIter.args[in_seq].usedVar.value.type != preProcType.pptTextScalar && parsedIter.args[in_seq].usedVar.value.type != preProcType.pptBits)
+                                    else if (seq.textValues == null || parsedIter.args[in_seq].usedVar.value.type != preProcType.pptTextScalar && parsedIter.args[in_seq].usedVar.value.type != preProcType.pptBits)
                                     {
                                         ReadWrite.startWriting(" *** text variable expeted ", ReadWrite.lastSymbolStart - ReadWrite.spacesBefore);
                                         return null;
@@ -254,7 +254,7 @@ namespace DedAn
                             {
                                 if (in_seq == 0)
                                     seq.numValues = new List<int>();
-                                else if (value.textValues != null)
+                                else if (seq.numValues == null)
                                 {
                                     ReadWrite.startWriting(" *** text function expeted ", ReadWrite.lastSymbolStart - ReadWrite.spacesBefore);
                                     return null;
@@ -265,7 +265,7 @@ namespace DedAn
                             {
                                 if (in_seq == 0)
                                     seq.textValues = new List<string>();
-                                else if (value.numValues != null)
+                                else if (seq.textValues == null)
                                 {
                                     ReadWrite.startWriting(" *** numeric function expeted ", ReadWrite.lastSymbolStart - ReadWrite.spacesBefore);
                                     return null;

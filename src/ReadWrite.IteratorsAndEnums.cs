@@ -159,6 +159,12 @@ namespace DedAn
                         for (cc = c; cc < this.iterList.Count; cc++)
                         {
                             this.iterList[cc].variable.value = EvaluateIterator(this.iterList[cc].parsedIter.args[0]);
+                            // A null result has been noted; it ends the whole iteration.
+                            if (this.iterList[cc].variable.value == null)
+                            {
+                                this.iterList[0].currentIter = this.iterList[0].maxIter + 1;
+                                return;
+                            }
                             // A scalar has maxIter 0, so the next step always carries past it to
                             // the next enclosing loop.
                             if ((this.iterList[cc].variable.value.type == preProcType.pptNumScalar) || (this.iterList[cc].variable.value.type == preProcType.pptTextScalar) || (this.iterList[cc].variable.value.type == preProcType.pptBits))

@@ -93,11 +93,12 @@ namespace DedAn
                 arg = new ParsedIter(ParsedIter.argKind.piFun, fun);
                 arg.args = new List<ParsedIter>();
                 // Function arguments are parsed recursively, so nested calls and sequences are
-                // allowed as arguments. A null from a failed nested parse is still added to the
-                // list before the separator check.
+                // allowed as arguments. A failed nested parse has written its note and ends this
+                // one.
                 while (symbol.kind != SymbolType.STparClose)
                 {
                     arg.args.Add(ParseIterArg(model_S));
+                    if (arg.args[arg.args.Count - 1] == null) return null;
                     if (symbol.kind != SymbolType.STcomma && symbol.kind != SymbolType.STparClose)
                     {
                         inIterator = false;
@@ -147,6 +148,7 @@ namespace DedAn
                 while (symbol.kind != SymbolType.STparClose)
                 {
                     arg.args.Add(ParseIterArg(model_S));
+                    if (arg.args[arg.args.Count - 1] == null) return null;
                     // One element that is itself a sequence makes this a tuple sequence, e.g.
                     // ((1,2),(3,4)); a set element makes a set sequence. Only the first element
                     // decides the kind, so later elements are not checked against it.

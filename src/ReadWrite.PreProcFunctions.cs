@@ -617,10 +617,10 @@ namespace DedAn
                             startWriting(" *** second and third parameter must be greater than 0 in $subset ", lastSymbolStart - spacesBefore);
                             return null;
                         }
-                        // Here the bounds must be strictly less than the size, unlike $subseq. A
-                        // three-element set only accepts indexes 1 and 2.
-                        if (backgroundValues[1].numValue >= backgroundValues[0].numValues.Count ||
-                            backgroundValues[2].numValue >= backgroundValues[0].numValues.Count)
+                        // The bounds may not exceed the size: a three-element set accepts indexes
+                        // 1 to 3.
+                        if (backgroundValues[1].numValue > backgroundValues[0].numValues.Count ||
+                            backgroundValues[2].numValue > backgroundValues[0].numValues.Count)
                         {
                             startWriting(" *** second and third parameter must not exceed set or sequence size in $subsets ", lastSymbolStart - spacesBefore);
                             return null;

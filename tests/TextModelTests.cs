@@ -179,13 +179,33 @@ namespace DedAn.Tests
         [InlineData("@Z = $newel($union(1,2))", "*** parameter should come from $subsets or $subset in $newel")]
         [InlineData("@Z = (1, $elseq((\"a\"), 1))", "*** sequence elements types mismatch")]
         [InlineData("@Z = ($number(\"a\"), 2)", "*** parameter cannot be converted to $number")]
+        [InlineData("@Z = $number($newel($subset((1,2),1,2)))", "*** parameter cannot be converted to $number")]
         public void PreprocessorNotesBadValues(string line, string note)
         {
+            Assert.Contains(note, Expanded("parameters(@N = num)\n" + line + "\nagent: Ag;\n"));
+        }
+
+        /// <summary>The expansion of a model that includes a file of this text with parameter 4.</summary>
+        static string Expanded(string included)
+        {
             string dir = Folder(), main = Path.Combine(dir, "main.txt");
-            File.WriteAllText(Path.Combine(dir, "inc.txt"), "parameters(@N = num)\n" + line + "\nagent: Ag;\n");
+            File.WriteAllText(Path.Combine(dir, "inc.txt"), included);
             File.WriteAllText(main, "#INCLUDE inc.txt parameters(4)\n");
             ReadWrite.CompleteFile(new Model_S(), main);
-            Assert.Contains(note, File.ReadAllText(Path.Combine(dir, "tmp_f.txt")));
+            return File.ReadAllText(Path.Combine(dir, "tmp_f.txt"));
+        }
+
+        /// <summary>An iterator sequence mixing numbers and texts, or with an unreadable first element, is noted.</summary>
+        [Theory]
+        [InlineData("<@i = (2, \"a\")>", "*** sequence elements types mismatch")]
+        [InlineData("<@i = (\"a\", 2)>", "*** sequence elements types mismatch")]
+        [InlineData("<@k = (2, 4)> <@i = (\"a\", @k)>", "*** numeric variable expeted")]
+        [InlineData("<@i = (\"a\", @N)>", "*** numeric variable expeted")]
+        [InlineData("<@i = (\"a\", $add(1, 2))>", "*** text function expeted")]
+        [InlineData("<@i = (@M, 2)>", "*** variable not found in iterator definition")]
+        public void PreprocessorNotesBadIteratorSequences(string iterator, string note)
+        {
+            Assert.Contains(note, Expanded(File.ReadAllText(TestModels.PathOf("ppSem")).Replace("<@i = (2, 4..5)>", iterator)));
         }
 
         [Fact]
