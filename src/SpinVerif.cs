@@ -504,9 +504,9 @@ namespace DedAn
 						string freq;
 
 						if(fairCheckBox.Checked)
-							freq = "";
-						else
 							freq = " -f";
+						else
+							freq = "";
 
 						if(stepCheckBox.Checked)
 						{

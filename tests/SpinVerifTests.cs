@@ -14,7 +14,7 @@ namespace DedAn.Tests
         /// Presses RUN with every row ticked, in a fresh temporary directory: on the model's own Promela
         /// (tmp.pml) when pml is null, else on a file of that text. Returns the rows' results and trail names.
         /// </summary>
-        static string[] Run(string model, string pml, out List<string> seen)
+        static string[] Run(string model, string pml, out List<string> seen, bool fair = true)
         {
             string dir = Path.Combine(Path.GetTempPath(), "spinverif-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
@@ -22,6 +22,7 @@ namespace DedAn.Tests
             form.Show();
             TestModels.Field<TextBox>(form, "filePathTextBox").Text = dir;
             TestModels.Field<CheckBox>(form, "tempFileCheckBox").Checked = pml == null;
+            TestModels.Field<CheckBox>(form, "fairCheckBox").Checked = fair;
             if (pml != null)
             {
                 File.WriteAllText(Path.Combine(dir, "m.pml"), pml);
@@ -65,6 +66,17 @@ namespace DedAn.Tests
             // two claims, neither named after a row: pan refuses -NSem_1_dd
             Run("twoSemDeadlock", "active proctype p() { skip }\nltl q { []true }\nltl r { []true }\n", out var seen);
             Assert.Equal(new[] { "Sem[1]: PAN exit code 1" }, seen);
+        }
+
+        // "once" is always enabled until it runs: only an unfair run never ends it
+        [Theory]
+        [InlineData(true, "Ok")]
+        [InlineData(false, "Deadlock m_Sem_1_dd.trail")]
+        public void FairnessBoxDecidesWhetherPanRunsFair(bool fair, string result)
+        {
+            string pml = "bool done;\nbit n;\nactive proctype loop() { do :: n = 1 - n od }\nactive proctype once() { done = true }\n"
+                + "ltl Sem_1_dd { <>done }\nltl Sem_2_dd { <>done }\n";
+            Assert.Equal(result, Run("twoSemDeadlock", pml, out var seen, fair)[0]);
         }
 
         [Theory]
