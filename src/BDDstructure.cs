@@ -164,8 +164,13 @@ namespace DedAn
             // and instances are numbered from 1.
             int ban = variablesCount(servNr + 1);
             int maxStateNr = 0;
+            // An indexed service takes one code per index.
             for (int i = 0; i < model_S.serverTypes.Count; i++)
-                if (model_S.serverTypes[i].services.Count > maxStateNr) maxStateNr = model_S.serverTypes[i].services.Count;
+            {
+                int codes = 0;
+                foreach (Model_S.Service service in model_S.serverTypes[i].services) codes += service.count == 0 ? 1 : service.count;
+                if (codes > maxStateNr) maxStateNr = codes;
+            }
             // Service codes also start at 1, so room is made for code 0 as "no service".
             int stan = variablesCount(maxStateNr + 1);
             int servCounter = 1;
@@ -557,6 +562,32 @@ namespace DedAn
                 bddAllActions = bdd.Or(bddAllActions, bddAction.actAction);
             }
 
+            // A start message that no action names gets its codes here, as the actions' messages
+            // get them above.
+            foreach (BDDagent agentVar in bddAgents)
+            {
+                Model_S.AgentInstance ini = agentVar.agVar.agInstances[agentVar.agInd == 0 ? 0 : agentVar.agInd - 1];
+                if (agentVar.messageMap.ContainsKey(ini.iniServer + "+" + ini.iniService)) continue;
+                string serv = ini.iniServer, service = ini.iniService;
+                int servInd = 0, serviceInd = 0;
+                Model_S.ExtractNameInd(ref serv, ref servInd);
+                Model_S.ExtractNameInd(ref service, ref serviceInd);
+                if (!agentVar.servMap.ContainsKey(ini.iniServer))
+                {
+                    agentVar.servMap[ini.iniServer] = new BDDagent.BDDserv(serv, servInd, serverMap[ini.iniServer].code, serverMap[ini.iniServer], this,
+                        agentVar.bddServVariables, agentVar.bddServVariablesP);
+                    agentVar.servList.Add(agentVar.servMap[ini.iniServer]);
+                }
+                if (!agentVar.serviceMap.ContainsKey(ini.iniService))
+                {
+                    agentVar.serviceMap[ini.iniService] = new BDDagent.BDDservice(service, serviceInd, serverMap[ini.iniServer].servicesMap[ini.iniService].code, this,
+                        agentVar.bddServiceVariables, agentVar.bddServiceVariablesP);
+                    agentVar.serviceList.Add(agentVar.serviceMap[ini.iniService]);
+                }
+                BDDagent.BDDmess iniMessage = new BDDagent.BDDmess(agentVar.servMap[ini.iniServer], agentVar.serviceMap[ini.iniService], this, bdd);
+                agentVar.messageMap[ini.iniServer + "+" + ini.iniService] = iniMessage;
+                agentVar.bddMessages = bdd.Or(agentVar.bddMessages, bdd.Exists(iniMessage.bddMessage, agentVar.selMessage));
+            }
             // Start message of each agent instance. agInd 0 stands for an unindexed agent and uses
             // its first instance. Otherwise instance agInd - 1 is used.
             foreach (BDDagent agentVar in bddAgents)
