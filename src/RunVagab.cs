@@ -1403,40 +1403,41 @@ namespace DedAn
                         {
                             verifier.Check_action(ref p2Ptr, p2Ptr.level, ref maxLevelTmp, ref maxStatesTmp,
                                     ref configurationsTmp, ref toCheckTmp);
-                            // Reduction applies when there is more than one action and none of
-                            // ptr's successors is on the path. Pairs of actions that differ in
+                            // Reduction thins the actions of the successor just expanded, before
+                            // the walk chooses among them. It applies when there is more than one
+                            // action and none of p2Ptr's successors is on the path. Pairs of actions that differ in
                             // both server and target server are thinned out. An action of an
                             // unwatched server gives way to one of a watched server; otherwise the
                             // later action of the pair is removed. After action k is removed, the
                             // inner scan restarts from index 0 for the action now in slot k.
                             bool containPath = false;
-                            if (reduction && ptr.actions.Count > 1)
+                            if (reduction && p2Ptr.actions.Count > 1)
                             {
                                 for (int n2 = 0; n2 < path.Count && !containPath; n2++)
                                 {
-                                    for (int k = 0; k < ptr.actions.Count && !containPath; k++)
+                                    for (int k = 0; k < p2Ptr.actions.Count && !containPath; k++)
                                     {
-                                        if (ptr.actions[k].newConf.Equals(path[n2]))
+                                        if (p2Ptr.actions[k].newConf.Equals(path[n2]))
                                             containPath = true;
                                     }
                                 }
                                 if (!containPath)
                                 {
-                                    for (int k = 0; k < ptr.actions.Count; k++)
+                                    for (int k = 0; k < p2Ptr.actions.Count; k++)
                                     {
-                                        for (int k2 = k + 1; k2 < ptr.actions.Count; k2++)
-                                            if (ptr.actions[k].servInd != ptr.actions[k2].servInd && ptr.actions[k].newServInd != ptr.actions[k2].newServInd)
+                                        for (int k2 = k + 1; k2 < p2Ptr.actions.Count; k2++)
+                                            if (p2Ptr.actions[k].servInd != p2Ptr.actions[k2].servInd && p2Ptr.actions[k].newServInd != p2Ptr.actions[k2].newServInd)
                                             {
-                                                if (!servList.Contains(ptr.actions[k].servInd) && servList.Contains(ptr.actions[k2].servInd))
+                                                if (!servList.Contains(p2Ptr.actions[k].servInd) && servList.Contains(p2Ptr.actions[k2].servInd))
                                                 {
-                                                    ptr.actions.RemoveAt(k);
+                                                    p2Ptr.actions.RemoveAt(k);
                                                     k2 = -1;
-                                                    if (k >= ptr.actions.Count)
+                                                    if (k >= p2Ptr.actions.Count)
                                                         break;
                                                 }
                                                 else
                                                 {
-                                                    ptr.actions.RemoveAt(k2);
+                                                    p2Ptr.actions.RemoveAt(k2);
                                                     k2--;
                                                 }
                                             }
@@ -1985,35 +1986,35 @@ namespace DedAn
                     // Reduction as in secondVagabondServ, except that the cycle test uses
                     // EqualsTimed when timed, and the preference goes to actions of watched
                     // agents.
-                    if (reduction && ptr.actions.Count > 1)
+                    if (reduction && p2Ptr.actions.Count > 1)
                     {
                         bool containPath = false;
                         for (int n2 = 0; n2 < path.Count && !containPath; n2++)
                         {
-                            for (int k = 0; k < ptr.actions.Count && !containPath; k++)
+                            for (int k = 0; k < p2Ptr.actions.Count && !containPath; k++)
                             {
-                                if (!timed && ptr.actions[k].newConf.Equals(path[n2])
-                                        || timed && ptr.actions[k].newConf.EqualsTimed(path[n2]))
+                                if (!timed && p2Ptr.actions[k].newConf.Equals(path[n2])
+                                        || timed && p2Ptr.actions[k].newConf.EqualsTimed(path[n2]))
                                     containPath = true;
                             }
                         }
                         if (!containPath)
                         {
-                            for (int k = 0; k < ptr.actions.Count; k++)
+                            for (int k = 0; k < p2Ptr.actions.Count; k++)
                             {
-                                for (int k2 = k + 1; k2 < ptr.actions.Count; k2++)
-                                    if (ptr.actions[k].servInd != ptr.actions[k2].servInd && ptr.actions[k].newServInd != ptr.actions[k2].newServInd)
+                                for (int k2 = k + 1; k2 < p2Ptr.actions.Count; k2++)
+                                    if (p2Ptr.actions[k].servInd != p2Ptr.actions[k2].servInd && p2Ptr.actions[k].newServInd != p2Ptr.actions[k2].newServInd)
                                     {
-                                        if (!agList.Contains(ptr.actions[k].agInd) && agList.Contains(ptr.actions[k2].agInd))
+                                        if (!agList.Contains(p2Ptr.actions[k].agInd) && agList.Contains(p2Ptr.actions[k2].agInd))
                                         {
-                                            ptr.actions.RemoveAt(k);
+                                            p2Ptr.actions.RemoveAt(k);
                                             k2 = -1;
-                                            if (k >= ptr.actions.Count)
+                                            if (k >= p2Ptr.actions.Count)
                                                 break;
                                         }
                                         else
                                         {
-                                            ptr.actions.RemoveAt(k2);
+                                            p2Ptr.actions.RemoveAt(k2);
                                             k2--;
                                         }
                                     }
@@ -2487,34 +2488,34 @@ namespace DedAn
                             verifier.Check_action(ref p2Ptr, p2Ptr.level, ref maxLevelTmp, ref maxStatesTmp,
                                 ref configurationsTmp, ref toCheckTmp);
                             // Reduction as in agDeadlock, with the cycle test by Equals only.
-                            if (reduction && ptr.actions.Count > 1)
+                            if (reduction && p2Ptr.actions.Count > 1)
                             {
                                 bool containPath = false;
                                 for (int n2 = 0; n2 < path.Count && !containPath; n2++)
                                 {
-                                    for (int k = 0; k < ptr.actions.Count && !containPath; k++)
+                                    for (int k = 0; k < p2Ptr.actions.Count && !containPath; k++)
                                     {
-                                        if (ptr.actions[k].newConf.Equals(path[n2]))
+                                        if (p2Ptr.actions[k].newConf.Equals(path[n2]))
                                             containPath = true;
                                     }
                                 }
                                 if (!containPath)
                                 {
-                                    for (int k = 0; k < ptr.actions.Count; k++)
+                                    for (int k = 0; k < p2Ptr.actions.Count; k++)
                                     {
-                                        for (int k2 = k + 1; k2 < ptr.actions.Count; k2++)
-                                            if (ptr.actions[k].servInd != ptr.actions[k2].servInd && ptr.actions[k].newServInd != ptr.actions[k2].newServInd)
+                                        for (int k2 = k + 1; k2 < p2Ptr.actions.Count; k2++)
+                                            if (p2Ptr.actions[k].servInd != p2Ptr.actions[k2].servInd && p2Ptr.actions[k].newServInd != p2Ptr.actions[k2].newServInd)
                                             {
-                                                if (!agList.Contains(ptr.actions[k].agInd) && agList.Contains(ptr.actions[k2].agInd))
+                                                if (!agList.Contains(p2Ptr.actions[k].agInd) && agList.Contains(p2Ptr.actions[k2].agInd))
                                                 {
-                                                    ptr.actions.RemoveAt(k);
+                                                    p2Ptr.actions.RemoveAt(k);
                                                     k2 = -1;
-                                                    if (k >= ptr.actions.Count)
+                                                    if (k >= p2Ptr.actions.Count)
                                                         break;
                                                 }
                                                 else
                                                 {
-                                                    ptr.actions.RemoveAt(k2);
+                                                    p2Ptr.actions.RemoveAt(k2);
                                                     k2--;
                                                 }
                                             }
@@ -3007,34 +3008,34 @@ namespace DedAn
                             ref verifier.configurations, ref verifier.toCheck);
 
                         // Reduction as in agDeadlock, with the cycle test by Equals only.
-                        if (reduction && ptr.actions.Count > 1)
+                        if (reduction && p2Ptr.actions.Count > 1)
                         {
                             bool containPath = false;
                             for (int n2 = 0; n2 < path.Count && !containPath; n2++)
                             {
-                                for (int k = 0; k < ptr.actions.Count && !containPath; k++)
+                                for (int k = 0; k < p2Ptr.actions.Count && !containPath; k++)
                                 {
-                                    if (ptr.actions[k].newConf.Equals(path[n2]))
+                                    if (p2Ptr.actions[k].newConf.Equals(path[n2]))
                                         containPath = true;
                                 }
                             }
                             if (!containPath)
                             {
-                                for (int k = 0; k < ptr.actions.Count; k++)
+                                for (int k = 0; k < p2Ptr.actions.Count; k++)
                                 {
-                                    for (int k2 = k + 1; k2 < ptr.actions.Count; k2++)
-                                        if (ptr.actions[k].servInd != ptr.actions[k2].servInd && ptr.actions[k].newServInd != ptr.actions[k2].newServInd)
+                                    for (int k2 = k + 1; k2 < p2Ptr.actions.Count; k2++)
+                                        if (p2Ptr.actions[k].servInd != p2Ptr.actions[k2].servInd && p2Ptr.actions[k].newServInd != p2Ptr.actions[k2].newServInd)
                                         {
-                                            if (!agList.Contains(ptr.actions[k].agInd) && agList.Contains(ptr.actions[k2].agInd))
+                                            if (!agList.Contains(p2Ptr.actions[k].agInd) && agList.Contains(p2Ptr.actions[k2].agInd))
                                             {
-                                                ptr.actions.RemoveAt(k);
+                                                p2Ptr.actions.RemoveAt(k);
                                                 k2 = -1;
-                                                if (k >= ptr.actions.Count)
+                                                if (k >= p2Ptr.actions.Count)
                                                     break;
                                             }
                                             else
                                             {
-                                                ptr.actions.RemoveAt(k2);
+                                                p2Ptr.actions.RemoveAt(k2);
                                                 k2--;
                                             }
                                         }

@@ -1736,7 +1736,7 @@ namespace DedAn
 						for(int k=0; k<cnt; k++)
 						{
 							Model_S.AgentInstance agentI = agentV.agInstances[k];
-							varS = agentV.name;
+							varS = agentV.agentType;
 							if(agentV.agInstances.Count > 1) 
 								varS = varS + "(" + (agentI.agInd + numArrayTravInts) + ",";
 							else varS = varS + "(" + (numArrayTravInts + 1) + ",";

@@ -868,6 +868,11 @@ namespace DedAn
         /// <param name="bounds">The time bounds for the channel</param>
         private void AddToChannel(Model_S.ServerVar servVar, ref XmlDocument xmlDoc, ref XmlNode varChanNode, Model_S.ChanBounds bounds)
         {
+            // Sender instances are numbered from 1 to the count of the sending server variable.
+            int fromCount = 0;
+            foreach (Model_S.ServerVar fromVar in model_S.serverVars)
+                if (fromVar.name == bounds.serverFrom)
+                    fromCount = fromVar.count;
             // A from-instance of 0 with no modulo means the from-server as a whole, and it is
             // recorded under instance 0.
             if (bounds.servFromInst == 0 && bounds.moduloFrom == 0)
@@ -889,11 +894,9 @@ namespace DedAn
 
             else if (bounds.moduloFrom > 0 && !bounds.exceptFrom)
             { // Add all instances comply with modulo where place is from 1 to modulo
-                // Instances are numbered from 1 to servVar.count. The count comes from the to-side
-                // server variable, not from the from-server. An instance is chosen when i %
-                // moduloFrom equals servFromInst % moduloFrom. With moduloFrom 3, servFromInst 1 and count 7,
-                // instances 1, 4 and 7 are chosen.
-                for (int i = 1; i <= servVar.count; i++)
+                // An instance is chosen when i % moduloFrom equals servFromInst % moduloFrom. With
+                // moduloFrom 3, servFromInst 1 and count 7, instances 1, 4 and 7 are chosen.
+                for (int i = 1; i <= fromCount; i++)
                     if ((i % bounds.moduloFrom == bounds.servFromInst % bounds.moduloFrom) && !ChannelInList(servVar.name, bounds.servToInst, bounds.serverFrom, i))
                     {
                         int numPars = AddInstToChannel(i, ref xmlDoc, ref varChanNode, bounds);
@@ -904,7 +907,7 @@ namespace DedAn
             else if (bounds.moduloFrom == 0 && bounds.exceptFrom)
             { // Add all instances except the given one
                 // Every instance from 1 to count except servFromInst is chosen.
-                for (int i = 1; i <= servVar.count; i++)
+                for (int i = 1; i <= fromCount; i++)
                     if (i != bounds.servFromInst && !ChannelInList(servVar.name, bounds.servToInst, bounds.serverFrom, i))
                     {
                         int numPars = AddInstToChannel(i, ref xmlDoc, ref varChanNode, bounds);
@@ -916,7 +919,7 @@ namespace DedAn
             { // Add all instances not complying with modulo where place is from 1 to modulo
                 // The complement of the modulo case. With moduloFrom 3, servFromInst 1 and count
                 // 7, instances 2, 3, 5 and 6 are chosen.
-                for (int i = 1; i <= servVar.count; i++)
+                for (int i = 1; i <= fromCount; i++)
                     if ((i % bounds.moduloFrom != bounds.servFromInst % bounds.moduloFrom) && !ChannelInList(servVar.name, bounds.servToInst, bounds.serverFrom, i))
                     {
                         int numPars = AddInstToChannel(i, ref xmlDoc, ref varChanNode, bounds);

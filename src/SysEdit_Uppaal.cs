@@ -1146,7 +1146,7 @@ namespace DedAn
                             // except, then except with modulo. The first match decides the channel
                             // of this instance.
                             foreach (Model_S.ChanBounds b in model_S.channelBounds)
-                                if (!done && sv.name == b.serverTo && si.servInd == b.servToInst && b.moduloTo == 0 && b.serverFrom == "")
+                                if (!done && sv.name == b.serverTo && si.servInd == b.servToInst && b.moduloTo == 0 && !b.exceptTo && b.serverFrom == "")
                                 {
                                     nTem = d.CreateElement("template");
                                     n.AppendChild(nTem);
@@ -1156,7 +1156,7 @@ namespace DedAn
                                 }
                             if (!done)
                                 foreach (Model_S.ChanBounds b in model_S.channelBounds)
-                                    if (!done && sv.name == b.serverTo && b.moduloTo != 0 && si.servInd % b.moduloTo == b.servToInst % b.moduloTo && b.serverFrom == "")
+                                    if (!done && sv.name == b.serverTo && b.moduloTo != 0 && !b.exceptTo && si.servInd % b.moduloTo == b.servToInst % b.moduloTo && b.serverFrom == "")
                                     {
                                         nTem = d.CreateElement("template");
                                         n.AppendChild(nTem);
@@ -1166,7 +1166,7 @@ namespace DedAn
                                     }
                             if (!done)
                                 foreach (Model_S.ChanBounds b in model_S.channelBounds)
-                                    if (!done && sv.name == b.serverTo && b.exceptTo && si.servInd != b.servToInst && b.serverFrom == "")
+                                    if (!done && sv.name == b.serverTo && b.exceptTo && b.moduloTo == 0 && si.servInd != b.servToInst && b.serverFrom == "")
                                     {
                                         nTem = d.CreateElement("template");
                                         n.AppendChild(nTem);
@@ -1376,14 +1376,16 @@ namespace DedAn
                         string iSer = av.agInstances[0].iniServer;
                         int ii = 0;
                         Model_S.ExtractNameInd(ref iSer, ref ii);
-                        if (ii > 0)
-                            iSer = iSer + "_" + ii.ToString();
+                        string serverTy = "";
+                        foreach (Model_S.ServerVar ss in model_S.serverVars)
+                            if (ss.name == iSer)
+                                serverTy = ss.serverType;
                         string iService = av.agInstances[0].iniService;
                         ii = 0;
                         Model_S.ExtractNameInd(ref iService, ref ii);
                         if (ii > 0)
                             iService = iService + "_" + ii.ToString();
-                        sParam += "=" + iSer + "_" + iService + "_;\n";
+                        sParam += "=" + serverTy + "_" + iService + "_;\n";
 
                     }
                     else

@@ -282,6 +282,11 @@ namespace DedAn
 		// adds timed channels to list
 		private void AddToChannel(Model_S.ServerVar servVar, Model_S.ChanBounds bounds)
 			{
+			// Sender instances run from 1 through the count of the sending variable.
+			int fromCount= 0;
+			foreach (Model_S.ServerVar fromVar in model_S.serverVars)
+				if (fromVar.name == bounds.serverFrom)
+					fromCount= fromVar.count;
 			// This branch matches whenever servFromInst and moduloFrom are both 0, whatever
 			// exceptFrom is. It adds one channel from the sending variable as a whole.
 			if (bounds.servFromInst == 0 && bounds.moduloFrom == 0)
@@ -302,9 +307,8 @@ namespace DedAn
 				}
 			else if (bounds.moduloFrom > 0 && !bounds.exceptFrom)
 				{
-				// Indices run from 1 through servVar.count, the count of the target variable.
-				// Example: moduloFrom 3, servFromInst 1 and count 7 select 1, 4 and 7.
-				for (int i= 1; i<=servVar.count; i++)
+				// Example: moduloFrom 3, servFromInst 1 and a sender count of 7 select 1, 4 and 7.
+				for (int i= 1; i<=fromCount; i++)
 					if (i%bounds.moduloFrom == bounds.servFromInst%bounds.moduloFrom &&
 						!ChannelInList(servVar.name, bounds.servToInst, bounds.serverFrom, i))
 						{
@@ -315,7 +319,7 @@ namespace DedAn
 			else if (bounds.moduloFrom == 0 && bounds.exceptFrom)
 				{
 				// All indices from 1 through count except servFromInst.
-				for (int i= 1; i<=servVar.count; i++)
+				for (int i= 1; i<=fromCount; i++)
 					if (i != bounds.servFromInst &&
 						!ChannelInList(servVar.name, bounds.servToInst, bounds.serverFrom, i))
 						{
@@ -327,7 +331,7 @@ namespace DedAn
 				{
 				// Indices whose remainder differs from servFromInst. Example: moduloFrom 3,
 				// servFromInst 1 and count 7 select 2, 3, 5 and 6.
-				for (int i= 1; i<=servVar.count; i++)
+				for (int i= 1; i<=fromCount; i++)
 					if (i%bounds.moduloFrom != bounds.servFromInst%bounds.moduloFrom &&
 						!ChannelInList(servVar.name, bounds.servToInst, bounds.serverFrom, i))
 						{
@@ -418,7 +422,7 @@ namespace DedAn
 							// The first match wins, and done blocks the later searches.
 							foreach (Model_S.ChanBounds cb in model_S.channelBounds)
 								if (!done && sv.name == cb.serverTo && si.servInd == cb.servToInst &&
-									cb.moduloTo == 0 && cb.serverFrom == "")
+									cb.moduloTo == 0 && !cb.exceptTo && cb.serverFrom == "")
 									{
 									done= true;
 									AddToChannelList(sv.name, si.servInd, "", 0, cb, 0);
@@ -427,7 +431,7 @@ namespace DedAn
 							// case no specification 'var{modulo/inst}'
 							if (!done)
 								foreach (Model_S.ChanBounds cb in model_S.channelBounds)
-									if (!done && sv.name == cb.serverTo && cb.moduloTo != 0 &&
+									if (!done && sv.name == cb.serverTo && cb.moduloTo != 0 && !cb.exceptTo &&
 										si.servInd%cb.moduloTo == cb.servToInst%cb.moduloTo && cb.serverFrom == "")
 										{
 										done= true;
@@ -437,7 +441,7 @@ namespace DedAn
 							// case no specification 'var~{inst}'
 							if (!done)
 								foreach (Model_S.ChanBounds cb in model_S.channelBounds)
-									if (!done && sv.name == cb.serverTo && cb.exceptTo &&
+									if (!done && sv.name == cb.serverTo && cb.exceptTo && cb.moduloTo == 0 &&
 										si.servInd != cb.servToInst && cb.serverFrom == "")
 										{
 										done= true;
@@ -1114,10 +1118,10 @@ namespace DedAn
 				// verification of servers, trail in reverse direction means agent trail
 				List<string> ags= new List<string>();
 				// Agents are collected from the messages of the trail's first configuration that
-				// are addressed to a server in lastList.
+				// are addressed to a server in lastList; messages without a server are skipped.
 				for (int i= 0; i<lastTrail[0].messages.Length; i++)
 					{
-					if (Model_S.In(lastTrail[0].messages[i].serv.name, lastList))
+					if (lastTrail[0].messages[i].serv != null && Model_S.In(lastTrail[0].messages[i].serv.name, lastList))
 						ags.Add(lastTrail[0].messages[i].ag.name);
 					}
 

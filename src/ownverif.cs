@@ -789,14 +789,14 @@ namespace DedAn
 					fromSaved = false;
 			
 			// The current list becomes the reference for the next click, whether or not the saved
-			// result was used.
+			// result was used; a result computed here is saved with it.
 			lastServList = list;
 				
 			Configuration conf;
 			if(fromSaved)
 				conf = lastTrail;
 			else			
-				conf = verifier.servDeadlock(list);
+				conf = lastTrail = verifier.servDeadlock(list);
 				
 		    d2 = DateTime.Now;
 				statVerif = (Convert.ToDouble(statVerif)*s + (d2.Subtract(d1)).TotalSeconds)/(s+1); s++; d1 = d2;
@@ -927,6 +927,11 @@ namespace DedAn
 					conf = verifier.agTermination2(list);
 				else
 					conf = verifier.agPossTerm(list);
+				if(!fromSaved)
+				{
+					lastTrail = conf;
+					lastExample = verifier.exampleTerm;
+				}
 
 		        d2 = DateTime.Now;
 				statVerif = (Convert.ToDouble(statVerif)*s + (d2.Subtract(d1)).TotalSeconds)/(s+1); s++; d1 = d2;
@@ -1158,7 +1163,7 @@ namespace DedAn
 			if(fromSaved)
 				conf = lastTrail;
 			else			
-				conf = verifier.servDeadlock(list);
+				conf = lastTrail = verifier.servDeadlock(list);
 
 		    d2 = DateTime.Now;
 				statVerif = (Convert.ToDouble(statVerif)*s + (d2.Subtract(d1)).TotalSeconds)/(s+1); s++; d1 = d2;
@@ -1204,10 +1209,11 @@ namespace DedAn
 				
 				List<String> list1 = new List<String>();
                 // list2[0] is the deadlocked configuration, since it was added first. The agents
-                // whose messages there go to a selected server make up the opposed view.
+                // whose messages there go to a selected server make up the opposed view; messages
+                // without a server are skipped.
                 for(int i=0; i<list2[0].messages.Length; i++)
                 {
-					if(Model_S.In(list2[0].messages[i].serv.name, list))
+					if(list2[0].messages[i].serv != null && Model_S.In(list2[0].messages[i].serv.name, list))
 						list1.Add(list2[0].messages[i].ag.name);
 				}
 						
@@ -1296,6 +1302,11 @@ namespace DedAn
 					conf = verifier.agTermination2(list);
 				else
 					conf = verifier.agPossTerm(list);
+				if(!fromSaved)
+				{
+					lastTrail = conf;
+					lastExample = verifier.exampleTerm;
+				}
 
 		        d2 = DateTime.Now;
 				statVerif = (Convert.ToDouble(statVerif)*s + (d2.Subtract(d1)).TotalSeconds)/(s+1); s++; d1 = d2;

@@ -168,8 +168,8 @@ namespace DedAn
                     foreach (int s in servList)
                     {
                         bool hasAct = false;
-                        foreach (Kripke.Configuration.ConfAction ca in actConf.actions)
-                            if (ca.servInd == s) 
+                        foreach (Kripke.Configuration.Message m in actConf.messages)
+                            if (m.serv != null && m.serv.ind == s) 
                                 hasAct = true;
                         if (!hasAct) deadlock = true;
                     }

@@ -224,15 +224,45 @@ namespace DedAn.Tests
         [InlineData("sem[0%3] -> sem[2] <5>", "sem_3_wait_sem_2")]
         public void TimedUppaalGivesEachSendingInstanceItsWait(string bound, string waits)
         {
-            string path = Path.Combine(Path.GetTempPath(), "bound" + Guid.NewGuid() + ".txt");
-            File.WriteAllText(path, File.ReadAllText(TestModels.PathOf("vecSemDeadlock")).Replace("sem[2]:Sem", "sem[3]:Sem")
-                .Replace("sem[1] -> sem[2] <5>, sem[2] -> sem[1] <5>", bound)
-                .Replace("sem[2](sem[1], B, A).up,", "sem[2](sem[3], B, A).up, sem[3](sem[1], A, B).up,"));
+            Assert.Equal(waits, Names(UppaalOf(bound).SelectNodes("//location/@id"), "sem_"));
+        }
+
+        // Receiving-side except bounds over sem[1..3]: a channel for each instance the bound leaves
+        // in; sensor[-1] -> ctrl[1]: the sending instances are counted in sensor[3], not in ctrl[2]
+        [Theory]
+        [InlineData("-> sem[-1] <5>", "/nta/template/name", "sem_2_Channel sem_3_Channel")]
+        [InlineData("-> sem[-1%2] <5>", "/nta/template/name", "sem_2_Channel")]
+        [InlineData("sensor[-1] -> ctrl[1] (1,3)", "//location/@id", "sensor_2_wait_ctrl_1 sensor_3_wait_ctrl_1")]
+        public void TimedUppaalBoundsTheInstancesABoundNames(string bound, string nodes, string names)
+        {
+            Assert.Equal(names, Names(UppaalOf(bound).SelectNodes(nodes), bound.StartsWith("sensor") ? "sensor_" : "sem_"));
+        }
+
+        /// <summary>The Uppaal view of a model with the given channel bounds (TestModels.Channels).</summary>
+        static XmlDocument UppaalOf(string bound)
+        {
+            string path = TestModels.Channels(bound);
             XmlDocument d = new XmlDocument();
             using (SysEdit form = OpenFile(path))
                 d.LoadXml(View(form, "viewUPPtoolStripMenuItem"));
             File.Delete(path);
-            Assert.Equal(waits, string.Join(" ", d.SelectNodes("//location/@id").Cast<XmlNode>().Select(a => a.Value).Where(v => v.StartsWith("sem_")).OrderBy(v => v)));
+            return d;
+        }
+
+        static string Names(XmlNodeList nodes, string prefix) =>
+            string.Join(" ", nodes.Cast<XmlNode>().Select(a => a.Value ?? a.InnerText).Where(v => v.StartsWith(prefix)).OrderBy(v => v));
+
+        // A starts at sem1, of type Sem: its tag is Sem's constant for wait
+        [Fact]
+        public void UppaalAgentTagNamesTheServerTypesService()
+        {
+            using (SysEdit form = Open("twoSemDeadlock"))
+            {
+                TestModels.Field<CheckBox>(form, "agTagsCheckBox").Checked = true;
+                string upp = View(form, "viewUPPtoolStripMenuItem");
+                Assert.Contains("const int Sem_wait_=", upp);
+                Assert.Contains("services A_=Sem_wait_;", upp);
+            }
         }
     }
 }

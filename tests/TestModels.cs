@@ -35,6 +35,25 @@ namespace DedAn.Tests
             return model_S;
         }
 
+        /// <summary>A model's text changed by pairs of old and new text, written to a temporary file; returns its path.</summary>
+        internal static string Variant(string model, params string[] replace)
+        {
+            string text = File.ReadAllText(PathOf(model)), path = Path.Combine(Path.GetTempPath(), model + Guid.NewGuid() + ".txt");
+            for (int i = 0; i < replace.Length; i += 2) text = text.Replace(replace[i], replace[i + 1]);
+            File.WriteAllText(path, text);
+            return path;
+        }
+
+        /// <summary>
+        /// vecSemDeadlock over sem[1..3], or sensorCtrl with sensor[1..3] sending to ctrl[1] of
+        /// ctrl[1..2] when the bounds name a sensor, with the given channel bounds.
+        /// </summary>
+        internal static string Channels(string bounds) => bounds.StartsWith("sensor")
+            ? Variant("sensorCtrl", "servers sensor:Sensor, ctrl:Ctrl;", "servers sensor[3]:Sensor, ctrl[2]:Ctrl;", "sensor -> ctrl (1,3)", bounds,
+                "sensor(ctrl, R).idle,\n  ctrl(R).idle,", "<k=1..3> sensor[k](ctrl[1], R).idle,\n  <k=1..2> ctrl[k](R).idle,", "R.sensor.read", "R.sensor[1].read")
+            : Variant("vecSemDeadlock", "sem[2]:Sem", "sem[3]:Sem", "sem[1] -> sem[2] <5>, sem[2] -> sem[1] <5>", bounds,
+                "sem[2](sem[1], B, A).up,", "sem[2](sem[3], B, A).up, sem[3](sem[1], A, B).up,");
+
         /// <summary>A private member of a form, as its handlers see it.</summary>
         internal static T Field<T>(object o, string name)
         {

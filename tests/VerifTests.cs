@@ -105,6 +105,19 @@ namespace DedAn.Tests
                 }
         }
 
+        // w[4] takes a code of its own: A's message matches no action, so A never ends
+        [Fact]
+        public void BddCodesEveryIndexOfAService()
+        {
+            using (SysEdit main = Main("idxService"))
+            {
+                string text = null;
+                TestModels.Modal(() => Click(main, "ddButton"), f => { text = ((ViewText)f).codeTextBox.Text; return DialogResult.Cancel; });
+                Assert.Contains("A termination: none", text);
+                Assert.Contains("A deadlock: " + Environment.NewLine + "up|s+w[4]", text);
+            }
+        }
+
         [Theory]
         [InlineData("showTrailButton", "sem1", null)]
         [InlineData("reverseTrailButton", null, "B")]
@@ -204,12 +217,12 @@ namespace DedAn.Tests
             Assert.Equal(4, UppaalPath(File.ReadAllText(TestModels.PathOf("semRing")), trace).Count);
         }
 
-        static OwnVerif Own(string model, string condition)
+        static OwnVerif Own(string model, string condition, bool agentView = true)
         {
             Model_S m = TestModels.Load(model);
             Kripke k = new Kripke(m);
             k.create_Kripke_model();
-            OwnVerif verif = new OwnVerif(null, m, k, true);
+            OwnVerif verif = new OwnVerif(null, m, k, agentView);
             verif.Show();
             F<ComboBox>(verif, "conditionComboBox").SelectedItem = condition;
             return verif;
@@ -253,6 +266,42 @@ namespace DedAn.Tests
             }
         }
 
+        // The run checks p1 then p2 (a deadlock); the trail of p1, or of agent A, asked twice
+        // shows its own result both times
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void TrailAskedTwiceKeepsItsOwnResult(bool agentView)
+        {
+            using (OwnVerif verif = Own("jamPrinter", "Deadlock", agentView))
+            {
+                Assert.Equal(new[] { "Ok", "Deadlock" }, RunAll(verif));
+                F<ListView>(verif, "typListView").Items[0].Selected = true;
+                Assert.Empty(TestModels.Modal(() => { Click(verif, "trailButton"); Click(verif, "trailButton"); }, f => DialogResult.Cancel));
+                Assert.Equal(new[] { "Ok", "Deadlock" }, Results(verif));
+            }
+        }
+
+        // t's deadlock, where A has ended: the reverse trail shows B, the agent waiting at t
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void ReverseTrailSkipsAnAgentThatEnded(bool vagabonds)
+        {
+            Model_S m = TestModels.Load("endBesideWait");
+            Kripke k = new Kripke(m);
+            if (!vagabonds) k.create_Kripke_model();
+            using (Form verif = vagabonds ? (Form)new Vagabonds(null, m, k, false) : new OwnVerif(null, m, k, false))
+            {
+                verif.Show();
+                TestModels.Modal(() => Assert.Equal(new[] { "Deadlock" }, RunAll(verif)), f => null);
+                F<ListView>(verif, "typListView").Items[0].Selected = true;
+                List<string> agents = null;
+                TestModels.Modal(() => Click(verif, "reverseTrailButton"), f => { agents = F<List<string>>(f, "agList"); return DialogResult.Cancel; });
+                Assert.Equal(new[] { "B" }, agents);
+            }
+        }
+
         [Fact]
         public void TogetherPossibleTerminationReadsATrailAsYes()
         {
@@ -282,6 +331,25 @@ namespace DedAn.Tests
             }
         }
 
+        // The channels a timed run bounds: only the instances an except bound leaves in, and each
+        // sending instance of sensor[1..3]
+        [Theory]
+        [InlineData("-> sem[-1] <5>", "sem[2] sem[3]")]
+        [InlineData("-> sem[-1%2] <5>", "sem[2]")]
+        [InlineData("sensor[-1] -> ctrl[1] (1,3)", "ctrl[1]<-sensor[2] ctrl[1]<-sensor[3]")]
+        public void TimedVagabondsBoundTheInstancesABoundNames(string bound, string channels)
+        {
+            Model_S m = TestModels.LoadFile(TestModels.Channels(bound));
+            using (Vagabonds verif = new Vagabonds(null, m, new Kripke(m), false))
+            {
+                verif.Show();
+                F<CheckBox>(verif, "timedCheckBox").Checked = true;
+                TestModels.Modal(() => RunAll(verif), f => null);
+                Assert.Equal(channels, string.Join(" ", F<List<Model_S.ChannelToFrom>>(verif, "channelBoundsList")
+                    .Select(c => c.toServ + "[" + c.toInd + "]" + (c.fromServ == "" ? "" : "<-" + c.fromServ + "[" + c.fromInd + "]"))));
+            }
+        }
+
         [Theory]
         [InlineData(RunVagab.Check.check_dd_a)]
         [InlineData(RunVagab.Check.check_term)]
@@ -290,12 +358,30 @@ namespace DedAn.Tests
             Model_S m = TestModels.Load("twoSemDeadlock");
             Kripke k = new Kripke(m);
             new Vagabonds(null, m, k, true).Dispose();
-            using (RunVagab run = new RunVagab(m, k, check, false, new List<string> { "nobody" }, 10, false, false, null))
+            Assert.Equal(DialogResult.OK, Ended(new RunVagab(m, k, check, false, new List<string> { "nobody" }, 10, false, false, null)));
+        }
+
+        // With reduction the agent walk thins the actions of the configuration it enters, before
+        // choosing there: every run ends
+        [Fact]
+        public void ReducedAgentRunsEnd()
+        {
+            Model_S m = TestModels.Load("twoSemDeadlock");
+            Kripke k = new Kripke(m);
+            new Vagabonds(null, m, k, true).Dispose();
+            for (int n = 0; n < 20; n++)
+                Assert.Equal(DialogResult.OK, Ended(new RunVagab(m, k, RunVagab.Check.check_dd_a, false, new List<string> { "A", "B" }, 10, true, false, null)));
+        }
+
+        /// <summary>Shows a run and waits up to 10 s for it to close itself; returns its result.</summary>
+        static DialogResult Ended(RunVagab run)
+        {
+            using (run)
             {
                 run.Show();
                 for (DateTime end = DateTime.Now.AddSeconds(10); run.DialogResult != DialogResult.OK && DateTime.Now < end; )
                     Application.DoEvents();
-                Assert.Equal(DialogResult.OK, run.DialogResult);
+                return run.DialogResult;
             }
         }
 
