@@ -567,7 +567,8 @@ namespace DedAn
             foreach (BDDagent agentVar in bddAgents)
             {
                 Model_S.AgentInstance ini = agentVar.agVar.agInstances[agentVar.agInd == 0 ? 0 : agentVar.agInd - 1];
-                if (agentVar.messageMap.ContainsKey(ini.iniServer + "+" + ini.iniService)) continue;
+                string iniKey = ini.iniServer + "+" + ini.iniService;
+                if (agentVar.messageMap.ContainsKey(iniKey)) continue;
                 string serv = ini.iniServer, service = ini.iniService;
                 int servInd = 0, serviceInd = 0;
                 Model_S.ExtractNameInd(ref serv, ref servInd);
@@ -585,7 +586,7 @@ namespace DedAn
                     agentVar.serviceList.Add(agentVar.serviceMap[ini.iniService]);
                 }
                 BDDagent.BDDmess iniMessage = new BDDagent.BDDmess(agentVar.servMap[ini.iniServer], agentVar.serviceMap[ini.iniService], this, bdd);
-                agentVar.messageMap[ini.iniServer + "+" + ini.iniService] = iniMessage;
+                agentVar.messageMap[iniKey] = iniMessage;
                 agentVar.bddMessages = bdd.Or(agentVar.bddMessages, bdd.Exists(iniMessage.bddMessage, agentVar.selMessage));
             }
             // Start message of each agent instance. agInd 0 stands for an unindexed agent and uses

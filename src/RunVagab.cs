@@ -1405,8 +1405,8 @@ namespace DedAn
                                     ref configurationsTmp, ref toCheckTmp);
                             // Reduction thins the actions of the successor just expanded, before
                             // the walk chooses among them. It applies when there is more than one
-                            // action and none of p2Ptr's successors is on the path. Pairs of actions that differ in
-                            // both server and target server are thinned out. An action of an
+                            // action and none of p2Ptr's successors is on the path. Pairs of
+                            // actions that differ in both server and target server are thinned out. An action of an
                             // unwatched server gives way to one of a watched server; otherwise the
                             // later action of the pair is removed. After action k is removed, the
                             // inner scan restarts from index 0 for the action now in slot k.
