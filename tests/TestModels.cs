@@ -73,6 +73,10 @@ namespace DedAn.Tests
         /// </summary>
         internal static List<string> Modal(Action job, Func<Form, DialogResult?> answer)
         {
+            // Mono's file dialogs start in the folder they last saw. Once a test has deleted it they
+            // start in a Desktop folder that may not exist, and then refuse every name typed in.
+            typeof(Form).Assembly.GetType("System.Windows.Forms.MWFConfig")?.GetMethod("SetValue")
+                ?.Invoke(null, new object[] { "FileDialog", "LastFolder", AppDomain.CurrentDomain.BaseDirectory });
             List<string> seen = new List<string>();
             HashSet<Form> before = new HashSet<Form>(Application.OpenForms.Cast<Form>());
             Timer timer = new Timer { Interval = 50 };
