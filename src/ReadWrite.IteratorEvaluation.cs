@@ -176,6 +176,8 @@ namespace DedAn
                             else if (parsedIter.args[in_seq].args[0].kind == ParsedIter.argKind.piFun)
                             {
                                 PreProcValue value = EvaluateIterator(parsedIter.args[in_seq].args[0]);
+                                if (value == null)
+                                    return null;
                                 if (value.type != preProcType.pptNumScalar)
                                 {
                                     ReadWrite.startWriting(" *** numeric variable expeted ", ReadWrite.lastSymbolStart - ReadWrite.spacesBefore);
@@ -225,6 +227,8 @@ namespace DedAn
                             else if (parsedIter.args[in_seq].args[1].kind == ParsedIter.argKind.piFun)
                             {
                                 PreProcValue value = EvaluateIterator(parsedIter.args[in_seq].args[1]);
+                                if (value == null)
+                                    return null;
                                 if (value.type != preProcType.pptNumScalar)
                                 {
                                     ReadWrite.startWriting(" *** numeric variable expeted ", ReadWrite.lastSymbolStart - ReadWrite.spacesBefore);
@@ -315,6 +319,8 @@ namespace DedAn
                             if (in_seq == 0)
                                 seqSq.listValues = new List<PreProcValue>();
                             seqSq.listValues.Add(EvaluateIterator(parsedIter.args[in_seq]));
+                            if (seqSq.listValues[in_seq] == null)
+                                return null;
                             if (in_seq > 0 && ((seqSq.listValues[in_seq].numValues != null && seqSq.listValues[0].textValues != null)
                                     || (seqSq.listValues[in_seq].textValues != null && seqSq.listValues[0].numValues != null)))
                                 return null;

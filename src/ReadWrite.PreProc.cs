@@ -167,10 +167,12 @@ namespace DedAn
                     if (symbol.kind == SymbolType.STrange)
                     {
                         getSymbol(model_S);
+                        List<ParsedIter> lowArgs = arg.args[arg.args.Count - 1].args; // a function's arguments
                         arg.args[arg.args.Count - 1].args = new List<ParsedIter>();
                         arg.args[arg.args.Count - 1].args.Add(new ParsedIter(arg.args[arg.args.Count - 1].kind, arg.args[arg.args.Count - 1].name));
                         arg.args[arg.args.Count - 1].args[0].value = arg.args[arg.args.Count - 1].value;
                         arg.args[arg.args.Count - 1].args[0].usedVar = arg.args[arg.args.Count - 1].usedVar;
+                        arg.args[arg.args.Count - 1].args[0].args = lowArgs;
                         arg.args[arg.args.Count - 1].value = null;
                         arg.args[arg.args.Count - 1].args.Add(ParseIterArg(model_S));
                         arg.args[arg.args.Count - 1].kind = ParsedIter.argKind.piRange;

@@ -203,6 +203,9 @@ namespace DedAn.Tests
         [InlineData("<@i = (\"a\", @N)>", "*** numeric variable expeted")]
         [InlineData("<@i = (\"a\", $add(1, 2))>", "*** text function expeted")]
         [InlineData("<@i = (@M, 2)>", "*** variable not found in iterator definition")]
+        [InlineData("<@i = (1..$add(\"a\", 1))>", "*** first parameter must be numeric in $add")]
+        [InlineData("<@i = ($add(\"a\", 1)..3)>", "*** first parameter must be numeric in $add")]
+        [InlineData("<@i = ((1, 2), (\"a\", 2))>", "*** sequence elements types mismatch")]
         public void PreprocessorNotesBadIteratorSequences(string iterator, string note)
         {
             Assert.Contains(note, Expanded(File.ReadAllText(TestModels.PathOf("ppSem")).Replace("<@i = (2, 4..5)>", iterator)));
